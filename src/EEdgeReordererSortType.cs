@@ -1,0 +1,9 @@
+using Pathfinding;
+
+/// <summary>
+/// Vertex is the zero value and so the default sort.
+/// </summary>
+public enum EEdgeReordererSortType {
+	Vertex,
+	Site
+}

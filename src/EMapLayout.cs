@@ -1,0 +1,9 @@
+/// <summary>
+/// ManySmallIslands is the zero value and so the default layout.
+/// </summary>
+public enum EMapLayout {
+	ManySmallIslands,
+	FewBigIslandsNearMiddle,
+	FewSmallIslandsNearEdges,
+	OneBigIslandNearMiddle
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class SerializableTreePrototype
+{
+    public GameObject prefab;
+    public float bendFactor;
+}

@@ -1,0 +1,12 @@
+using System;
+using UnityEngine;
+using Random = System.Random;
+
+public class TestEventManager : MonoBehaviour
+{	
+	
+	void Start ()
+	{	
+	}
+
+}
