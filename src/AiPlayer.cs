@@ -518,11 +518,11 @@ public class AiPlayer : BasePlayer {
 			}
 
 			License license = m.licenseZone;
-			License.Size size = license.expectedSize;
+			Reservoir.ExpectedSize size = license.expectedSize;
 			
 			// Licences with no expected size, or where a reservoir has already been found, are
 			// skipped.
-			if (size == License.Size.None || license.reservoirFound != null) {
+			if (size == Reservoir.ExpectedSize.None || license.reservoirFound != null) {
 				continue;
 			}
 			

@@ -251,7 +251,7 @@ public class BaseUnit : Photon.MonoBehaviour {
 		// Unregisters before destruction so the controller and HUD keep no references to a
 		// destroyed object.
 		owner.unitController.Remove(this);
-		if( this.owner.type == BasePlayer.PlayerType.Local)
+		if( this.owner.type == BasePlayer.Type.Local)
 		{
 			guiHud = SingletonInstantiatingMonoBehaviour<GuiLocator>.Instance.GuiTycoonHud;
 			guiHud.RemoveUnit(this);
@@ -281,7 +281,7 @@ public class BaseUnit : Photon.MonoBehaviour {
 	private void SetUnitLogoButton()
 	{
 		
-		if ( owner.type == BasePlayer.PlayerType.Local )
+		if ( owner.type == BasePlayer.Type.Local )
 		{
 			guiHud = SingletonInstantiatingMonoBehaviour<GuiLocator>.Instance.GuiTycoonHud;	
 			

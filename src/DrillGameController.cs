@@ -104,7 +104,8 @@ public class DrillGameController : MonoBehaviour
     public enum GameVersion
     {
         EventGame = 0,
-        MiniGame
+        MiniGame,
+        NewShader
     }
 
     /// <summary>

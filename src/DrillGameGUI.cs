@@ -76,7 +76,7 @@ public class DrillGameGUI : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// handle intro animations
-		if (DrillGameController.version == DrillGameController.BuildVersion.kiosk)
+		if (DrillGameController.version == DrillGameController.GameVersion.EventGame)
 		{
 			this.transform.FindChild("FadeInPanel").gameObject.SetActive(true);
 		} else {

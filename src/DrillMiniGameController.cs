@@ -11,7 +11,9 @@ public class DrillMiniGameController : MonoBehaviour, IReceiveDrillGameResult
   public enum GameStateChange
   {
     Starting,
-    Stopping
+    Stopping,
+    Over,
+    GAME_LOST_TRY_AGAIN
   }
 
   public delegate void MiniGameEvent(GameStateChange newState);

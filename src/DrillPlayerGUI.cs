@@ -209,7 +209,7 @@ public class DrillPlayerGUI : MonoBehaviour
 
 	public void StartIntro()
 	{
-		if(DrillGameController.version == DrillGameController.GameVersion.Normal)
+		if(DrillGameController.version == DrillGameController.GameVersion.EventGame)
 		{
 			for (int i = 0; i < this.introTweens.Length; i++)
 			{
@@ -335,8 +335,8 @@ public class DrillPlayerGUI : MonoBehaviour
 			player.oilAngleGUI.Hide();
 		}
 
-		// The normal game uses the scored tally; any other version uses the mini game end screen.
-		if (DrillGameController.version == DrillGameController.GameVersion.Normal)
+		// The event game uses the scored tally; any other version uses the mini game end screen.
+		if (DrillGameController.version == DrillGameController.GameVersion.EventGame)
 		{
 			endGUI.gameObject.SetActive(true);
 			endGUI.ShowHighscore(player.drill);

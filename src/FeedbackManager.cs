@@ -74,7 +74,7 @@ public class FeedbackManager : SingletonMonoBehaviour<FeedbackManager>
 		{
 			return;
 		}
-		if (player.type != BasePlayer.Type.Player)
+		if (player.type != BasePlayer.Type.Local)
 		{
 			return;
 		}
@@ -91,7 +91,7 @@ public class FeedbackManager : SingletonMonoBehaviour<FeedbackManager>
 	/// </summary>
 	public void OnProducingOil(BasePlayer player)
 	{
-		if (player.type == BasePlayer.Type.Player)
+		if (player.type == BasePlayer.Type.Local)
 		{
             object[] parameters = new object[]
             {
@@ -143,7 +143,7 @@ public class FeedbackManager : SingletonMonoBehaviour<FeedbackManager>
 
 	public static void OnAtHalfwayPoint(BasePlayer player)
 	{
-		if (player.type == BasePlayer.Type.Player)
+		if (player.type == BasePlayer.Type.Local)
 		{
 			FeedbackManager.TryDispatchFeedbackOnce(FeedbackManager.Type.HalfwayTowardCompletion, player);
 		}
@@ -159,7 +159,7 @@ public class FeedbackManager : SingletonMonoBehaviour<FeedbackManager>
 	/// </summary>
 	public static void OnRigEmpty(BasePlayer player)
 	{
-		if (player.type == BasePlayer.Type.Player)
+		if (player.type == BasePlayer.Type.Local)
 		{
 			SingletonMonoBehaviour<FeedbackManager>.Instance.DispatchFeedback(FeedbackManager.Type.TankerNeedsRig, player);
 		}
@@ -167,7 +167,7 @@ public class FeedbackManager : SingletonMonoBehaviour<FeedbackManager>
 
 	public static void OnRouteAssigned(BasePlayer player)
 	{
-		if (player.type == BasePlayer.Type.Player)
+		if (player.type == BasePlayer.Type.Local)
 		{
 			SingletonMonoBehaviour<FeedbackManager>.Instance.DispatchFeedback(FeedbackManager.Type.TankerAssignedNewRoute, player);
 		}
@@ -175,7 +175,7 @@ public class FeedbackManager : SingletonMonoBehaviour<FeedbackManager>
 
 	public static void OnAlmostWon(BasePlayer player)
 	{
-		if (player.type == BasePlayer.Type.Player)
+		if (player.type == BasePlayer.Type.Local)
 		{
 			FeedbackManager.TryDispatchFeedbackOnce(FeedbackManager.Type.HasAlmostWon, player);
 		}

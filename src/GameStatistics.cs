@@ -91,7 +91,7 @@ public class GameStatistics : MonoBehaviour
            if(playerOilStats == null || playerROIStats == null || players[i] == null )
                 continue;
             int currentOil = players[i].Oil;
-            if (settings.gameMode == GameMode.Oilrun) // players can continue playing beyond the target amount, however, the game stats will show the value of the target amount
+            if (settings.gameMode == MultiplayerGameMode.TargetOil) // players can continue playing beyond the target amount, however, the game stats will show the value of the target amount
                 currentOil = Mathf.Min(currentOil, settings.targetOilAmount);
             logString += "\t" + timeElapsedMinutes + " " + players[i].index + " " + currentOil + "\n";
             playerOilStats[i].Add(new Vector2(timeElapsedMinutes, currentOil));

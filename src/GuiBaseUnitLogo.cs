@@ -141,7 +141,7 @@ public class GuiBaseUnitLogo : GuiWorldTransform, IGuiBaseUnitLogo
 			BaseUnit baseUnit = this.unit;
 			baseUnit.onGetNewLicenseZone = (BaseUnit.OnGetNewLicenseZoneDelegate)Delegate.Remove(baseUnit.onGetNewLicenseZone, new BaseUnit.OnGetNewLicenseZoneDelegate(this.UpdateGui));
 			BaseUnit baseUnit2 = this.unit;
-			baseUnit2.onSafetyMaintenanceChanged = (Action)Delegate.Remove(baseUnit2.onSafetyMaintenanceChanged, new Action(this.UpdateGui));
+			baseUnit2.onSafetyMaintenanceChanged -= this.UpdateGui;
 		}
 		// Checks Present first so that destroying during shutdown does not make the instantiating
 		// singleton create a new EventManager.
@@ -213,7 +213,7 @@ public class GuiBaseUnitLogo : GuiWorldTransform, IGuiBaseUnitLogo
 		BaseUnit baseUnit = bu;
 		baseUnit.onGetNewLicenseZone = (BaseUnit.OnGetNewLicenseZoneDelegate)Delegate.Combine(baseUnit.onGetNewLicenseZone, new BaseUnit.OnGetNewLicenseZoneDelegate(this.UpdateGui));
 		BaseUnit baseUnit2 = bu;
-		baseUnit2.onSafetyMaintenanceChanged = (Action)Delegate.Combine(baseUnit2.onSafetyMaintenanceChanged, new Action(this.UpdateGui));
+		baseUnit2.onSafetyMaintenanceChanged += this.UpdateGui;
 		SingletonInstantiatingMonoBehaviour<global::EventManager>.Instance.SubscribeTo(global::EventManager.Event.LicensePurchased, new global::EventManager.OnEventCallback(this.UpdateGui));
 		SingletonInstantiatingMonoBehaviour<global::EventManager>.Instance.SubscribeTo(global::EventManager.Event.SeismicPurchased, new global::EventManager.OnEventCallback(this.UpdateGui));
 		SingletonInstantiatingMonoBehaviour<global::EventManager>.Instance.SubscribeTo(global::EventManager.Event.SeismicPlayed, new global::EventManager.OnEventCallback(this.UpdateGui));
@@ -337,9 +337,9 @@ public class GuiBaseUnitLogo : GuiWorldTransform, IGuiBaseUnitLogo
 			{
 				if (this.unit.specificType == UpgradeUnitType.DeepDrillShip)
 				{
-					// Relies on License.State ordering: Finished and every later state count as
+					// Relies on License.State ordering: Production and every later state count as
 					// producing.
-					if (li.state >= License.State.Finished)
+					if (li.state >= License.State.Production)
 					{
 						this.labelPotential.text = GUIString.YouAreProducingOil;
 						this.labelPotential.color = ColorHelper.TordatraGray;

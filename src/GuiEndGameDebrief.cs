@@ -177,9 +177,9 @@ public class GuiEndGameDebrief : MonoBehaviour, IDebriefGui, IGuiPanel
 			v.y = Mathf.Max(v.y, vector.y);
 		}
 		RoomSettingsComponent instance = SingletonMonoBehaviour<RoomSettingsComponent>.Instance;
-		if (instance.gameMode == MultiplayerGameMode.HighestScore)
+		if (instance.gameMode == MultiplayerGameMode.TargetOil)
 		{
-			// HighestScore mode caps the y axis at the target oil amount whatever the data holds.
+			// TargetOil mode caps the y axis at the target oil amount whatever the data holds.
 			this.theGraph.yAxisMaxValue = instance.targetOilAmount;
 		}
 		else if (instance.gameMode == MultiplayerGameMode.ROI)

@@ -328,7 +328,7 @@ public class GuiMainMenu : MonoBehaviour, IMainMenu
 
   }
 
-  public void ShowModal(string headline, string message, System.Action onConfirmClick, System.Action onCancelClick)
+  public void ShowModal(string headline, string message, System.Action onConfirmClick, System.Action onCancelClick = null)
   {
     this.modalMessage.ShowModalMessage(headline, message, onConfirmClick, onCancelClick);
   }

@@ -14,7 +14,7 @@ public interface IMainMenu
     /// <summary>
     /// The confirm and cancel callbacks are separate Actions, so each button gets its own handler.
     /// </summary>
-    void ShowModal(string headline, string message, Action onConfirmClick, Action onCancelClick);
+    void ShowModal(string headline, string message, Action onConfirmClick, Action onCancelClick = null);
     void UpdateGameNameAndPasswordEnabled();
     void ShowStartMenu();
     void SetMultiplayerButtonState(bool buttonState);

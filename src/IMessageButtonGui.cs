@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-public interface IMessageButtonGui
+public interface IMessageButtonGui : IGuiPanel
 {
     void SetText(string headline, string text);
     void SetHeadlineColor(Color color);

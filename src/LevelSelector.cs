@@ -167,7 +167,7 @@ public class LevelSelector : MonoBehaviour
         yield return 0;
 
 		// The room and AIs are registered before the level loads, so the new scene finds them.
-		SingletonInstantiatingMonoBehaviour<LoadingController>.Instance.LoadLevel( lvl.LevelName, preWarm: true );
+		SingletonInstantiatingMonoBehaviour<LoadingController>.Instance.LoadLevel( lvl.LevelName, shouldDrawOverlay: true );
     }
 
 	IEnumerator FinnishLoad()

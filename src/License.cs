@@ -189,7 +189,7 @@ public class License : Photon.MonoBehaviour
         if (owner == null) {
             return GUIString.AvailableCaps;
         }
-        return owner.type == PlayerType.Player ? GUIString.LicenseOwnerYou : GUIString.LicenseOwnerOpponent;
+        return owner.type == BasePlayer.Type.Local ? GUIString.LicenseOwnerYou : GUIString.LicenseOwnerOpponent;
     }
 
     public string GetPotentialColorString() {

@@ -237,7 +237,7 @@ public class MainGame : Photon.MonoBehaviour
     #region Custom Methods
     private IEnumerator StartTerrainCreation(LocationSettings locationSettings, TerrainData terrainData)
     {
-        bool addTrees = SingletonMonoBehaviour<DevicePerformance>.Instance.level > DevicePerformance.Level.Low;
+        bool addTrees = SingletonMonoBehaviour<DevicePerformance>.Instance.level > PerformanceLevel.Low;
 
         switch (roomSettings.location)
         {

@@ -1588,6 +1588,48 @@ public partial class MapGenerator : MonoBehaviour
         return true;
     }
 
+    /// <summary>
+    /// One sample of the licence centre search; position is local to the terrain, like the cells.
+    /// Only a safe position (open water all around, see IsLicenseCenterPositionSafe) counts. Its
+    /// sea floor height lowers minimumHeight. A floor within 5 of the terrain's base is the
+    /// carved-out deep water: the licence becomes deep water and this position its centre, for
+    /// good. Otherwise the position becomes the centre when its score, the cell area times the
+    /// water depth, beats bestScore, so big cells and deep water win. The centre gets the
+    /// licence mesh height centerY.
+    /// </summary>
+    private void CheckForDeepWaterAndSetLicenseCenter(Vector3 position, ref bool isDeepWater, float area, ref float bestScore,
+        float centerY, ref float minimumHeight, ref Vector3 licenseCenter)
+    {
+        if (!IsLicenseCenterPositionSafe(position))
+        {
+            return;
+        }
+        var floor = GetTerrainPointFromXZ(position + terrain.transform.position);
+        if (floor.y < minimumHeight)
+        {
+            minimumHeight = floor.y;
+        }
+        var center = new Vector3(position.x, centerY, position.z);
+        if (floor.y < terrain.transform.position.y + 5f)
+        {
+            isDeepWater = true;
+            bestScore = float.MaxValue;
+            licenseCenter = center;
+            return;
+        }
+        if (isDeepWater)
+        {
+            return;
+        }
+        // Safe positions lie at least 5 below the sea (y 0), so the depth is positive.
+        float score = area * -floor.y;
+        if (score > bestScore)
+        {
+            bestScore = score;
+            licenseCenter = center;
+        }
+    }
+
     private static bool IsPositionCorner(Vector3 posToCheck)
     {
         int border = 1400;

@@ -25,7 +25,7 @@ public static class MonoBehaviourExtension
 		return null;
 	}
 	
-	public static T GetFirstTypeInMonoChildren<T>(GameObject go) where T : class
+	public static T GetFirstTypeInMonoChildren<T>(this GameObject go) where T : class
 	{
 		var ms = go.GetComponentsInChildren<MonoBehaviour>(true);
 		T t = null;

@@ -159,7 +159,7 @@ public class NetworkRoom : SingletonMonoBehaviour<NetworkRoom>
 		string teams = (string)room.customProperties["Teams"];
 		string tempTeamsString = string.Empty;
 
-		if (TournamentController.instance.inTournament)
+		if (TournamentController.Instance.inTournament)
 		{
 			string[] tempPlayer2Teams = teams.Split(',');
 			foreach (string temp in tempPlayer2Teams)
@@ -374,10 +374,10 @@ public class NetworkRoom : SingletonMonoBehaviour<NetworkRoom>
 	[RPC]
     public void RpcStartGame(int tournamentGameId)
     {
-        SingletonMonoBehaviour<TournamentController>.instance.gameSessionId = tournamentGameId;
+        SingletonMonoBehaviour<TournamentController>.Instance.gameSessionId = tournamentGameId;
 
         // put the name in a prefs to be used to propmt for re-join if disconnected
-        PlayerPrefs.SetString(string.Empty, PhotonNetwork.room.name);
+        PlayerPrefs.SetString(PlayerPrefNames.CurrentRoom, PhotonNetwork.room.name);
         string key = SystemInfo.deviceUniqueIdentifier;
         if (Application.isEditor) {
             key += "_isEditor";
@@ -435,7 +435,7 @@ public class NetworkRoom : SingletonMonoBehaviour<NetworkRoom>
 
 		//If player is in a tournament we need to remove them from the teams and organizations hashtable
 		//so other players joining the game isn't messed up
-        if (TournamentController.instance.inTournament && !previousContainer.isAi)
+        if (TournamentController.Instance.inTournament && !previousContainer.isAi)
         {
             string organizations = (string)PhotonNetwork.room.customProperties["Organizations"];
             string teams = (string)PhotonNetwork.room.customProperties["Teams"];

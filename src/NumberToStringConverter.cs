@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class NumberToStringConverter
+public static class NumberToStringConverter
 {
     private static string tempString;
     private static int tempStringLength;
@@ -17,7 +17,7 @@ public class NumberToStringConverter
     /// <summary>
     /// Values under 1000, including all negatives, are printed in full.
     /// </summary>
-    public static string IntToString(int number)
+    public static string IntToString(this int number)
     {
         
         if(number >= 1000000)

@@ -106,7 +106,7 @@ public class ProductionUpgradeSatelite : BaseAction {
             }
         }
 
-        if (baseUnit.Owner.type == BasePlayer.Type.Human) {
+        if (baseUnit.Owner.type == BasePlayer.Type.Local) {
 
             baseUnit.onSelected += ShowSelection;
             baseUnit.onDeSelected += HideSelection;
@@ -152,7 +152,7 @@ public class ProductionUpgradeSatelite : BaseAction {
 		// as played.
 		bool hasPlayedMinigame = ((int)selectedLicense.state >= (int)License.State.ProductionPlayed);
 
-        if (baseUnit.Owner.type == BasePlayer.Type.Human
+        if (baseUnit.Owner.type == BasePlayer.Type.Local
             && selectedLicense != null && hasPlayedMinigame) {
 			// Oil bar fill is the remaining oil over actualTotalBarrels, clamped to 0..1. Example:
 			// 10000 total with 2000 in the reservoir and 500 in the cache gives 0.25.
@@ -262,7 +262,7 @@ public class ProductionUpgradeSatelite : BaseAction {
             // activate the line
             LicenseMap.Instance.ChangeLicenseState(selectedLicense,License.State.Producing);
 
-            if (baseUnit.Owner.type == BasePlayer.Type.Human)
+            if (baseUnit.Owner.type == BasePlayer.Type.Local)
                 UpdateGui();
 
             FeedbackManager.Instance.OnProducingOil(baseUnit.Owner);
@@ -297,7 +297,7 @@ public class ProductionUpgradeSatelite : BaseAction {
         LicenseMap.Instance.ChangeLicenseState(selectedLicense, License.State.Producing);
 
 
-        if (baseUnit.Owner.type == BasePlayer.Type.Human)
+        if (baseUnit.Owner.type == BasePlayer.Type.Local)
             UpdateGui();
 
         FeedbackManager.Instance.OnProducingOil(baseUnit.Owner);
@@ -358,7 +358,7 @@ public class ProductionUpgradeSatelite : BaseAction {
 
         reservoirBbl= newReservoirBarrel;
 
-        if (baseUnit.Owner.type == BasePlayer.Type.Human)
+        if (baseUnit.Owner.type == BasePlayer.Type.Local)
             UpdateGui();
     }
 
@@ -436,7 +436,7 @@ public class ProductionUpgradeSatelite : BaseAction {
 		// Rounded back to int because the value is serialized as an int.
 		barrelsPumpPrMinute = Mathf.RoundToInt(newBarrelPumpPrMinute);
 
-		if (baseUnit.Owner.type == BasePlayer.Type.Human)
+		if (baseUnit.Owner.type == BasePlayer.Type.Local)
 			UpdateGui();
 
         // The footprint changed, so the pathfinding graph around the building needs updating.

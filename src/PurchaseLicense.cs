@@ -34,7 +34,7 @@ public class PurchaseLicense : BaseAction
 		selectedLicense = unit.LicenseZone; // we only need this fectch it here.
 		
 		// if we're a helicopter and controlled by the player, select it.
-		if (baseUnit.Owner.type == PlayerType.user && baseUnit.type == UnitType.Helicopter)
+		if (baseUnit.Owner.type == BasePlayer.Type.Local && baseUnit.type == UnitType.Helicopter)
 		{
 			// Select the unit we just bought.
 			baseUnit.Owner.unitController.SelectUnit(baseUnit);
@@ -108,7 +108,7 @@ public class PurchaseLicense : BaseAction
 	
 	private void LicenseMarkerBuilt(BaseUnit newUnit)
 	{
-		if (baseUnit.Owner.type == PlayerType.user)
+		if (baseUnit.Owner.type == BasePlayer.Type.Local)
 		{
 			// Moves the view to the new marker for the local player only; AI-owned units leave the
 			// view alone.
@@ -141,7 +141,7 @@ public class PurchaseLicense : BaseAction
 		selected = true;
 		
 		// Create a new GUI panel.
-		GuiPanelType tycoonType = baseUnit.licenseZone.deepWater ? (GuiPanelType.PurchaseLicenseDeep) : (GuiPanelType.PurchaseLicenseShallow);
+		GuiPanelType tycoonType = baseUnit.licenseZone.deepWater ? (GuiPanelType.PurchaseLicenseDeep) : (GuiPanelType.PurchaseLicense);
 		
 		// Give our panel the license.
 		licensePurchase = guiTycoon.CreateNewPanel<IMessageButtonGui>(tycoonType);

@@ -420,10 +420,12 @@ public class ReadyGame : Photon.MonoBehaviour
     }
 
     /// <summary>
-    /// Reports overall progress in 0..1 with a status text; with no subscribers nothing happens.
+    /// Stores overall progress in 0..1 (read by DoStartGameAllReady) and reports it with a status
+    /// text to any subscribers.
     /// </summary>
     private void UpdateProgress(float progress, string text)
     {
+        ReadyGame.progress = progress;
         if (OnCheckForReadyProgress != null)
         {
             OnCheckForReadyProgress(progress, text);
@@ -456,9 +458,9 @@ public class ReadyGame : Photon.MonoBehaviour
     IEnumerator DoStartGameAllReady(long utcTimeTicks)
     {
 
-        // Waits until the shared static progress reaches 0.87; nothing in this class writes that
-        // field, so if nothing else raises it the game never starts.
-        while (progress < 0.87f)
+        // Waits until this client's own loading, written by UpdateProgress, has reached the unit
+        // creation step (0.75; on the two-stage loading bar that shows as 0.875).
+        while (progress < 0.75f)
         {
             yield return null;
         }

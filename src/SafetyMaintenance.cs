@@ -300,7 +300,7 @@ public class SafetyMaintenance : BaseAction
 			{
 				baseUnit.lockedDown = true;
 
-				if (baseUnit.owner.type == PlayerType.user)
+				if (baseUnit.owner.type == BasePlayer.Type.Local)
 				{
 					baseUnit.owner.unitController.SelectUnit(baseUnit);
 				}
@@ -320,7 +320,7 @@ public class SafetyMaintenance : BaseAction
 			{
 				baseUnit.shutDown = true;
 
-				if(baseUnit.owner.type == PlayerType.user)
+				if(baseUnit.owner.type == BasePlayer.Type.Local)
 				{
 					baseUnit.owner.unitController.SelectUnit(baseUnit);
 				}

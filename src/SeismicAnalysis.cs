@@ -295,7 +295,7 @@ public class SeismicAnalysis : BaseAction
 			string headline = GUIString.LicenseExploreHeadline.Replace("@AMOUNT1@", selectedLicense.name);
 			guiTycoon.ShowPopup( headline, GUIString.LicenseExploreBlockText, baseUnit.transform, ColorHelper.TordatraGray, new GuiPanelSidePair[]{new GuiPanelSidePair(seismicAnalysisPanel)} );
 		}
-		else if (selectedLicense.state <= License.PurchaseState.Traped)
+		else if (selectedLicense.state <= License.State.SeismicPlayed)
 		{
 			ShowUpgradeSelection();
 		}

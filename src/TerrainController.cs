@@ -94,7 +94,7 @@ public class TerrainController : MonoBehaviour {
         
 
         //the new version is compatible with bumpmapping
-        if (DrillGameController.version == DrillGameController.Version.NewShader) {
+        if (DrillGameController.version == DrillGameController.GameVersion.NewShader) {
 			splatRenderer.material.shader = Shader.Find("Custom/BumpedDrillSplatMap");
 			drillMapLeftRenderer.material.shader = splatRenderer.material.shader;
 			drillMapRightRenderer.material.shader = splatRenderer.material.shader;
@@ -122,7 +122,7 @@ public class TerrainController : MonoBehaviour {
 			drillMapRightRenderer.material.SetTextureScale("_MainTex" + (i + 1).ToString(), new Vector2(700, 2));
 			drillMapRightRenderer.material.SetTextureOffset("_MainTex" + (i + 1).ToString(), new Vector2(0.415f, 0));
 
-			if (DrillGameController.version == DrillGameController.Version.NewShader) {
+			if (DrillGameController.version == DrillGameController.GameVersion.NewShader) {
 				splatRenderer.material.SetTexture("_BumpMap" + (i + 1).ToString(), terrainLayers[i].normalmap);
 				splatRenderer.material.SetTextureScale("_BumpMap" + (i + 1).ToString(), new Vector2(terrainLayers[i].TileX, terrainLayers[i].TileY));
 

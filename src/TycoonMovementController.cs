@@ -66,7 +66,7 @@ public class TycoonMovementController : MonoBehaviour {
 
 	void Awake() {
 		cam = Camera.main;
-		if(SingletonMonoBehaviour<DevicePerformance>.Instance.level == DevicePerformance.Level.Low || SingletonMonoBehaviour<DevicePerformance>.Instance.level == DevicePerformance.Level.VeryLow) {
+		if(SingletonMonoBehaviour<DevicePerformance>.Instance.level == PerformanceLevel.Low || SingletonMonoBehaviour<DevicePerformance>.Instance.level == PerformanceLevel.VeryLow) {
 			Component bloomComponent = cam.GetComponent<FastBloom>();
 			Debug.LogWarning("Got Bloom? " + bloomComponent);
 			Destroy(bloomComponent);

@@ -104,7 +104,7 @@ public class UpgradeResearchShip : BaseAction
 
 	private void HelicopterBuilt(BaseUnit newUnit)
 	{
-		if(baseUnit.Owner.type == BasePlayer.LocalPlayerType.LocalHuman)
+		if(baseUnit.Owner.type == BasePlayer.Type.Local)
 		{
 			TycoonMovementController.Instance.SetTargetPosition(newUnit.transform.position, false);
 			baseUnit.owner.unitController.SelectUnit(newUnit);

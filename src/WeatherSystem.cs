@@ -193,7 +193,7 @@ public class WeatherSystem : SingletonMonoBehaviour<WeatherSystem> {
 		
 		// Shoreline is only faded above Low performance. Otherwise the start value stays 0 and is
 		// never used.
-		if (SingletonMonoBehaviour<DevicePerformance>.Instance.level > DevicePerformance.PerformanceLevel.Low)
+		if (SingletonMonoBehaviour<DevicePerformance>.Instance.level > PerformanceLevel.Low)
 		{
 			waterShoreLineIntensity = waves.GetFloat("_ShoreLineIntensity");
 		}
@@ -225,7 +225,7 @@ public class WeatherSystem : SingletonMonoBehaviour<WeatherSystem> {
 			sunLight.color = Color.Lerp(sunLightStartColor, currentWeatherSetting.sunColour, progress);
 			sunLight.intensity = Mathf.Lerp(sunIntensityStart, currentWeatherSetting.sunIntensity, progress);
 			
-			if (SingletonMonoBehaviour<DevicePerformance>.Instance.level > DevicePerformance.PerformanceLevel.Low)
+			if (SingletonMonoBehaviour<DevicePerformance>.Instance.level > PerformanceLevel.Low)
 			{
 				waves.SetFloat("_ShoreLineIntensity", Mathf.Lerp(waterShoreLineIntensity, currentWeatherSetting.shorelineIntensity, progress));
 			}

@@ -388,7 +388,7 @@ namespace NGUI
 				uiLabel.text = LannevoIntToStringConverter.IntToString(oil);
 			}
 
-			if (SingletonMonoBehaviour<RoomSettingsComponent>.Instance.gameMode == MultiplayerGameMode.EconomyFillToOillimit)
+			if (SingletonMonoBehaviour<RoomSettingsComponent>.Instance.gameMode == MultiplayerGameMode.TargetOil)
 			{
 				// Fills the bar as the fraction of the target oil; it is not clamped, so
 				// overshooting the target gives a value above 1.

@@ -217,7 +217,7 @@ public static class NetworkPrefabNames
 }
 public static class PlayerPrefNames
 { 
-    internal const string CurrentRoom   = "";
+    internal const string CurrentRoom   = "LastRoom";
 }
 /// <summary>
 /// This enum is backed by byte with explicit values from 0 to 2.

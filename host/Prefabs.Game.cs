@@ -1,0 +1,217 @@
+// The match's prefabs: PUN prefabs (PhotonNetwork.Instantiate by path) and the assets the tycoon map and
+// the minigames load (location and drill-level settings, the drill minigame and its GUI and atlas).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Prefabs
+    {
+        private static void RegisterNetwork()
+        {
+            Networked<PlayerContainer>("Network/PlayerContainer");
+            Networked<RoomSettingsComponent>("Network/RoomSettings");
+            Networked<FeedbackManager>("Network/FeedbackManager");
+            Networked<GlobalEventController>("Network/GlobalEventController");
+            Networked<AvailabilityManager>("Network/AvailabilityManager");
+            EngineHost.RegisterPrefab("Network/Player", () => Player<LocalPlayer>("Player"));
+            EngineHost.RegisterPrefab("Network/AiPlayer", () => Player<AiPlayer>("AiPlayer"));
+            EngineHost.RegisterPrefab("Reservoir", ReservoirAsset);
+        }
+
+        private static void Networked<T>(string path) where T : Component
+        {
+            string name = path.Substring(path.LastIndexOf('/') + 1);
+            EngineHost.RegisterPrefab(path, () =>
+            {
+                GameObject go = new GameObject(name);
+                go.AddComponent<PhotonView>();
+                go.AddComponent<T>();
+                return go;
+            });
+        }
+
+        // A player: its units are driven by the UnitController beside it.
+        private static GameObject Player<T>(string name) where T : BasePlayer
+        {
+            GameObject go = new GameObject(name);
+            go.AddComponent<PhotonView>();
+            go.AddComponent<UnitController>();
+            go.AddComponent<T>();
+            return go;
+        }
+
+        // A reservoir found by the seismic survey; SetupReservoir fills its ranges from the data table.
+        private static UnityEngine.Object ReservoirAsset()
+        {
+            GameObject go = new GameObject("Reservoir");
+            go.AddComponent<PhotonView>();
+            go.AddComponent<Reservoir>();
+            return go;
+        }
+
+        // ---------------------------------------------------------------- assets
+
+        private static void RegisterGameAssets()
+        {
+            foreach (Location location in Enum.GetValues(typeof(Location)))
+            {
+                Location l = location;
+                EngineHost.RegisterPrefab("LocationSettings/" + l, () => Assets.LocationSettingsFor(l));
+            }
+            for (int i = 0; i < Assets.DrillLevelCount; i++)
+            {
+                int n = i;
+                EngineHost.RegisterPrefab("DrillLevelSettings/Level " + n, () => Assets.DrillLevel(n));
+            }
+            EngineHost.RegisterPrefab("MiniGameDrill", MiniGameDrillAsset);
+            EngineHost.RegisterPrefab("DrillGameGUI", DrillGameGuiAsset);
+            EngineHost.RegisterPrefab("Atlas/DrillAtlasSD", DrillAtlasAsset);
+        }
+
+        // The drill minigame's world: the drill, its ghost, spawn points and camera; one map per level.
+        private static UnityEngine.Object MiniGameDrillAsset()
+        {
+            GameObject go = new GameObject("MiniGameDrill");
+            DrillGameController controller = go.AddComponent<DrillGameController>();
+            controller.drillSpawnPoints = new Transform[] { Point(go, "DrillSpawn0", -20f), Point(go, "DrillSpawn1", 20f), Point(go, "DrillSpawnMini", 0f) };
+            controller.drillCameraSpawnPoints = new Transform[] { Point(go, "CameraSpawn0", -20f), Point(go, "CameraSpawn1", 20f), Point(go, "CameraSpawnMini", 0f) };
+            controller.playerDrillColors = new Color[] { Data.PlayerColors[0], Data.PlayerColors[1] };
+            controller.playerPipeColors = new Color[] { Data.PlayerColors[0], Data.PlayerColors[1] };
+            controller.startPipeRenderers = new LineRenderer[]
+            {
+                Build.Add<LineRenderer>(Build.Child(go, "StartPipe0")), Build.Add<LineRenderer>(Build.Child(go, "StartPipe1"))
+            };
+            List<GameObject> maps = new List<GameObject>();
+            for (int i = 0; i < Assets.DrillLevelCount; i++)
+            {
+                GameObject map = Build.Child(go, "DrillMap" + i);
+                map.AddComponent<TerrainController>();
+                maps.Add(map);
+            }
+            controller.drillMaps = maps.ToArray();
+            controller.underwaterLights = new GameObject[] { Build.Child(go, "UnderwaterLight") };
+            return go;
+        }
+
+        private static Transform Point(GameObject parent, string name, float x)
+        {
+            GameObject go = Build.Child(parent, name);
+            go.transform.localPosition = new Vector3(x, 0f, 0f);
+            return go.transform;
+        }
+
+        private static UnityEngine.Object DrillGameGuiAsset()
+        {
+            GameObject go = new GameObject("DrillGameGUI");
+            Build.Add<UIPanel>(go);
+            go.AddComponent<DrillGameGUI>();
+            return go;
+        }
+
+        private static UnityEngine.Object DrillAtlasAsset()
+        {
+            GameObject go = new GameObject("DrillAtlasSD");
+            UIAtlas atlas = go.AddComponent<UIAtlas>();
+            atlas.spriteMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
+            return go;
+        }
+    }
+
+    // ScriptableObject assets and their data.
+    public static class Assets
+    {
+        public const int DrillLevelCount = 4;
+
+        public static WeatherSystem.WeatherSetting[] WeatherSettings()
+        {
+            List<WeatherSystem.WeatherSetting> list = new List<WeatherSystem.WeatherSetting>();
+            foreach (WeatherSystem.WeatherType type in Enum.GetValues(typeof(WeatherSystem.WeatherType)))
+            {
+                WeatherSystem.WeatherSetting w = new WeatherSystem.WeatherSetting();
+                w.weatherType = type;
+                bool calm = list.Count == 0;
+                w.fogDensity = calm ? 0.0005f : 0.002f;
+                w.fogColor = calm ? new Color(0.7f, 0.8f, 0.9f) : new Color(0.4f, 0.45f, 0.5f);
+                w.ambientLight = calm ? new Color(0.5f, 0.5f, 0.5f) : new Color(0.3f, 0.3f, 0.35f);
+                w.waterSpecularity = 0.5f;
+                w.waterAlpha = 0.8f;
+                w.waterReflectionIntensity = 0.5f;
+                w.skyBoxColor = w.fogColor;
+                w.waterBottomColor = new Color(0.05f, 0.2f, 0.3f);
+                w.waterTopColor = new Color(0.1f, 0.4f, 0.55f);
+                w.sunColour = Color.white;
+                w.sunIntensity = calm ? 1f : 0.6f;
+                list.Add(w);
+            }
+            return list.ToArray();
+        }
+
+        // The terrain look of a location: height and slope stops, texture layers (deep sea, shallow sea,
+        // sea bed, beach, grass, rock), no trees, the weather list and the sun.
+        public static LocationSettings LocationSettingsFor(Location location)
+        {
+            LocationSettings s = ScriptableObject.CreateInstance<LocationSettings>();
+            s.name = location.ToString();
+            s.heightStops = new float[] { 0.1f, 0.2f, 0.3f, 0.45f };
+            s.slopeStops = new float[] { 20f, 45f };
+            string[] layers = { "DeepSea", "ShallowSea", "SeaBed", "Beach", "Grass", "Rock" };
+            s.splatPrototypes = new SerializableSplatPrototype[layers.Length];
+            for (int i = 0; i < layers.Length; i++)
+            {
+                SerializableSplatPrototype p = new SerializableSplatPrototype();
+                p.texture = new Texture2D(4, 4);
+                p.texture.name = location + layers[i];
+                p.tileSize = new Vector2(15f, 15f);
+                p.tileOffset = Vector2.zero;
+                s.splatPrototypes[i] = p;
+            }
+            s.treePrototypes = new SerializableTreePrototype[0];
+            s.weatherSettings = WeatherSettings();
+            s.sunEulerRotation = location == Location.NorthSea ? new Vector3(35f, 30f, 0f) : new Vector3(60f, 30f, 0f);
+            return s;
+        }
+
+        // A drill level: a splat map whose colour channels are the rock layers the drill passes
+        // (harder further down), with the oil pocket near the bottom and gas pockets on the way.
+        public static LevelTerrain DrillLevel(int n)
+        {
+            LevelTerrain level = ScriptableObject.CreateInstance<LevelTerrain>();
+            level.name = "Level " + n;
+            const int w = 128;
+            const int h = 128;
+            Texture2D splat = new Texture2D(w, h);
+            splat.name = "Level " + n + " splat";
+            System.Random random = new System.Random(1000 + n);
+            Color[] bands = { new Color(1f, 0f, 0f, 0f), new Color(0f, 1f, 0f, 0f), new Color(0f, 0f, 1f, 0f), new Color(0f, 0f, 0f, 1f) };
+            int oilX = 30 + random.Next(w - 60);
+            int oilY = 12 + random.Next(10);
+            for (int y = 0; y < h; y++)
+            {
+                for (int x = 0; x < w; x++)
+                {
+                    // Layer boundaries wave a little with x; deeper rows (small y) are harder rock.
+                    float depth = 1f - (y + 4f * Mathf.Sin((x + n * 17) * 0.1f)) / h;
+                    int band = Mathf.Clamp((int)(depth * bands.Length), 0, bands.Length - 1);
+                    splat.SetPixel(x, y, bands[band]);
+                }
+            }
+            splat.Apply();
+            level.splatMap = splat;
+            LevelTerrain.TerrainPocket oil = new LevelTerrain.TerrainPocket();
+            oil.midPointX = oilX;
+            oil.midPointY = oilY;
+            level.oilPocket = oil;
+            level.gasPockets = new List<LevelTerrain.TerrainPocket>();
+            for (int i = 0; i < 2 + n; i++)
+            {
+                LevelTerrain.TerrainPocket gas = new LevelTerrain.TerrainPocket();
+                gas.midPointX = 10 + random.Next(w - 20);
+                gas.midPointY = 40 + random.Next(h - 60);
+                level.gasPockets.Add(gas);
+            }
+            return level;
+        }
+    }
+}

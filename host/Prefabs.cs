@@ -1,0 +1,200 @@
+// The prefabs and assets that the code loads by name: Resources.Load ("Instantiate/<Type>" for the
+// self-instantiating singletons, the localisation controller, the minigames, the ScriptableObject
+// settings) and PhotonNetwork.Instantiate ("Network/...", "Reservoir"). Each is built once, as an asset,
+// with the game's own classes and the values a job needs.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Prefabs
+    {
+        public static void RegisterAll()
+        {
+            // Localisation: the prefab asset LocalizationController.get loads.
+            EngineHost.RegisterPrefab("Standard/EditMode/LocalizationController", LocalizationControllerAsset);
+
+            // Resources/Instantiate/<Type>: SingletonInstantiatingMonoBehaviour<T>.Instance.
+            Singleton<MainMenu>();
+            Singleton<GuiLocator>();
+            Singleton<LoadingController>();
+            Singleton<EventManager>();
+            Singleton<TournamentController>();
+            Singleton<SettingsManager>();
+            Singleton<GuiColorPicker>();
+            EngineHost.RegisterPrefab("Instantiate/SoundController", SoundControllerAsset);
+            EngineHost.RegisterPrefab("Instantiate/VideoPlayer", VideoPlayerAsset);
+            EngineHost.RegisterPrefab("Instantiate/VideoPlayerGUI", VideoPlayerGuiAsset);
+            EngineHost.RegisterPrefab("Instantiate/ServiceLocator", ServiceLocatorAsset);
+            EngineHost.RegisterPrefab("Instantiate/PlayerColorController", PlayerColorControllerAsset);
+            EngineHost.RegisterPrefab("Instantiate/SeismicMiniGameController", SeismicMiniGameControllerAsset);
+            EngineHost.RegisterPrefab("Instantiate/Loadingbar", LoadingbarAsset);
+
+            RegisterNetwork();
+            RegisterGameAssets();
+        }
+
+        // A prefab that is one object carrying the singleton's class.
+        private static void Singleton<T>() where T : MonoBehaviour
+        {
+            string name = typeof(T).Name;
+            EngineHost.RegisterPrefab("Instantiate/" + name, () =>
+            {
+                GameObject go = new GameObject(name);
+                go.AddComponent<T>();
+                return go;
+            });
+        }
+
+        // ---------------------------------------------------------------- localisation
+
+        private static UnityEngine.Object LocalizationControllerAsset()
+        {
+            const string language = "English";
+            string[] textPaths = { "Strings" };
+
+            GameObject go = new GameObject("LocalizationController");
+            LocalizationController controller = go.AddComponent<LocalizationController>();
+
+            GameObject languageObject = new GameObject(language);
+            languageObject.transform.parent = go.transform;
+            SingleLanguage english = languageObject.AddComponent<SingleLanguage>();
+            english.language = language;
+            english.audioClips = new List<AudioClip>();
+            english.textAssets = new List<TextAsset>();
+            english.texture2Ds = new List<Texture2D>();
+
+            Build.Set(controller, "allLanguages", new SingleLanguage[] { english });
+            Build.Set(controller, "currentLanguage", language);
+            controller.languages = new string[] { language };
+            controller.textPaths = textPaths;
+            controller.texturePaths = new string[0];
+            controller.audioPaths = new string[0];
+            List<TextAsset> files = new List<TextAsset>();
+            foreach (string path in textPaths)
+            {
+                TextAsset file = Resources.Load<TextAsset>("Localization/" + language + "/" + path);
+                if (file != null)
+                {
+                    files.Add(file);
+                }
+                else
+                {
+                    Debug.LogError("Missing string table Resources/Localization/" + language + "/" + path + ".txt");
+                }
+            }
+            controller.stringFiles = files.ToArray();
+            return go;
+        }
+
+        // ---------------------------------------------------------------- Instantiate/<Type>
+
+        private static UnityEngine.Object SoundControllerAsset()
+        {
+            GameObject go = new GameObject("SoundController");
+            SoundController sound = go.AddComponent<SoundController>();
+            string[] sources =
+            {
+                "levelSelectSource", "levelSelectAmbientSource", "tycoonSource", "musicSource", "menuSource",
+                "productionGameAmbientSource", "productionGameEffectsSource", "voiceSource"
+            };
+            foreach (string field in sources)
+            {
+                AudioSource source = Build.Ref<AudioSource>(sound, field);
+                source.playOnAwake = false;
+            }
+            GameObject voice = new GameObject("AudioVoiceController");
+            voice.transform.parent = go.transform;
+            voice.AddComponent<AudioVoiceController>();
+            return go;
+        }
+
+        private static UnityEngine.Object VideoPlayerAsset()
+        {
+            GameObject go = new GameObject("VideoPlayer");
+            go.AddComponent<AudioSource>().playOnAwake = false;
+            go.AddComponent<VideoPlayer>();
+            return go;
+        }
+
+        private static UnityEngine.Object VideoPlayerGuiAsset()
+        {
+            GameObject go = new GameObject("VideoPlayerGUI");
+            UIWidget top = go.AddComponent<UIWidget>();
+            VideoPlayerGUI gui = go.AddComponent<VideoPlayerGUI>();
+            gui.topRect = top;
+            gui.movieTexture = Build.Ref<UITexture>(gui, "movieTexture");
+            return go;
+        }
+
+        // The video services chosen per platform (VideoPlayer.Awake), as type names.
+        private static UnityEngine.Object ServiceLocatorAsset()
+        {
+            GameObject go = new GameObject("ServiceLocator");
+            ServiceLocator locator = go.AddComponent<ServiceLocator>();
+            List<ServiceInterfaceImplementationTypeNamePair> pairs = new List<ServiceInterfaceImplementationTypeNamePair>();
+            pairs.Add(Pair(typeof(INonMobileVideoService), typeof(NonMobileVideoService)));
+            pairs.Add(Pair(typeof(IWebVideoService), typeof(WebVideoService)));
+            pairs.Add(Pair(typeof(IAndroidVideoService), typeof(AndroidVideoService)));
+            pairs.Add(Pair(typeof(IIOsVideoService), typeof(IOsVideoService)));
+            Build.Set(locator, "serviceImplementations", pairs);
+            return go;
+        }
+
+        private static ServiceInterfaceImplementationTypeNamePair Pair(Type service, Type implementation)
+        {
+            ServiceInterfaceImplementationTypeNamePair pair = new ServiceInterfaceImplementationTypeNamePair();
+            pair.serviceInterfaceTypeName = service.FullName;
+            pair.serviceImplementationTypeName = implementation.FullName;
+            return pair;
+        }
+
+        private static UnityEngine.Object PlayerColorControllerAsset()
+        {
+            GameObject go = new GameObject("PlayerColorController");
+            PlayerColorController colors = go.AddComponent<PlayerColorController>();
+            colors.availableColors = new PlayerColorController.PlayerColor[Data.PlayerColors.Length];
+            for (int i = 0; i < Data.PlayerColors.Length; i++)
+            {
+                PlayerColorController.PlayerColor c = new PlayerColorController.PlayerColor();
+                c.primaryColor = Data.PlayerColors[i];
+                c.secondaryColor = Color.Lerp(Data.PlayerColors[i], Color.black, 0.4f);
+                colors.availableColors[i] = c;
+            }
+            return go;
+        }
+
+        // The seismic minigame: its camera renders the survey layers into a texture the GUI shows.
+        private static UnityEngine.Object SeismicMiniGameControllerAsset()
+        {
+            GameObject go = new GameObject("SeismicMiniGameController");
+            go.AddComponent<TapRecognizer>();
+            SeismicMiniGameController seismic = go.AddComponent<SeismicMiniGameController>();
+            seismic.cam = Build.Ref<Camera>(seismic, "cam");
+            seismic.gameTexture = new RenderTexture(512, 512, 16);
+            seismic.cam.targetTexture = seismic.gameTexture;
+            string[] layers = { "baseLayer", "lineLayer", "capsLayer", "trapLayer", "reservoirLayer", "CursorLayer" };
+            float depth = 0f;
+            foreach (string field in layers)
+            {
+                MeshRenderer layer = Build.Ref<MeshRenderer>(seismic, field, seismic.cam.gameObject);
+                Build.Add<MeshFilter>(layer.gameObject);
+                layer.transform.localPosition = new Vector3(0f, 0f, 10f - depth);
+                depth += 0.1f;
+            }
+            GameObject heatmapCamera = Build.RefObject(seismic, "heatmapCamera");
+            Build.Add<Camera>(heatmapCamera).targetTexture = seismic.gameTexture;
+            Build.RefObject(seismic, "heatmap");
+            return go;
+        }
+
+        // The loading screen; it makes its own UI root (the canvas LoadingController destroys) in Awake.
+        private static UnityEngine.Object LoadingbarAsset()
+        {
+            GameObject go = new GameObject("Loadingbar");
+            go.AddComponent<Loadingbar>();
+            return go;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Video service of the Android player; ServiceLocator key.
+/// </summary>
+public interface IAndroidVideoService : IMobileVideoService
+{
+}

@@ -1,0 +1,193 @@
+// Stand-in for PUN classic's RoomInfo, Room, RoomOptions and TypedLobby: plain room state. Room property
+// changes are merged locally and announced with OnPhotonCustomRoomPropertiesChanged (no server here yet).
+using System.Collections.Generic;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+/// <summary>A room as listed in the lobby: name, properties visible there, player counts.</summary>
+public class RoomInfo
+{
+    protected string nameField;
+    protected Hashtable customPropertiesField = new Hashtable();
+    protected int maxPlayersField;
+    protected int playerCountField;
+    protected bool openField = true;
+    protected bool visibleField = true;
+
+    protected internal RoomInfo(string roomName, Hashtable properties)
+    {
+        nameField = roomName;
+        MergeProperties(properties);
+    }
+
+    public string name
+    {
+        get { return nameField; }
+    }
+
+    public Hashtable customProperties
+    {
+        get { return customPropertiesField; }
+    }
+
+    public int maxPlayers
+    {
+        get { return maxPlayersField; }
+    }
+
+    public bool open
+    {
+        get { return openField; }
+    }
+
+    public bool visible
+    {
+        get { return visibleField; }
+    }
+
+    /// <summary>The room we are in counts its players; a listed room keeps the count it was listed with.</summary>
+    public int playerCount
+    {
+        get
+        {
+            if (PhotonNetwork.room != null && ReferenceEquals(PhotonNetwork.room, this))
+            {
+                return PhotonNetwork.playerList.Length;
+            }
+            return playerCountField;
+        }
+    }
+
+    /// <summary>Copies string-keyed entries into customProperties; a null value removes the key. Returns what changed.</summary>
+    protected internal Hashtable MergeProperties(Hashtable properties)
+    {
+        Hashtable changed = new Hashtable();
+        if (properties == null)
+        {
+            return changed;
+        }
+        foreach (KeyValuePair<object, object> entry in properties)
+        {
+            if (!(entry.Key is string))
+            {
+                continue;
+            }
+            if (entry.Value == null)
+            {
+                customPropertiesField.Remove(entry.Key);
+            }
+            else
+            {
+                customPropertiesField[entry.Key] = entry.Value;
+            }
+            changed[entry.Key] = entry.Value;
+        }
+        return changed;
+    }
+
+    public override string ToString()
+    {
+        return string.Format("Room: '{0}' {1},{2} {3}/{4} players.", nameField, visibleField ? "visible" : "hidden",
+            openField ? "open" : "closed", playerCount, maxPlayersField);
+    }
+}
+
+/// <summary>The room this client is in (PhotonNetwork.room).</summary>
+public class Room : RoomInfo
+{
+    private readonly string[] propertiesListedInLobbyField;
+
+    internal Room(string roomName, RoomOptions options) : base(roomName, options != null ? options.customRoomProperties : null)
+    {
+        if (options != null)
+        {
+            maxPlayersField = options.maxPlayers;
+            openField = options.isOpen;
+            visibleField = options.isVisible;
+            propertiesListedInLobbyField = options.customRoomPropertiesForLobby;
+        }
+        propertiesListedInLobbyField = propertiesListedInLobbyField ?? new string[0];
+    }
+
+    public new int maxPlayers
+    {
+        get { return maxPlayersField; }
+        set { maxPlayersField = value; }
+    }
+
+    public new bool open
+    {
+        get { return openField; }
+        set { openField = value; }
+    }
+
+    public new bool visible
+    {
+        get { return visibleField; }
+        set { visibleField = value; }
+    }
+
+    public string[] propertiesListedInLobby
+    {
+        get { return propertiesListedInLobbyField; }
+    }
+
+    /// <summary>
+    /// Merges the given string-keyed properties (a null value deletes the key) and tells every object
+    /// through OnPhotonCustomRoomPropertiesChanged(Hashtable of the changed keys).
+    /// </summary>
+    public bool SetCustomProperties(Hashtable propertiesToSet)
+    {
+        if (propertiesToSet == null)
+        {
+            return false;
+        }
+        Hashtable changed = MergeProperties(propertiesToSet);
+        if (ReferenceEquals(PhotonNetwork.room, this))
+        {
+            PhotonNetwork.SendMonoMessage("OnPhotonCustomRoomPropertiesChanged", changed);
+        }
+        return true;
+    }
+}
+
+/// <summary>Options for CreateRoom.</summary>
+public class RoomOptions
+{
+    public bool isVisible = true;
+    public bool isOpen = true;
+    public byte maxPlayers;
+    public bool cleanupCacheOnLeave = true;
+    public Hashtable customRoomProperties;
+    public string[] customRoomPropertiesForLobby = new string[0];
+}
+
+/// <summary>A lobby by name and type; the default lobby has no name.</summary>
+public class TypedLobby
+{
+    public static readonly TypedLobby Default = new TypedLobby();
+
+    public string Name;
+    public LobbyType Type;
+
+    public TypedLobby()
+    {
+        Name = string.Empty;
+        Type = LobbyType.Default;
+    }
+
+    public TypedLobby(string name, LobbyType type)
+    {
+        Name = name;
+        Type = type;
+    }
+
+    public bool IsDefault
+    {
+        get { return Type == LobbyType.Default && string.IsNullOrEmpty(Name); }
+    }
+
+    public override string ToString()
+    {
+        return string.Format("Lobby '{0}'[{1}]", Name, Type);
+    }
+}

@@ -1,0 +1,294 @@
+// Stand-in for UnityEngine.Input: keys, mouse buttons and position, axes/buttons and touches as set by
+// EngineHost.PressKey/SetMouse/SetAxis/SetTouches. A key press is down in the next frame and up in the one after.
+
+namespace UnityEngine
+{
+    using System.Collections.Generic;
+
+    public enum TouchPhase
+    {
+        Began = 0,
+        Moved = 1,
+        Stationary = 2,
+        Ended = 3,
+        Canceled = 4
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 rawPosition { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public static class Input
+    {
+        private static readonly List<KeyCode> pendingKeys = new List<KeyCode>();
+        private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
+        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        private static readonly Dictionary<string, float> lastAxes = new Dictionary<string, float>();
+        private static readonly Dictionary<string, float> frameAxes = new Dictionary<string, float>();
+        private static readonly bool[] mouseHeld = new bool[3];
+        private static readonly bool[] mouseDown = new bool[3];
+        private static readonly bool[] mouseUp = new bool[3];
+        private static readonly bool[] pendingMouseDown = new bool[3];
+        private static readonly bool[] pendingMouseUp = new bool[3];
+        private static Vector3 mousePos;
+        private static Touch[] touchList = new Touch[0];
+
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static bool simulateMouseWithTouches { get; set; } = true;
+        public static bool touchSupported { get { return false; } }
+        public static bool mousePresent { get { return true; } }
+        public static Vector3 acceleration { get { return Vector3.zero; } }
+        public static string inputString { get; private set; } = "";
+
+        internal static void Press(KeyCode key)
+        {
+            pendingKeys.Add(key);
+        }
+
+        internal static void SetMouse(Vector3 position, int button, bool isDown)
+        {
+            mousePos = position;
+            if (button < 0 || button > 2)
+            {
+                return;
+            }
+            if (isDown)
+            {
+                pendingMouseDown[button] = true;
+            }
+            else if (mouseHeld[button] || pendingMouseDown[button])
+            {
+                pendingMouseUp[button] = true;
+            }
+        }
+
+        internal static void SetAxis(string name, float value)
+        {
+            axes[name] = value;
+        }
+
+        internal static void SetTouches(Touch[] touches)
+        {
+            touchList = touches ?? new Touch[0];
+        }
+
+        internal static void ResetState()
+        {
+            pendingKeys.Clear();
+            held.Clear();
+            down.Clear();
+            up.Clear();
+            axes.Clear();
+            lastAxes.Clear();
+            frameAxes.Clear();
+            for (int i = 0; i < 3; i++)
+            {
+                mouseHeld[i] = mouseDown[i] = mouseUp[i] = pendingMouseDown[i] = pendingMouseUp[i] = false;
+            }
+            mousePos = Vector3.zero;
+            touchList = new Touch[0];
+            inputString = "";
+        }
+
+        // Called at the start of each frame: last frame's presses are released, pending presses go down.
+        internal static void BeginFrame()
+        {
+            up.Clear();
+            foreach (KeyCode k in down)
+            {
+                held.Remove(k);
+                up.Add(k);
+            }
+            down.Clear();
+            foreach (KeyCode k in pendingKeys)
+            {
+                down.Add(k);
+                held.Add(k);
+            }
+            pendingKeys.Clear();
+            string typed = "";
+            foreach (KeyCode k in down)
+            {
+                if (k >= KeyCode.A && k <= KeyCode.Z)
+                {
+                    typed += (char)('a' + (k - KeyCode.A));
+                }
+                else if (k >= KeyCode.Alpha0 && k <= KeyCode.Alpha9)
+                {
+                    typed += (char)('0' + (k - KeyCode.Alpha0));
+                }
+                else if (k == KeyCode.Space)
+                {
+                    typed += " ";
+                }
+                else if (k == KeyCode.Return)
+                {
+                    typed += "\n";
+                }
+            }
+            inputString = typed;
+            for (int b = 0; b < 3; b++)
+            {
+                mouseDown[b] = false;
+                mouseUp[b] = false;
+                if (pendingMouseDown[b])
+                {
+                    pendingMouseDown[b] = false;
+                    if (!mouseHeld[b])
+                    {
+                        mouseHeld[b] = true;
+                        mouseDown[b] = true;
+                    }
+                }
+                else if (pendingMouseUp[b])
+                {
+                    pendingMouseUp[b] = false;
+                    if (mouseHeld[b])
+                    {
+                        mouseHeld[b] = false;
+                        mouseUp[b] = true;
+                    }
+                }
+            }
+            lastAxes.Clear();
+            foreach (KeyValuePair<string, float> p in frameAxes)
+            {
+                lastAxes[p.Key] = p.Value;
+            }
+            frameAxes.Clear();
+            foreach (KeyValuePair<string, float> p in axes)
+            {
+                frameAxes[p.Key] = p.Value;
+            }
+        }
+
+        public static bool GetKey(KeyCode key)
+        {
+            return held.Contains(key) || (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2 && mouseHeld[key - KeyCode.Mouse0]);
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return down.Contains(key) || (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2 && mouseDown[key - KeyCode.Mouse0]);
+        }
+
+        public static bool GetKeyUp(KeyCode key)
+        {
+            return up.Contains(key) || (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2 && mouseUp[key - KeyCode.Mouse0]);
+        }
+
+        public static bool GetKey(string name)
+        {
+            KeyCode k;
+            return TryKey(name, out k) && GetKey(k);
+        }
+
+        public static bool GetKeyDown(string name)
+        {
+            KeyCode k;
+            return TryKey(name, out k) && GetKeyDown(k);
+        }
+
+        public static bool GetKeyUp(string name)
+        {
+            KeyCode k;
+            return TryKey(name, out k) && GetKeyUp(k);
+        }
+
+        private static bool TryKey(string name, out KeyCode key)
+        {
+            return System.Enum.TryParse(name.Replace(" ", ""), true, out key);
+        }
+
+        public static bool anyKey
+        {
+            get { return held.Count > 0 || mouseHeld[0] || mouseHeld[1] || mouseHeld[2]; }
+        }
+
+        public static bool anyKeyDown
+        {
+            get { return down.Count > 0 || mouseDown[0] || mouseDown[1] || mouseDown[2]; }
+        }
+
+        public static float GetAxis(string axisName)
+        {
+            float v;
+            return frameAxes.TryGetValue(axisName, out v) ? v : 0f;
+        }
+
+        public static float GetAxisRaw(string axisName)
+        {
+            float v = GetAxis(axisName);
+            return v > 0f ? 1f : (v < 0f ? -1f : 0f);
+        }
+
+        // A button is held while its axis value (set with EngineHost.SetAxis) is not zero.
+        public static bool GetButton(string buttonName)
+        {
+            return GetAxis(buttonName) != 0f;
+        }
+
+        public static bool GetButtonDown(string buttonName)
+        {
+            float last;
+            return GetButton(buttonName) && (!lastAxes.TryGetValue(buttonName, out last) || last == 0f);
+        }
+
+        public static bool GetButtonUp(string buttonName)
+        {
+            float last;
+            return !GetButton(buttonName) && lastAxes.TryGetValue(buttonName, out last) && last != 0f;
+        }
+
+        public static bool GetMouseButton(int button)
+        {
+            return button >= 0 && button < 3 && mouseHeld[button];
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return button >= 0 && button < 3 && mouseDown[button];
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return button >= 0 && button < 3 && mouseUp[button];
+        }
+
+        public static Vector3 mousePosition
+        {
+            get { return mousePos; }
+        }
+
+        public static int touchCount
+        {
+            get { return touchList.Length; }
+        }
+
+        public static Touch[] touches
+        {
+            get { return (Touch[])touchList.Clone(); }
+        }
+
+        public static Touch GetTouch(int index)
+        {
+            return touchList[index];
+        }
+
+        public static void ResetInputAxes()
+        {
+            axes.Clear();
+            frameAxes.Clear();
+            held.Clear();
+        }
+    }
+}

@@ -1,0 +1,355 @@
+// Stand-in for UnityEngine.WWW and WWWForm: real HTTP through HttpClient (GET, or POST with a body and headers)
+// and file:// reads. A request is waited for (up to WWW timeout) the first time its result is asked for, so runs
+// are deterministic in simulated time.
+
+namespace UnityEngine
+{
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Net.Http;
+    using System.Text;
+    using System.Threading.Tasks;
+
+    public sealed class WWW : IDisposable
+    {
+        private static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
+        private readonly Task<Result> task;
+        private Result result;
+        private Texture2D m_Texture;
+        private MovieTexture m_Movie;
+
+        private sealed class Result
+        {
+            public byte[] bytes = new byte[0];
+            public string error;
+            public Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        }
+
+        public WWW(string url) : this(url, null, null)
+        {
+        }
+
+        public WWW(string url, WWWForm form) : this(url, form.data, form.headers)
+        {
+        }
+
+        public WWW(string url, byte[] postData) : this(url, postData, null)
+        {
+        }
+
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            this.url = url;
+            Dictionary<string, string> h = headers == null ? new Dictionary<string, string>() : new Dictionary<string, string>(headers);
+            task = System.Threading.Tasks.Task.Run(() => Fetch(url, postData, h));
+        }
+
+        public string url { get; private set; }
+
+        private static async Task<Result> Fetch(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            Result r = new Result();
+            try
+            {
+                Uri uri;
+                if (!Uri.TryCreate(url, UriKind.Absolute, out uri))
+                {
+                    r.error = "Malformed URL";
+                    return r;
+                }
+                if (uri.IsFile)
+                {
+                    if (!File.Exists(uri.LocalPath))
+                    {
+                        r.error = "Couldn't open file " + uri.LocalPath;
+                        return r;
+                    }
+                    r.bytes = File.ReadAllBytes(uri.LocalPath);
+                    return r;
+                }
+                HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, uri);
+                if (postData != null)
+                {
+                    request.Content = new ByteArrayContent(postData);
+                    request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+                }
+                foreach (KeyValuePair<string, string> p in headers)
+                {
+                    if (request.Content != null && p.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
+                    {
+                        request.Content.Headers.Remove(p.Key);
+                        request.Content.Headers.TryAddWithoutValidation(p.Key, p.Value);
+                    }
+                    else
+                    {
+                        request.Headers.TryAddWithoutValidation(p.Key, p.Value);
+                    }
+                }
+                using (HttpResponseMessage response = await client.SendAsync(request).ConfigureAwait(false))
+                {
+                    r.bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                    r.headers["STATUS"] = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
+                    foreach (var header in response.Headers)
+                    {
+                        r.headers[header.Key] = string.Join(", ", header.Value);
+                    }
+                    foreach (var header in response.Content.Headers)
+                    {
+                        r.headers[header.Key] = string.Join(", ", header.Value);
+                    }
+                    if (!response.IsSuccessStatusCode)
+                    {
+                        r.error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                Exception inner = e.InnerException ?? e;
+                r.error = inner.Message;
+            }
+            return r;
+        }
+
+        private Result Wait()
+        {
+            if (result == null)
+            {
+                try
+                {
+                    if (task.Wait(TimeSpan.FromSeconds(35)))
+                    {
+                        result = task.Result;
+                    }
+                    else
+                    {
+                        result = new Result { error = "Request timeout" };
+                    }
+                }
+                catch (AggregateException e)
+                {
+                    result = new Result { error = (e.InnerException ?? e).Message };
+                }
+            }
+            return result;
+        }
+
+        public bool isDone
+        {
+            get { return Wait() != null; }
+        }
+
+        public float progress
+        {
+            get { return isDone ? 1f : 0f; }
+        }
+
+        public float uploadProgress
+        {
+            get { return isDone ? 1f : 0f; }
+        }
+
+        public int bytesDownloaded
+        {
+            get { return Wait().bytes.Length; }
+        }
+
+        public string error
+        {
+            get { return Wait().error; }
+        }
+
+        public byte[] bytes
+        {
+            get { return Wait().bytes; }
+        }
+
+        public string text
+        {
+            get
+            {
+                byte[] b = Wait().bytes;
+                int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
+                return Encoding.UTF8.GetString(b, skip, b.Length - skip);
+            }
+        }
+
+        public Dictionary<string, string> responseHeaders
+        {
+            get { return Wait().headers; }
+        }
+
+        public Texture2D texture
+        {
+            get
+            {
+                if (ReferenceEquals(m_Texture, null))
+                {
+                    m_Texture = new Texture2D(2, 2);
+                    LoadImageIntoTexture(m_Texture);
+                }
+                return m_Texture;
+            }
+        }
+
+        public Texture2D textureNonReadable
+        {
+            get { return texture; }
+        }
+
+        public void LoadImageIntoTexture(Texture2D tex)
+        {
+            if (!tex.LoadImage(bytes))
+            {
+                // Unity shows a small red-question-mark texture; a blank 8x8 stands for it.
+                tex.Resize(8, 8);
+            }
+        }
+
+        // The downloaded video; its duration comes from the Ogg Theora stream when there is one.
+        public MovieTexture movie
+        {
+            get
+            {
+                if (ReferenceEquals(m_Movie, null))
+                {
+                    string name = Path.GetFileNameWithoutExtension(url ?? "");
+                    m_Movie = new MovieTexture(name, 0f);
+                    m_Movie.source = this;
+                }
+                return m_Movie;
+            }
+        }
+
+        public AudioClip audioClip
+        {
+            get { return AudioClip.Blank(Path.GetFileNameWithoutExtension(url ?? ""), 1f); }
+        }
+
+        public AudioClip GetAudioClip(bool threeD)
+        {
+            return audioClip;
+        }
+
+        public void Dispose()
+        {
+        }
+
+        public static string EscapeURL(string s)
+        {
+            return EscapeURL(s, Encoding.UTF8);
+        }
+
+        public static string EscapeURL(string s, Encoding e)
+        {
+            if (s == null)
+            {
+                return null;
+            }
+            StringBuilder sb = new StringBuilder();
+            foreach (byte b in e.GetBytes(s))
+            {
+                char c = (char)b;
+                if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') || c == '-' || c == '_' || c == '.' || c == '*')
+                {
+                    sb.Append(c);
+                }
+                else if (c == ' ')
+                {
+                    sb.Append('+');
+                }
+                else
+                {
+                    sb.Append('%').Append(((int)b).ToString("x2"));
+                }
+            }
+            return sb.ToString();
+        }
+
+        public static string UnEscapeURL(string s)
+        {
+            return UnEscapeURL(s, Encoding.UTF8);
+        }
+
+        public static string UnEscapeURL(string s, Encoding e)
+        {
+            if (s == null)
+            {
+                return null;
+            }
+            List<byte> bytes = new List<byte>();
+            for (int i = 0; i < s.Length; i++)
+            {
+                char c = s[i];
+                if (c == '+')
+                {
+                    bytes.Add((byte)' ');
+                }
+                else if (c == '%' && i + 2 < s.Length + 0 && Uri.IsHexDigit(s[i + 1]) && Uri.IsHexDigit(s[i + 2]))
+                {
+                    bytes.Add(Convert.ToByte(s.Substring(i + 1, 2), 16));
+                    i += 2;
+                }
+                else
+                {
+                    bytes.AddRange(e.GetBytes(c.ToString()));
+                }
+            }
+            return e.GetString(bytes.ToArray());
+        }
+    }
+
+    public sealed class WWWForm
+    {
+        private readonly List<KeyValuePair<string, byte[]>> fields = new List<KeyValuePair<string, byte[]>>();
+        private readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
+
+        public void AddField(string fieldName, string value)
+        {
+            fields.Add(new KeyValuePair<string, byte[]>(fieldName, Encoding.UTF8.GetBytes(value ?? "")));
+        }
+
+        public void AddField(string fieldName, int i)
+        {
+            AddField(fieldName, i.ToString());
+        }
+
+        public void AddBinaryData(string fieldName, byte[] contents)
+        {
+            fields.Add(new KeyValuePair<string, byte[]>(fieldName, contents ?? new byte[0]));
+        }
+
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
+        {
+            AddBinaryData(fieldName, contents);
+        }
+
+        public Dictionary<string, string> headers
+        {
+            get
+            {
+                Dictionary<string, string> h = new Dictionary<string, string>(m_Headers);
+                h["Content-Type"] = "application/x-www-form-urlencoded";
+                return h;
+            }
+        }
+
+        public byte[] data
+        {
+            get
+            {
+                StringBuilder sb = new StringBuilder();
+                foreach (KeyValuePair<string, byte[]> f in fields)
+                {
+                    if (sb.Length > 0)
+                    {
+                        sb.Append('&');
+                    }
+                    sb.Append(WWW.EscapeURL(f.Key)).Append('=').Append(WWW.EscapeURL(Encoding.UTF8.GetString(f.Value)));
+                }
+                return Encoding.UTF8.GetBytes(sb.ToString());
+            }
+        }
+    }
+}
