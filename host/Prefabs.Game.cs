@@ -10,7 +10,7 @@ namespace Host
     {
         private static void RegisterNetwork()
         {
-            Networked<PlayerContainer>("Network/PlayerContainer");
+            Networked<PlayerContainer>("Network/PlayerContainer", "player");
             Networked<RoomSettingsComponent>("Network/RoomSettings");
             Networked<FeedbackManager>("Network/FeedbackManager");
             Networked<GlobalEventController>("Network/GlobalEventController");
@@ -20,14 +20,19 @@ namespace Host
             EngineHost.RegisterPrefab("Reservoir", ReservoirAsset);
         }
 
-        private static void Networked<T>(string path) where T : Component
+        // A PUN prefab: a PhotonView and the class; `unset` names the references the code fills at run time.
+        private static void Networked<T>(string path, params string[] unset) where T : Component
         {
             string name = path.Substring(path.LastIndexOf('/') + 1);
             EngineHost.RegisterPrefab(path, () =>
             {
                 GameObject go = new GameObject(name);
                 go.AddComponent<PhotonView>();
-                go.AddComponent<T>();
+                T c = go.AddComponent<T>();
+                foreach (string field in unset)
+                {
+                    Build.Unset(c, field);
+                }
                 return go;
             });
         }
@@ -47,7 +52,7 @@ namespace Host
         {
             GameObject go = new GameObject("Reservoir");
             go.AddComponent<PhotonView>();
-            go.AddComponent<Reservoir>();
+            Build.Unset(go.AddComponent<Reservoir>(), "license");
             return go;
         }
 
@@ -146,6 +151,24 @@ namespace Host
                 list.Add(w);
             }
             return list.ToArray();
+        }
+
+        // A round disc of sight (alpha 1 inside, fading out at the rim), as LineOfSight stamps it.
+        public static Texture2D SightDisc(int size)
+        {
+            Texture2D t = new Texture2D(size, size);
+            t.name = "LineOfSight";
+            float r = size / 2f;
+            for (int y = 0; y < size; y++)
+            {
+                for (int x = 0; x < size; x++)
+                {
+                    float d = Mathf.Sqrt((x + 0.5f - r) * (x + 0.5f - r) + (y + 0.5f - r) * (y + 0.5f - r)) / r;
+                    t.SetPixel(x, y, new Color(1f, 1f, 1f, Mathf.Clamp01((1f - d) * 4f)));
+                }
+            }
+            t.Apply();
+            return t;
         }
 
         // The terrain look of a location: height and slope stops, texture layers (deep sea, shallow sea,

@@ -106,8 +106,29 @@ namespace Host
             }
             GameObject voice = new GameObject("AudioVoiceController");
             voice.transform.parent = go.transform;
-            voice.AddComponent<AudioVoiceController>();
+            AudioVoiceController voices = voice.AddComponent<AudioVoiceController>();
+            SilentClips(sound);
+            SilentClips(voices);
+            // The music source starts with the globe's music, as the prefab has it.
+            sound.musicSource.clip = sound.musicLevelSelect;
             return go;
+        }
+
+        // The sound assets are not here: each clip field gets a silent clip of a plausible length
+        // (music two minutes, ambience one, effects and voice lines a few seconds).
+        private static void SilentClips(Component owner)
+        {
+            const int frequency = 44100;
+            foreach (System.Reflection.FieldInfo f in owner.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+            {
+                if (f.FieldType != typeof(AudioClip) || f.GetValue(owner) != null)
+                {
+                    continue;
+                }
+                string n = f.Name.ToLowerInvariant();
+                int seconds = n.StartsWith("music") ? 120 : (n.Contains("ambient") ? 60 : 3);
+                f.SetValue(owner, AudioClip.Create(f.Name, frequency * seconds, 1, frequency, false));
+            }
         }
 
         private static UnityEngine.Object VideoPlayerAsset()

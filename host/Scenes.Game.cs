@@ -130,6 +130,8 @@ namespace Host
             cameraObject.transform.localPosition = new Vector3(0f, 800f, -600f);
             cameraObject.transform.localRotation = Quaternion.Euler(50f, 0f, 0f);
             rig.AddComponent<TycoonMovementController>();
+            // The point the tycoon camera looks at (found by name).
+            Build.Root("TycoonCameraTarget");
 
             // The match's singletons (scene objects).
             GameObject game = Build.Root("Game", false);
@@ -139,11 +141,18 @@ namespace Host
             WeatherSystem weather = weatherObject.AddComponent<WeatherSystem>();
             weather.thunders = new AudioClip[0];
             weather.weatherSettings = Assets.WeatherSettings();
+            weather.skyBox = new Material(Shader.Find("Skybox/Blended"));
             Build.Child(game, "OilPipeController").AddComponent<OilPipeController>();
-            Build.Child(game, "ProductionGameController").AddComponent<ProductionGameController>();
+            GameObject production = Build.Child(game, "ProductionGameController");
+            production.AddComponent<ProductionGameController>();
+            Build.Child(production, "Pipes").AddComponent<PumpingPibeController>();
             Build.Child(game, "TimeCalendar").AddComponent<TimeCalendar>();
             Build.Child(game, "GameStatistics").AddComponent<GameStatistics>();
-            Build.Child(game, "LineOfSight").AddComponent<LineOfSight>();
+            // Line of sight: a fog texture over the map, drawn by its own renderer; losTex is the sight disc.
+            GameObject los = Build.Child(game, "LineOfSight");
+            Build.Add<MeshFilter>(los);
+            Build.Add<MeshRenderer>(los).sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
+            los.AddComponent<LineOfSight>().losTex = Assets.SightDisc(32);
             Build.Child(game, "DrillMiniGameController").AddComponent<DrillMiniGameController>();
             Build.Child(game, "MainGameFade").AddComponent<MainGameFade>();
             GameObject licenseObject = Build.Child(game, "LicenseMap");
@@ -168,8 +177,9 @@ namespace Host
             MapGenerator[] fourBig = { Map(maps, "FourBigIslandsNearEdges0", terrain, toolkit), Map(maps, "FourBigIslandsNearEdges1", terrain, toolkit) };
 
             GameObject mainGameObject = Build.Child(game, "MainGame");
-            Build.Add<PhotonView>(mainGameObject).viewID = 2;
+            Build.Add<PhotonView>(mainGameObject).viewID = 990;
             MainGame mainGame = mainGameObject.AddComponent<MainGame>();
+            Build.Unset(mainGame, "roomSettings");
             mainGame.gameTerrainToolkit = toolkit;
             mainGame.manySmallIslandsMap = manySmall;
             mainGame.fewBigIslandsNearMiddleMap = fewBig;
@@ -177,6 +187,7 @@ namespace Host
             mainGame.oneBigIslandNearMiddleMap = oneBig;
             mainGame.fourBigIslandsNearEdgesMap = fourBig;
             mainGame.miniMapCamera = Build.Ref<Camera>(mainGame, "miniMapCamera", mainGameObject);
+            mainGame.miniMapCamera.gameObject.tag = "MiniMapCamera";
             Build.Ref<MeshRenderer>(mainGame, "miniMapRenderer", mainGameObject);
             Build.Ref<MeshRenderer>(mainGame, "fakeWater", mainGameObject);
             mainGame.waves = new Material(Shader.Find("Diffuse"));
@@ -185,10 +196,24 @@ namespace Host
 
             // The tycoon GUI: the HUD, and GuiTycoon with its panels (found in its children by interface).
             GameObject ui = UiRoot();
+            GameObject templates = Build.Child(ui, "Templates", false);
             GameObject hudObject = Build.Child(ui, "GuiTycoonHud", false);
-            hudObject.AddComponent<GuiTycoonHud>();
+            // The in-game menu popup wakes before the HUD, whose Start then clears its choice.
+            GameObject menuObject = Build.Child(hudObject, "buttonMenu");
+            UICustomPopupList menu = menuObject.AddComponent<UICustomPopupList>();
+            GuiTycoonHud hud = hudObject.AddComponent<GuiTycoonHud>();
+            Build.Set(hud, "buttonMenu", menu);
+            // The HUD's prefabs (cloned per unit) are kept out of sight.
+            Build.Ref<GuiBaseUnitLogo>(hud, "unitLogoPrefab", templates);
+            Build.Ref<GuiUnitConstructingLabel>(hud, "unitConstructionPrefab", templates);
+            Build.Ref<GuiBaseUnitBar>(hud, "unitSafetyBarPrefab", templates);
+            Build.Ref<GuiBaseUnitBar>(hud, "unitReservoirBarPrefab", templates);
+            Build.Ref<GuiBaseUnitBar>(hud, "unitBuildingProgressBarPrefab", templates);
+            Build.Ref<GuiUnitMoveToLocation>(hud, "unitMoveToLocationPrefab", templates);
+            Build.Label(Build.PopupRef(hud, "buttonMenu", hudObject, typeof(InGameMenu)).gameObject, "Label", GUIString.InGameMenu);
             GameObject miniMapObject = Build.Child(hudObject, "MiniMap");
-            miniMapObject.AddComponent<MiniMap>();
+            MiniMap miniMap = miniMapObject.AddComponent<MiniMap>();
+            Build.Ref<MiniMapUnitMoveMarker>(miniMap, "unitMoveToPrefab", templates);
 
             GameObject tycoonObject = Build.Child(ui, "GuiTycoon", false);
             Type[] panels =
@@ -202,7 +227,15 @@ namespace Host
             {
                 GameObject panelObject = Build.Child(tycoonObject, panel.Name);
                 Build.Add<UIPanel>(panelObject);
-                panelObject.AddComponent(panel);
+                Component c = panelObject.AddComponent(panel);
+                if (c is GuiUnitPanel)
+                {
+                    Build.Set(c, "backgroundCollider", Build.Add<BoxCollider>(Build.Child(panelObject, "backgroundCollider")));
+                }
+                else if (c is GuiEndGameDebrief)
+                {
+                    Build.ButtonRef(c, "buttonNext", panelObject, GUIString.EndScreenNext);
+                }
             }
             GameObject upgrades = Build.Child(tycoonObject, "Upgrades");
             GameObject upgrade = Build.Child(upgrades, "GuiUpgrade");

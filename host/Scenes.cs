@@ -423,8 +423,8 @@ namespace Host
             Build.Ref<UILabel>(textSubject, "labelHeadline");
             Build.Ref<UILabel>(textSubject, "labelText");
             Build.Ref<UISprite>(textSubject, "spriteImage");
-            Build.Set(textSubject, "labelBottomText", null);
-            Build.Set(textSubject, "button", null);
+            Build.Unset(textSubject, "labelBottomText");
+            Build.Unset(textSubject, "button");
 
             GameObject video = Build.RefObject(kb, "templateContentVideo", go);
             GuiSubject videoSubject = video.AddComponent<GuiSubject>();
