@@ -18,6 +18,7 @@ namespace Host
             EngineHost.RegisterPrefab("Network/Player", () => Player<LocalPlayer>("Player"));
             EngineHost.RegisterPrefab("Network/AiPlayer", () => Player<AiPlayer>("AiPlayer"));
             EngineHost.RegisterPrefab("Reservoir", ReservoirAsset);
+            RegisterUnits();
         }
 
         // A PUN prefab: a PhotonView and the class; `unset` names the references the code fills at run time.
@@ -37,13 +38,164 @@ namespace Host
             });
         }
 
-        // A player: its units are driven by the UnitController beside it.
+        // A player: its units are driven by the UnitController beside it. It starts with the main base
+        // and a research ship (SpawnUnits); the main base registers itself when it starts.
         private static GameObject Player<T>(string name) where T : BasePlayer
         {
             GameObject go = new GameObject(name);
             go.AddComponent<PhotonView>();
             go.AddComponent<UnitController>();
-            go.AddComponent<T>();
+            T player = go.AddComponent<T>();
+            Build.Unset(player, "mainBase");
+            player.startsWith = new BaseUnit[] { UnitAsset("MainBase"), UnitAsset("ResearchShip") };
+            return go;
+        }
+
+        // ---------------------------------------------------------------- units
+
+        // NetworkPrefabNames.UnitPrefixPath and UnitConstructionPrefixPath (internal to the game).
+        private const string UnitPath = "Network/Units/";
+        private const string ConstructionPath = "Network/UnitsUnderConstruction/";
+
+        // The unit prefab named `name` (Network/Units/<name>): BaseUnit.GetNetWorkPath finds it by name.
+        private static BaseUnit UnitAsset(string name)
+        {
+            GameObject go = Resources.Load<GameObject>(UnitPath + name);
+            return go != null ? go.GetComponent<BaseUnit>() : null;
+        }
+
+        private static void RegisterUnits()
+        {
+            Unit<Building>("MainBase", UnitType.MainBase, UpgradeUnitType.None, 0, 0f, false, 40f, go =>
+            {
+                go.GetComponent<Building>().buildableUnits = new BaseUnit[] { UnitAsset("ResearchShip"), UnitAsset("OilTanker") };
+            });
+            Unit<Unit>("ResearchShip", UnitType.ResearchShip, UpgradeUnitType.ResearchShip, 1000000, 5f, true, 15f, go =>
+            {
+                AddAction<PurchaseLicense>(go).licenseMarkerPrefab = UnitAsset("LicenseMarker");
+                AddAction<UpgradeResearchShip>(go).HelicopterPrefab = UnitAsset("Helicopter");
+            });
+            Unit<Unit>("Helicopter", UnitType.Helicopter, UpgradeUnitType.Helicopter, 2000000, 10f, true, 12f, go =>
+            {
+                AddAction<PurchaseLicense>(go).licenseMarkerPrefab = UnitAsset("LicenseMarker");
+            });
+            Unit<Building>("LicenseMarker", UnitType.LicenseMarker, UpgradeUnitType.LicenseMarker, 0, 1f, true, 10f, go =>
+            {
+                AddAction<LicenseMarkerPurchaseSeismic>(go).SeismicMarkerPrefab = UnitAsset("SeismicMarker");
+            });
+            Unit<Building>("SeismicMarker", UnitType.SeismicMarker, UpgradeUnitType.SeismicMarker, 500000, 3f, true, 10f, go =>
+            {
+                SeismicAnalysis a = AddAction<SeismicAnalysis>(go);
+                a.prefabNewJackup = UnitAsset("JackupRig");
+                a.prefabNewSemisub = UnitAsset("SemiSubRig");
+                a.prefabDeepDrillShip = UnitAsset("DeepDrillShip");
+            });
+            Rig("JackupRig", UnitType.OilRig, UpgradeUnitType.JackupClean, 3000000, DrillPlatformType.NewJackUp, 0);
+            Rig("SemiSubRig", UnitType.OilRig, UpgradeUnitType.SemiSubClean, 4000000, DrillPlatformType.NewSemiSub, 1);
+            Rig("DeepDrillShip", UnitType.DeepDrillShip, UpgradeUnitType.DeepDrillShip, 6000000, DrillPlatformType.DeepDrill, 2);
+            Production("ProductionRigNew", UpgradeUnitType.ProductionRigClean, 5000000);
+            Production("ProductionRigOld", UpgradeUnitType.ProductionRigDirty, 3000000);
+            Unit<Unit>("OilTanker", UnitType.OilTanker, UpgradeUnitType.Tanker, 1000000, 8f, true, 15f, go => AddAction<TaxiOil>(go));
+        }
+
+        private static void Rig(string name, UnitType type, UpgradeUnitType specific, int price, DrillPlatformType platform, int level)
+        {
+            Unit<Building>(name, type, specific, price, 10f, true, 20f, go =>
+            {
+                Drilling d = AddAction<Drilling>(go);
+                d.DrillingType = platform;
+                d.DrillLevel = level;
+                d.prefabPrdouctionRigNew = UnitAsset("ProductionRigNew");
+                d.prefabPrdouctionRigOld = UnitAsset("ProductionRigOld");
+                AddAction<SafetyMaintenance>(go);
+            });
+        }
+
+        private static void Production(string name, UpgradeUnitType specific, int price)
+        {
+            Unit<Building>(name, UnitType.ProductionRig, specific, price, 10f, true, 25f, go =>
+            {
+                ProductionUpgradeSatelite p = AddAction<ProductionUpgradeSatelite>(go);
+                p.oiltankerPrefab = UnitAsset("OilTanker");
+                p.SatelitePrefab1 = Build.Child(go, "Satellite1", false);
+                p.SatelitePrefab2 = Build.Child(go, "Satellite2", false);
+                p.SatelitePrefab3 = Build.Child(go, "Satellite3", false);
+                p.pipes = Build.Child(go, "Pipes", false);
+                Build.Unset(p, "reservoir");
+                AddAction<SafetyMaintenance>(go);
+            });
+        }
+
+        // An action of a unit: a child object carrying the BaseAction (BaseAction finds its unit in the parent).
+        private static T AddAction<T>(GameObject unit) where T : BaseAction
+        {
+            GameObject go = Build.Child(unit, typeof(T).Name);
+            T action = go.AddComponent<T>();
+            BaseUnit baseUnit = unit.GetComponent<BaseUnit>();
+            List<BaseAction> actions = new List<BaseAction>(baseUnit.actions ?? new BaseAction[0]);
+            actions.Add(action);
+            baseUnit.actions = actions.ToArray();
+            return action;
+        }
+
+        // A unit prefab (Network/Units/<name>): PhotonView, the unit class with its kind and price, a body
+        // (collider and renderer) and, for what is built, the model shown while it is built
+        // (Network/UnitsUnderConstruction/<name>Construction).
+        private static void Unit<T>(string name, UnitType type, UpgradeUnitType specific, int price, float buildTime, bool built,
+            float radius, Action<GameObject> setup) where T : BaseUnit
+        {
+            if (built)
+            {
+                EngineHost.RegisterPrefab(ConstructionPath + name + "Construction", () => Construction(name + "Construction", radius));
+            }
+            EngineHost.RegisterPrefab(UnitPath + name, () =>
+            {
+                GameObject go = new GameObject(name);
+                go.AddComponent<PhotonView>();
+                Build.Add<MeshFilter>(go);
+                Build.Add<MeshRenderer>(go).sharedMaterial = new Material(Shader.Find("Diffuse"));
+                SphereCollider body = go.AddComponent<SphereCollider>();
+                body.radius = radius;
+                if (typeof(T) == typeof(Unit))
+                {
+                    go.AddComponent<Seeker>();
+                }
+                T unit = go.AddComponent<T>();
+                unit.type = type;
+                unit.specificType = specific;
+                unit.buildPrice = price;
+                unit.buildTime = buildTime;
+                Build.Set(unit, "selectionRingSize", radius * 2f);
+                unit.actions = new BaseAction[0];
+                Build.Unset(unit, "owner");
+                if (built)
+                {
+                    unit.underConstructionObject = Resources.Load<GameObject>(ConstructionPath + name + "Construction");
+                }
+                else
+                {
+                    Build.Unset(unit, "underConstructionObject");
+                }
+                if (setup != null)
+                {
+                    setup(go);
+                }
+                return go;
+            });
+        }
+
+        private static UnityEngine.Object Construction(string name, float radius)
+        {
+            GameObject go = new GameObject(name);
+            go.AddComponent<PhotonView>();
+            Material material = new Material(Shader.Find("Transparent/Diffuse"));
+            Build.Add<MeshFilter>(go);
+            Build.Add<MeshRenderer>(go).sharedMaterial = material;
+            go.AddComponent<SphereCollider>().radius = radius;
+            BaseUnitConstruction c = go.AddComponent<BaseUnitConstruction>();
+            Build.Set(c, "startColor", new Color(1f, 1f, 1f, 0.2f));
+            Build.Set(c, "endColor", new Color(1f, 1f, 1f, 0.8f));
+            Build.Set(c, "meshMaterial", material);
             return go;
         }
 

@@ -15,6 +15,28 @@ namespace Host
             Location.NorthSea, Location.Qatar, Location.WestAfrica, Location.GulfOfMexico, Location.FifthLocation
         };
 
+        // The licence block prefab (LicenseMap.licenseMapPrefab, cloned per block): collider and overlay
+        // meshes on the LicenseMap layer, the edge line, the centre point and the seismic data holder.
+        private static GameObject LicensePrefab()
+        {
+            GameObject holder = Build.Root("LicensePrefab", false);
+            GameObject go = Build.Child(holder, "License");
+            // Layer 21: the layer LicenseMap.ProcessMap casts against to find the block under each point.
+            go.layer = 21;
+            Build.Add<MeshFilter>(go);
+            Build.Add<MeshRenderer>(go).sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
+            Build.Add<MeshCollider>(go);
+            License license = go.AddComponent<License>();
+            GameObject edge = Build.Child(go, "Edge");
+            Build.Add<MeshFilter>(edge);
+            license.edgeRenderer = Build.Add<MeshRenderer>(edge);
+            license.edgeRenderer.sharedMaterial = new Material(Shader.Find("Unlit/Color"));
+            license.centerGameObject = Build.Child(go, "Center");
+            SeismicLevelData data = go.AddComponent<SeismicLevelData>();
+            Build.Unset(data, "license");
+            return go;
+        }
+
         // Where each location sits on the globe (turn and tilt, degrees).
         private static readonly Vector2[] GlobeAngles =
         {
@@ -119,8 +141,8 @@ namespace Host
 
         private static void BuildMainGame()
         {
-            // The tycoon camera rig: moved by keys, drag and pinch.
-            GameObject rig = Build.Root("TycoonCamera", false);
+            // The tycoon camera rig: moved by keys, drag and pinch (found by name: TycoonMovementController.Instance).
+            GameObject rig = Build.Root("TycoonController", false);
             Build.Add<DragRecognizer>(rig);
             Build.Add<PinchRecognizer>(rig);
             GameObject cameraObject = Build.Child(rig, "Main Camera");
@@ -129,7 +151,8 @@ namespace Host
             cameraObject.AddComponent<AudioListener>();
             cameraObject.transform.localPosition = new Vector3(0f, 800f, -600f);
             cameraObject.transform.localRotation = Quaternion.Euler(50f, 0f, 0f);
-            rig.AddComponent<TycoonMovementController>();
+            // The camera's view is measured on the terrain and the sea.
+            rig.AddComponent<TycoonMovementController>().colliderLayer = LayerMask.GetMask("Terrain", "Water");
             // The point the tycoon camera looks at (found by name).
             Build.Root("TycoonCameraTarget");
 
@@ -137,15 +160,35 @@ namespace Host
             GameObject game = Build.Root("Game", false);
             GameObject balanceObject = Build.Child(game, "GameBalance");
             balanceObject.AddComponent<GameBalance>();
+            // The sea: flat water at height 0 with the reflection script, and the sun.
+            Material waves = new Material(Shader.Find("FX/Water"));
+            waves.name = "Waves";
+            GameObject water = Build.Child(game, "Water");
+            Build.Add<MeshFilter>(water);
+            Build.Add<MeshRenderer>(water).sharedMaterial = waves;
+            water.layer = LayerMask.NameToLayer("Water");
+            water.AddComponent<Ocean>();
+            Build.Add<BoxCollider>(water).size = new Vector3(20000f, 0.1f, 20000f);
+            MirrorReflection reflection = water.AddComponent<MirrorReflection>();
+            GameObject sunObject = Build.Child(game, "Sun");
+            Light sun = sunObject.AddComponent<Light>();
+            sun.type = LightType.Directional;
             GameObject weatherObject = Build.Child(game, "WeatherSystem");
             WeatherSystem weather = weatherObject.AddComponent<WeatherSystem>();
             weather.thunders = new AudioClip[0];
             weather.weatherSettings = Assets.WeatherSettings();
             weather.skyBox = new Material(Shader.Find("Skybox/Blended"));
+            weather.skyBox.name = "SkyboxBlended";
+            weather.waves = waves;
+            weather.waveScript = reflection;
+            weather.sunLight = sun;
+            weather.rainyRain = Build.Add<ParticleSystem>(Build.Child(weatherObject, "RainyRain", false));
+            weather.stormyRain = Build.Add<ParticleSystem>(Build.Child(weatherObject, "StormyRain", false));
+            // The scene's lighting settings: the blended skybox that WeatherSystem fades.
+            RenderSettings.skybox = weather.skyBox;
+            RenderSettings.fog = true;
             Build.Child(game, "OilPipeController").AddComponent<OilPipeController>();
-            GameObject production = Build.Child(game, "ProductionGameController");
-            production.AddComponent<ProductionGameController>();
-            Build.Child(production, "Pipes").AddComponent<PumpingPibeController>();
+            ProductionMinigame(game);
             Build.Child(game, "TimeCalendar").AddComponent<TimeCalendar>();
             Build.Child(game, "GameStatistics").AddComponent<GameStatistics>();
             // Line of sight: a fog texture over the map, drawn by its own renderer; losTex is the sight disc.
@@ -156,10 +199,27 @@ namespace Host
             Build.Child(game, "DrillMiniGameController").AddComponent<DrillMiniGameController>();
             Build.Child(game, "MainGameFade").AddComponent<MainGameFade>();
             GameObject licenseObject = Build.Child(game, "LicenseMap");
+            // The licence purchases go through RPCs on the licence map's own view.
+            Build.Add<PhotonView>(licenseObject).viewID = 991;
+            // The licence meshes are made in map coordinates (0..4000 from the terrain's corner).
+            licenseObject.transform.position = new Vector3(-2000f, 0f, -2000f);
             LicenseMap licenseMap = licenseObject.AddComponent<LicenseMap>();
             licenseMap.overlayColors = new Color[] { new Color(1f, 1f, 1f, 0.2f), new Color(0.2f, 0.8f, 0.2f, 0.4f), new Color(0.9f, 0.2f, 0.2f, 0.4f) };
             licenseMap.licenses = new License[0];
             licenseMap.seismicData = new SeismicLevelData[0];
+            licenseMap.licenseMapPrefab = LicensePrefab();
+            Build.Unset(licenseMap, "lastPurchasedLicense");
+            Build.Ref<MeshRenderer>(licenseMap, "licenseOverlay", licenseObject).sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
+
+            // The camera's view on the map, a quad that the minimap camera sees.
+            GameObject view = Build.Child(game, "CameraViewMapper");
+            Mesh quad = new Mesh();
+            quad.name = "CameraView";
+            quad.vertices = new Vector3[] { new Vector3(1f, 0f, -1f), new Vector3(-1f, 0f, 1f), new Vector3(-1f, 0f, -1f), new Vector3(1f, 0f, 1f) };
+            quad.triangles = new int[] { 0, 1, 3, 0, 2, 1 };
+            Build.Add<MeshFilter>(view).sharedMesh = quad;
+            Build.Add<MeshRenderer>(view).sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
+            view.AddComponent<CameraViewMapper>();
 
             // The path finder the units move with.
             Build.Child(game, "A*").AddComponent<AstarPath>();
@@ -168,13 +228,32 @@ namespace Host
             GameObject terrainObject = Build.Child(game, "Terrain");
             Terrain terrain = terrainObject.AddComponent<Terrain>();
             terrain.terrainData = new TerrainData();
+            // 4000 x 4000 around the origin (the code's map size), sea level at y 0: the flat sea bottom
+            // (130 above the terrain's base) lies below it, the islands (raised by 150) above it.
+            terrain.terrainData.heightmapResolution = 513;
+            terrain.terrainData.size = new Vector3(4000f, 600f, 4000f);
+            terrainObject.transform.position = new Vector3(-2000f, -140f, -2000f);
+            terrainObject.layer = LayerMask.NameToLayer("Terrain");
+            terrainObject.AddComponent<TerrainCollider>().terrainData = terrain.terrainData;
             TerrainToolkit toolkit = terrainObject.AddComponent<TerrainToolkit>();
             GameObject maps = Build.Child(game, "Maps");
-            MapGenerator manySmall = Map(maps, "ManySmallIslands", terrain, toolkit);
-            MapGenerator fewBig = Map(maps, "FewBigIslandsNearMiddle", terrain, toolkit);
-            MapGenerator fewSmall = Map(maps, "FewSmallIslandsNearEdges", terrain, toolkit);
-            MapGenerator[] oneBig = { Map(maps, "OneBigIslandNearMiddle0", terrain, toolkit), Map(maps, "OneBigIslandNearMiddle1", terrain, toolkit) };
-            MapGenerator[] fourBig = { Map(maps, "FourBigIslandsNearEdges0", terrain, toolkit), Map(maps, "FourBigIslandsNearEdges1", terrain, toolkit) };
+            MapGenerator manySmall = Map(maps, "ManySmallIslands", terrain, toolkit, MapLayout.Anywhere, 0.6f, 200f, 500f);
+            MapGenerator fewBig = Map(maps, "FewBigIslandsNearMiddle", terrain, toolkit, MapLayout.NearMiddle, 0.35f, 500f, 1000f);
+            MapGenerator fewSmall = Map(maps, "FewSmallIslandsNearEdges", terrain, toolkit, MapLayout.NearEdges, 0.3f, 200f, 500f);
+            MapGenerator[] oneBig =
+            {
+                Map(maps, "OneBigIslandNearMiddle0", terrain, toolkit, MapLayout.Middle, 1f, 1200f, 1600f),
+                Map(maps, "OneBigIslandNearMiddle1", terrain, toolkit, MapLayout.NearEdges, 0.2f, 200f, 400f)
+            };
+            // Five passes: deep water only, then one big island near each edge.
+            MapGenerator[] fourBig =
+            {
+                Map(maps, "FourBigIslandsNearEdges0", terrain, toolkit, MapLayout.NearMiddle, 0f, 200f, 500f),
+                Map(maps, "FourBigIslandsNearEdges1", terrain, toolkit, MapLayout.EdgeTop, 1f, 600f, 900f),
+                Map(maps, "FourBigIslandsNearEdges2", terrain, toolkit, MapLayout.EdgeBottom, 1f, 600f, 900f),
+                Map(maps, "FourBigIslandsNearEdges3", terrain, toolkit, MapLayout.EdgeLeft, 1f, 600f, 900f),
+                Map(maps, "FourBigIslandsNearEdges4", terrain, toolkit, MapLayout.EdgeRight, 1f, 600f, 900f)
+            };
 
             GameObject mainGameObject = Build.Child(game, "MainGame");
             Build.Add<PhotonView>(mainGameObject).viewID = 990;
@@ -188,9 +267,18 @@ namespace Host
             mainGame.fourBigIslandsNearEdgesMap = fourBig;
             mainGame.miniMapCamera = Build.Ref<Camera>(mainGame, "miniMapCamera", mainGameObject);
             mainGame.miniMapCamera.gameObject.tag = "MiniMapCamera";
-            Build.Ref<MeshRenderer>(mainGame, "miniMapRenderer", mainGameObject);
-            Build.Ref<MeshRenderer>(mainGame, "fakeWater", mainGameObject);
-            mainGame.waves = new Material(Shader.Find("Diffuse"));
+            // The minimap: its camera renders into a texture, snapshot once onto the minimap's quad.
+            mainGame.miniMapCamera.targetTexture = new RenderTexture(256, 256, 16);
+            mainGame.miniMapCamera.transform.position = new Vector3(0f, 3000f, 0f);
+            mainGame.miniMapCamera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            mainGame.miniMapCamera.orthographic = true;
+            mainGame.miniMapCamera.orthographicSize = 2000f;
+            Build.Ref<MeshRenderer>(mainGame, "miniMapRenderer", mainGameObject).sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+            // A flat water plane shown only for that snapshot.
+            MeshRenderer fakeWater = Build.Ref<MeshRenderer>(mainGame, "fakeWater", mainGameObject);
+            fakeWater.sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
+            fakeWater.gameObject.SetActive(false);
+            mainGame.waves = waves;
             mainGame.oceanBottom = new Material(Shader.Find("Diffuse"));
             mainGame.facebookConfig = new FacebookJSONConfig();
 
@@ -204,16 +292,59 @@ namespace Host
             GuiTycoonHud hud = hudObject.AddComponent<GuiTycoonHud>();
             Build.Set(hud, "buttonMenu", menu);
             // The HUD's prefabs (cloned per unit) are kept out of sight.
-            Build.Ref<GuiBaseUnitLogo>(hud, "unitLogoPrefab", templates);
+            GuiBaseUnitLogo logo = Build.Ref<GuiBaseUnitLogo>(hud, "unitLogoPrefab", templates);
+            Build.Add<UIPanel>(logo.gameObject);
+            // Where the logo floats over each kind of unit.
+            List<GuiBaseUnitLogo.UnitLogoPosition> logoPositions = new List<GuiBaseUnitLogo.UnitLogoPosition>();
+            foreach (UnitType unitType in Enum.GetValues(typeof(UnitType)))
+            {
+                GuiBaseUnitLogo.UnitLogoPosition position = new GuiBaseUnitLogo.UnitLogoPosition();
+                position.type = unitType;
+                position.worldOffset = new Vector3(0f, unitType == UnitType.MainBase ? 120f : 60f, 0f);
+                logoPositions.Add(position);
+            }
+            Build.Set(logo, "unitLogoPositions", logoPositions.ToArray());
             Build.Ref<GuiUnitConstructingLabel>(hud, "unitConstructionPrefab", templates);
-            Build.Ref<GuiBaseUnitBar>(hud, "unitSafetyBarPrefab", templates);
-            Build.Ref<GuiBaseUnitBar>(hud, "unitReservoirBarPrefab", templates);
-            Build.Ref<GuiBaseUnitBar>(hud, "unitBuildingProgressBarPrefab", templates);
-            Build.Ref<GuiUnitMoveToLocation>(hud, "unitMoveToLocationPrefab", templates);
+            // The bars over units carry their slider; the move marker pops with a scale tween.
+            foreach (string bar in new string[] { "unitSafetyBarPrefab", "unitReservoirBarPrefab", "unitBuildingProgressBarPrefab" })
+            {
+                Build.Add<UISlider>(Build.Child(Build.Ref<GuiBaseUnitBar>(hud, bar, templates).gameObject, "slider"));
+            }
+            GuiUnitMoveToLocation moveTo = Build.Ref<GuiUnitMoveToLocation>(hud, "unitMoveToLocationPrefab", templates);
+            Build.Add<UIWidget>(moveTo.gameObject);
+            Build.Add<TweenScale>(moveTo.gameObject).enabled = false;
             Build.Label(Build.PopupRef(hud, "buttonMenu", hudObject, typeof(InGameMenu)).gameObject, "Label", GUIString.InGameMenu);
-            GameObject miniMapObject = Build.Child(hudObject, "MiniMap");
-            MiniMap miniMap = miniMapObject.AddComponent<MiniMap>();
-            Build.Ref<MiniMapUnitMoveMarker>(miniMap, "unitMoveToPrefab", templates);
+            // The player's own figures, and the leaderboard: one row per player slot (a name label
+            // carrying its oil label and bar), shown as players report, sorted by the grid.
+            Build.Ref<UILabel>(hud, "labelBalance", hudObject);
+            Build.Ref<UILabel>(hud, "labelROI", hudObject);
+            Build.Ref<UILabel>(hud, "labelOilReceived", hudObject);
+            Build.Ref<UILabel>(hud, "labelTime", hudObject);
+            GameObject leaderboard = Build.Child(hudObject, "Leaderboard");
+            Build.Ref<UISprite>(hud, "leaderboardBg", leaderboard);
+            UIGrid grid = Build.Ref<UIGrid>(hud, "leaderboardGrid", leaderboard);
+            grid.gameObject.SetActive(false);
+            UILabel[] names = new UILabel[4];
+            UILabel[] oils = new UILabel[4];
+            RangeBar[] bars = new RangeBar[4];
+            for (int i = 0; i < names.Length; i++)
+            {
+                names[i] = Build.Label(grid.gameObject, "player" + i, string.Empty);
+                names[i].gameObject.SetActive(false);
+                oils[i] = Build.Label(names[i].gameObject, "labelOil", string.Empty);
+                bars[i] = Build.Child(names[i].gameObject, "oilRangeBar").AddComponent<RangeBar>();
+            }
+            Build.Set(hud, "labelPlayerNames", names);
+            Build.Set(hud, "labelOil", oils);
+            Build.Set(hud, "oilRangeBars", bars);
+            Build.Ref<UISprite>(hud, "playerLogo", leaderboard);
+            MiniMap miniMap = Build.Ref<MiniMap>(hud, "miniMap", hudObject);
+            miniMap.gameObject.name = "MiniMap";
+            MiniMapUnitMoveMarker marker = Build.Ref<MiniMapUnitMoveMarker>(miniMap, "unitMoveToPrefab", templates);
+            Build.Add<UIWidget>(marker.gameObject);
+            Build.Add<TweenScale>(marker.gameObject).enabled = false;
+            // A tap on the minimap finds its point on the terrain or the sea.
+            miniMap.colliderLayer = LayerMask.GetMask("Terrain", "Water");
 
             GameObject tycoonObject = Build.Child(ui, "GuiTycoon", false);
             Type[] panels =
@@ -232,9 +363,27 @@ namespace Host
                 {
                     Build.Set(c, "backgroundCollider", Build.Add<BoxCollider>(Build.Child(panelObject, "backgroundCollider")));
                 }
+                else if (c is GuiMessageButtonValue)
+                {
+                    // The template of the unit popup's side panels (GuiTycoon.CreateNewPanel): its icon
+                    // button (moved to the popup's grid) opens and closes the panel, the parent of
+                    // the panel's background widget.
+                    UIWidget background = Build.Add<UIWidget>(Build.Child(panelObject, "background"));
+                    UIButton tab = Build.Button(panelObject, "panelButton", (string)null);
+                    GuiPanelButton panelButton = tab.gameObject.AddComponent<GuiPanelButton>();
+                    Build.Set(panelButton, "panelWidget", background);
+                }
                 else if (c is GuiEndGameDebrief)
                 {
                     Build.ButtonRef(c, "buttonNext", panelObject, GUIString.EndScreenNext);
+                    // The stats view: one label per player slot (four).
+                    UISprite stats = Build.Ref<UISprite>(c, "secondViewStats", panelObject);
+                    UILabel[] players = new UILabel[4];
+                    for (int i = 0; i < players.Length; i++)
+                    {
+                        players[i] = Build.Label(stats.gameObject, "labelPlayer" + i, string.Empty);
+                    }
+                    Build.Set(c, "labelPlayers", players);
                 }
             }
             GameObject upgrades = Build.Child(tycoonObject, "Upgrades");
@@ -251,13 +400,108 @@ namespace Host
             game.SetActive(true);
         }
 
-        private static MapGenerator Map(GameObject parent, string name, Terrain terrain, TerrainToolkit toolkit)
+        // Where a map generator may put islands: the four start corners (bases, BasePlayer.spawnPositions)
+        // stay open sea on every layout; the rest of each layout's safe area keeps islands off a part
+        // of the map. Map coordinates run 0..4000 from the terrain's corner.
+        private enum MapLayout { Anywhere, NearMiddle, NearEdges, Middle, EdgeTop, EdgeBottom, EdgeLeft, EdgeRight }
+
+        private static Bounds Area(float minX, float minZ, float maxX, float maxZ)
+        {
+            Bounds b = new Bounds();
+            b.SetMinMax(new Vector3(minX, -5f, minZ), new Vector3(maxX, 5f, maxZ));
+            return b;
+        }
+
+        private static Bounds[] SafeAreas(MapLayout layout)
+        {
+            const float s = 4000f;
+            List<Bounds> list = new List<Bounds>
+            {
+                Area(0f, 0f, 800f, 800f), Area(s - 800f, 0f, s, 800f), Area(0f, s - 800f, 800f, s), Area(s - 800f, s - 800f, s, s)
+            };
+            switch (layout)
+            {
+                case MapLayout.NearMiddle:
+                    list.Add(Area(0f, 0f, s, 500f));
+                    list.Add(Area(0f, s - 500f, s, s));
+                    list.Add(Area(0f, 0f, 500f, s));
+                    list.Add(Area(s - 500f, 0f, s, s));
+                    break;
+                case MapLayout.NearEdges:
+                    list.Add(Area(1300f, 1300f, s - 1300f, s - 1300f));
+                    break;
+                case MapLayout.Middle:
+                    list.Add(Area(0f, 0f, s, 1100f));
+                    list.Add(Area(0f, s - 1100f, s, s));
+                    list.Add(Area(0f, 0f, 1100f, s));
+                    list.Add(Area(s - 1100f, 0f, s, s));
+                    break;
+                case MapLayout.EdgeTop:
+                    list.Add(Area(0f, 0f, s, 2900f));
+                    break;
+                case MapLayout.EdgeBottom:
+                    list.Add(Area(0f, 1100f, s, s));
+                    break;
+                case MapLayout.EdgeLeft:
+                    list.Add(Area(1100f, 0f, s, s));
+                    break;
+                case MapLayout.EdgeRight:
+                    list.Add(Area(0f, 0f, 2900f, s));
+                    break;
+            }
+            return list.ToArray();
+        }
+
+        private static MapGenerator Map(GameObject parent, string name, Terrain terrain, TerrainToolkit toolkit, MapLayout layout,
+            float islandRatio, float islandMin, float islandMax)
         {
             GameObject go = Build.Child(parent, name);
+            // The generator's voronoi points are local to the map: it sits at the terrain's corner.
+            go.transform.position = terrain.transform.position;
             MapGenerator map = go.AddComponent<MapGenerator>();
             map.terrain = terrain;
             map.terrainToolkit = toolkit;
+            map.sizeX = 4000;
+            map.sizeZ = 4000;
+            map.islandRatio = islandRatio;
+            map.islandMinSizeXRanges = new Vector4(islandMin * 0.75f, islandMin, islandMax * 0.75f, islandMax);
+            map.islandMinSizeZRanges = map.islandMinSizeXRanges;
+            map.safeAreaBounds = SafeAreas(layout);
+            // Deep water keeps off the start corners and is spread over the four quarters in turn.
+            map.deepWaterSafeAreaBounds = SafeAreas(MapLayout.Anywhere);
+            map.deepWaterBounds = new Bounds[]
+            {
+                Area(0f, 0f, 2000f, 2000f), Area(2000f, 0f, 4000f, 2000f), Area(2000f, 2000f, 4000f, 4000f), Area(0f, 2000f, 2000f, 4000f)
+            };
             return map;
+        }
+
+        // The production minigame's stage, out of sight below the map: the controller with its audio,
+        // the pumping pipes, the heat map and the camera (on a look-at pivot, with its vignetting)
+        // that renders into the minigame panel's texture.
+        private static void ProductionMinigame(GameObject game)
+        {
+            GameObject production = Build.Child(game, "ProductionGameController", false);
+            production.transform.position = new Vector3(0f, -5000f, 0f);
+            production.AddComponent<ProductionGameAudioController>();
+            GameObject pipes = Build.Child(production, "Pipes");
+            PumpingPibeController pipeController = pipes.AddComponent<PumpingPibeController>();
+            Build.Ref<Transform>(pipeController, "leftPibeAnimator");
+            Build.Ref<Transform>(pipeController, "rightPibeAnimator");
+            Build.Ref<ParticleSystem>(pipeController, "bubblesRight");
+            Build.Ref<ParticleSystem>(pipeController, "bubblesLeft");
+            Build.Ref<ParticleSystem>(pipeController, "waterBurst");
+            GameObject heat = Build.Child(production, "Heatmap");
+            Build.Add<MeshFilter>(heat);
+            Build.Add<MeshRenderer>(heat).sharedMaterial = new Material(Shader.Find("Custom/Heatmap"));
+            heat.AddComponent<Heatmap>();
+            GameObject lookAt = Build.Child(production, "CameraLookAt");
+            GameObject cameraObject = Build.Child(lookAt, "ProductionCamera");
+            cameraObject.AddComponent<Camera>();
+            Build.Child(cameraObject, "Vignetting").AddComponent<Vignetting>();
+            cameraObject.AddComponent<ProductionGameCameraController>();
+            production.AddComponent<ProductionGameController>();
+            production.SetActive(true);
         }
     }
 

@@ -176,8 +176,9 @@ public static class PhotonNetwork
     }
 
     /// <summary>
-    /// While false, RPC executions are queued (nothing is applied to a half-loaded scene); setting it true
-    /// delivers the queue in order, until something turns it off again.
+    /// While false, RPCs from other players are queued (nothing is applied to a half-loaded scene); setting
+    /// it true delivers the queue in order, until something turns it off again. The local player's own RPCs
+    /// run at once, as PUN executes them locally without going through the queue.
     /// </summary>
     public static bool isMessageQueueRunning
     {
@@ -747,7 +748,7 @@ public static class PhotonNetwork
         return true;
     }
 
-    /// <summary>The single delivery point of RPCs: queued while isMessageQueueRunning is false.</summary>
+    /// <summary>The single delivery point of RPCs: another player's are queued while isMessageQueueRunning is false.</summary>
     private static void ExecuteRpc(PhotonView view, string methodName, object[] parameters, PhotonPlayer sender)
     {
         RpcCall call = new RpcCall
@@ -759,7 +760,7 @@ public static class PhotonNetwork
             Sender = sender,
             Timestamp = time
         };
-        if (!messageQueueRunning || queuedRpcs.Count > 0)
+        if (!sender.isLocal && (!messageQueueRunning || queuedRpcs.Count > 0))
         {
             // Keeps the order: behind what is still waiting (delivered by the running flush, if any).
             queuedRpcs.Enqueue(call);

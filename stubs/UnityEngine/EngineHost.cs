@@ -240,7 +240,8 @@ namespace UnityEngine
             {
                 foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                 {
-                    if (t != null && t != type && ReferenceEquals(go.GetComponent(t), null))
+                    // A required type that is no component (a gesture class) adds nothing.
+                    if (t != null && t != type && typeof(Component).IsAssignableFrom(t) && ReferenceEquals(go.GetComponent(t), null))
                     {
                         AddComponent(go, t);
                     }

@@ -28,8 +28,9 @@ namespace UnityEngine
             names[5] = "UI";
             names[8] = "Terrain";
             names[9] = "Building";
-            names[10] = "LicenseMap";
             names[11] = "gui2d";
+            // LicenseMap casts against layer 21 by number.
+            names[21] = "LicenseMap";
         }
 
         private int m_Mask;
