@@ -270,7 +270,8 @@ namespace UnityEngine
             }
             else
             {
-                Fill(c);
+                // Added by the game's code at run time: no scene filled its references.
+                c.filled = true;
                 Activate(c);
             }
             return c;
@@ -316,7 +317,7 @@ namespace UnityEngine
         }
 
         // Components added while deferring (scene and prefab builders, Instantiate) get their serialized
-        // references filled and their Awake/OnEnable only when the outermost deferral ends, as when Unity
+        // references filled (the ones the game's code adds at run time keep them empty, as in Unity) and their Awake/OnEnable only when the outermost deferral ends, as when Unity
         // loads a scene: every field is in place before any Awake.
         internal static void BeginDefer()
         {

@@ -26,15 +26,18 @@ public class EduTests
         EngineHost.RegisterPrefab("Edu/Freetext", () => new GameObject("Freetext", typeof(UIWidget), typeof(GuiFreetextWidget)));
         EngineHost.RegisterPrefab("Edu/Submit", () => new GameObject("Submit", typeof(UIWidget), typeof(GuiSubmitAnswerWidget)));
 
-        GameObject go = new GameObject("GuiEduQuestions");
-        go.SetActive(false);
-        GuiEduQuestions view = go.AddComponent<GuiEduQuestions>();
-        Host.Build.Set(view, "questionLabelPrefab", Resources.Load<GameObject>("Edu/Question"));
-        Host.Build.Set(view, "choiceWidgetPrefab", Resources.Load<GameObject>("Edu/Choice"));
-        Host.Build.Set(view, "freetextWidgetPrefab", Resources.Load<GameObject>("Edu/Freetext"));
-        Host.Build.Set(view, "submitWidgetPrefab", Resources.Load<GameObject>("Edu/Submit"));
-        Host.Build.Unset(view, "choiceProgress");
-        go.SetActive(true);
+        // Built as a scene, so the engine fills its serialized widgets.
+        GuiEduQuestions view = null;
+        EngineHost.RegisterScene("EduTasks", () =>
+        {
+            view = new GameObject("GuiEduQuestions").AddComponent<GuiEduQuestions>();
+            Host.Build.Set(view, "questionLabelPrefab", Resources.Load<GameObject>("Edu/Question"));
+            Host.Build.Set(view, "choiceWidgetPrefab", Resources.Load<GameObject>("Edu/Choice"));
+            Host.Build.Set(view, "freetextWidgetPrefab", Resources.Load<GameObject>("Edu/Freetext"));
+            Host.Build.Set(view, "submitWidgetPrefab", Resources.Load<GameObject>("Edu/Submit"));
+            Host.Build.Unset(view, "choiceProgress");
+        });
+        Application.LoadLevel("EduTasks");
         EngineHost.Step();
         return view;
     }

@@ -40,13 +40,8 @@ public class UnitTests
             map.licenses = new[] { licence.GetComponent<License>() };
             Host.Build.Set(map, "pixelIndexToLicense", Enumerable.Repeat(map.licenses[0], map.res * map.res).ToArray());
 
-            GameObject player = new GameObject("player");
-            player.SetActive(false);
-            player.AddComponent<PhotonView>();
-            player.AddComponent<UnitController>();
-            player.AddComponent<Owner>().uid = OwnerUid;
-            player.SetActive(true);
-            return player.GetComponent<UnitController>();
+            World.Networked<Owner>("player", null, typeof(UnitController)).uid = OwnerUid;
+            return UnityEngine.Object.FindObjectOfType<UnitController>();
         }
         finally
         {
@@ -59,13 +54,9 @@ public class UnitTests
         EngineHost.AutoFill = false;
         try
         {
-            GameObject go = new GameObject(type.ToString());
-            go.SetActive(false);
-            go.transform.position = position;
-            go.AddComponent<PhotonView>().instantiationData = new object[] { OwnerUid, 1 };
-            T unit = go.AddComponent<T>();
+            T unit = World.Networked<T>(type.ToString(), new object[] { OwnerUid, 1 });
             unit.type = type;
-            go.SetActive(true);
+            unit.transform.position = position;
             return unit;
         }
         finally
