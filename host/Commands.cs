@@ -174,6 +174,8 @@ namespace Host
             {
                 return;
             }
+            // The pointer is over what it clicks: NGUI's hovered object is the clicked one.
+            UICamera.hoveredObject = go;
             UICamera.selectedObject = go;
             go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         }

@@ -222,6 +222,16 @@ namespace Host
                 int n = i;
                 EngineHost.RegisterPrefab("DrillLevelSettings/Level " + n, () => Assets.DrillLevel(n));
             }
+            // The seismic sections (SeismicLevelData.FromIntToStringPath) for the playable map ids.
+            foreach (int first in new int[] { 100, 200, 300 })
+            {
+                for (int id = first; id < first + 14; id++)
+                {
+                    int n = id;
+                    string folder = n < 200 ? "_Low" : n < 300 ? "_Medium" : "_High";
+                    EngineHost.RegisterPrefab(folder + "/Seismic Map " + n, () => Assets.SeismicMap(n));
+                }
+            }
             EngineHost.RegisterPrefab("MiniGameDrill", MiniGameDrillAsset);
             EngineHost.RegisterPrefab("DrillGameGUI", DrillGameGuiAsset);
             EngineHost.RegisterPrefab("Atlas/DrillAtlasSD", DrillAtlasAsset);
@@ -346,6 +356,58 @@ namespace Host
             s.weatherSettings = WeatherSettings();
             s.sunEulerRotation = location == Location.NorthSea ? new Vector3(35f, 30f, 0f) : new Vector3(60f, 30f, 0f);
             return s;
+        }
+
+        // A seismic section as SeismicLevelData reads it: the colour bits name the stratum (blue sandstone,
+        // green limestone, cyan shale, red salt, magenta volcanics, yellow chalk), the alpha the zone
+        // (28 trap, 61 cap, 143/191/242 reservoir low/medium/high, 255 nothing). The strata arch into
+        // a dome whose shale cap seals a sandstone reservoir under its crest, around the middle.
+        public static Texture2D SeismicMap(int id)
+        {
+            const int w = 128;
+            const int h = 96;
+            Texture2D t = new Texture2D(w, h);
+            t.name = "Seismic Map " + id;
+            byte grade = id < 200 ? (byte)143 : id < 300 ? (byte)191 : (byte)242;
+            float shift = ((id % 7) - 3) * 0.03f;
+            for (int y = 0; y < h; y++)
+            {
+                for (int x = 0; x < w; x++)
+                {
+                    float u = (x + 0.5f) / w;
+                    float v = (y + 0.5f) / h;
+                    float a = (u - 0.5f - shift) / 0.2f;
+                    float dome = 0.15f * Mathf.Exp(-a * a);
+                    Color32 c;
+                    if (v > 0.8f)
+                    {
+                        c = new Color32(255, 255, 0, 255);
+                    }
+                    else if (v > 0.55f + dome)
+                    {
+                        c = new Color32(0, 255, 0, 255);
+                    }
+                    else if (v > 0.45f + dome)
+                    {
+                        c = new Color32(0, 255, 255, dome > 0.03f ? (byte)61 : (byte)255);
+                    }
+                    else if (v > 0.3f + dome)
+                    {
+                        c = new Color32(0, 0, 255, dome > 0.08f ? grade : dome > 0.03f ? (byte)28 : (byte)255);
+                    }
+                    else if (v > 0.15f)
+                    {
+                        c = new Color32(255, 0, 255, 255);
+                    }
+                    else
+                    {
+                        c = new Color32(255, 0, 0, 255);
+                    }
+                    t.SetPixel(x, y, c);
+                }
+            }
+            t.Apply();
+            return t;
         }
 
         // A drill level: a splat map whose colour channels are the rock layers the drill passes

@@ -33,6 +33,7 @@ namespace Host
 
             RegisterNetwork();
             RegisterGameAssets();
+            RegisterEducationCenter();
         }
 
         // A prefab that is one object carrying the singleton's class.
@@ -195,6 +196,8 @@ namespace Host
             seismic.cam = Build.Ref<Camera>(seismic, "cam");
             seismic.gameTexture = new RenderTexture(512, 512, 16);
             seismic.cam.targetTexture = seismic.gameTexture;
+            seismic.cam.orthographic = true;
+            seismic.cam.orthographicSize = 5f;
             string[] layers = { "baseLayer", "lineLayer", "capsLayer", "trapLayer", "reservoirLayer", "CursorLayer" };
             float depth = 0f;
             foreach (string field in layers)
@@ -202,9 +205,16 @@ namespace Host
                 MeshRenderer layer = Build.Ref<MeshRenderer>(seismic, field, seismic.cam.gameObject);
                 Build.Add<MeshFilter>(layer.gameObject);
                 layer.transform.localPosition = new Vector3(0f, 0f, 10f - depth);
+                layer.sharedMaterial = new Material(Shader.Find(field == "baseLayer" ? "Custom/SeismicSplat" : "Unlit/Transparent"));
                 depth += 0.1f;
             }
-            GameObject heatmapCamera = Build.RefObject(seismic, "heatmapCamera");
+            // The stage sits far below the map; the section fills the camera's 10 x 10 view, and taps
+            // find their point on it (texture coordinates 0..1 across its face).
+            go.transform.position = new Vector3(0f, -10000f, 0f);
+            BoxCollider section = seismic.baseLayer.gameObject.AddComponent<BoxCollider>();
+            section.size = new Vector3(10f, 10f, 0.01f);
+            // The heat map camera turns around the heat map on its own pivot.
+            GameObject heatmapCamera = Build.RefObject(seismic, "heatmapCamera", Build.Child(go, "HeatmapPivot"));
             Build.Add<Camera>(heatmapCamera).targetTexture = seismic.gameTexture;
             Build.RefObject(seismic, "heatmap");
             return go;
@@ -215,6 +225,119 @@ namespace Host
         {
             GameObject go = new GameObject("Loadingbar");
             go.AddComponent<Loadingbar>();
+            return go;
+        }
+
+        // ---------------------------------------------------------------- education centre
+
+        // The rows the education centre's pages (GuiShowPage) and tasks (GuiEduQuestions, GuiChoiceProgress)
+        // copy into their tables: prefab assets the scene's inspector points at (not loaded by name by the
+        // code; the paths are only the start's handles on them).
+        public const string EduPath = "EduCenter/";
+
+        private static void RegisterEducationCenter()
+        {
+            EngineHost.RegisterPrefab(EduPath + "HeaderLabel", () => PageLabel("HeaderLabel", null, 40));
+            EngineHost.RegisterPrefab(EduPath + "TextLabel", () =>
+            {
+                GameObject go = PageLabel("TextLabel", null, 60);
+                go.AddComponent<GuiOpenLabelLink>();
+                return go;
+            });
+            EngineHost.RegisterPrefab(EduPath + "BoldTextLabel", () => PageLabel("BoldTextLabel", null, 30));
+            EngineHost.RegisterPrefab(EduPath + "BodyListLabel", () => PageLabel("BodyListLabel", "NumberLabel", 30));
+            EngineHost.RegisterPrefab(EduPath + "DoubleColumnLabel", () => PageLabel("DoubleColumnLabel", "2ndColumnLabel", 30));
+            EngineHost.RegisterPrefab(EduPath + "ContentImageFooter", () => PageLabel("ContentImageFooter", null, 30));
+            EngineHost.RegisterPrefab(EduPath + "ContentImage", ContentImageAsset);
+            EngineHost.RegisterPrefab(EduPath + "ContentPadding", () => new GameObject("ContentPadding", typeof(UIWidget)));
+            EngineHost.RegisterPrefab(EduPath + "SectionBreak", () => new GameObject("SectionBreak", typeof(UIWidget)));
+
+            EngineHost.RegisterPrefab(EduPath + "QuestionLabel", () => new GameObject("QuestionLabel", typeof(UILabel)));
+            EngineHost.RegisterPrefab(EduPath + "ChoiceWidget", ChoiceWidgetAsset);
+            EngineHost.RegisterPrefab(EduPath + "FreetextWidget", FreetextWidgetAsset);
+            EngineHost.RegisterPrefab(EduPath + "SubmitWidget", SubmitWidgetAsset);
+            EngineHost.RegisterPrefab(EduPath + "ProgressDot", () => new GameObject("ProgressDot", typeof(UISprite)));
+        }
+
+        // A page row: a label of the row's height (the code sets the width) with a collider (sized to the
+        // text once laid out), and the second label that list items and two-column rows fill.
+        private static GameObject PageLabel(string name, string second, int height)
+        {
+            GameObject go = new GameObject(name);
+            go.AddComponent<UILabel>().height = height;
+            go.AddComponent<BoxCollider>();
+            if (second != null)
+            {
+                Build.Label(go, second, string.Empty).height = height;
+            }
+            return go;
+        }
+
+        // An image row: one texture for each layout (plain, with a header caption, with a footer), each
+        // a button that opens the entry's link.
+        private static UnityEngine.Object ContentImageAsset()
+        {
+            GameObject go = new GameObject("ContentImage");
+            GuiPageImage image = go.AddComponent<GuiPageImage>();
+            go.AddComponent<BoxCollider>();
+            foreach (string field in new string[] { "uiImageTexture", "uiHeaderTexture", "uiFooterTexture" })
+            {
+                UITexture texture = Build.Ref<UITexture>(image, field);
+                texture.gameObject.SetActive(false);
+                texture.gameObject.AddComponent<UIButton>();
+                if (field == "uiHeaderTexture")
+                {
+                    Build.Label(texture.gameObject, "Label", string.Empty);
+                }
+            }
+            Build.Unset(image, "footerLabel");
+            return go;
+        }
+
+        // A multiple-choice row: the toggles A, B and C, each with its letter and text.
+        private static UnityEngine.Object ChoiceWidgetAsset()
+        {
+            GameObject go = new GameObject("ChoiceWidget");
+            go.AddComponent<UIWidget>();
+            GuiChoiceWidget choice = go.AddComponent<GuiChoiceWidget>();
+            UIToggle[] toggles = new UIToggle[3];
+            for (int i = 0; i < 3; i++)
+            {
+                string letter = ((char)('A' + i)).ToString();
+                UIToggle toggle = Build.Toggle(Build.Add<UIToggle>(Build.Child(go, letter)), null);
+                Build.Set(choice, "toggleCollider" + (i + 1), toggle.GetComponent<BoxCollider>());
+                Build.Set(choice, "labelLetter" + (i + 1), Build.Label(toggle.gameObject, "Letter", string.Empty));
+                Build.Set(choice, "labelText" + (i + 1), Build.Label(toggle.gameObject, "Text", string.Empty));
+                toggles[i] = toggle;
+            }
+            Build.Set(choice, "toggles", toggles);
+            return go;
+        }
+
+        // A free-text row: the answer input.
+        private static UnityEngine.Object FreetextWidgetAsset()
+        {
+            GameObject go = new GameObject("FreetextWidget");
+            go.AddComponent<UIWidget>();
+            GuiFreetextWidget freetext = go.AddComponent<GuiFreetextWidget>();
+            UIInput answer = Build.Input(Build.Add<UIInput>(Build.Child(go, "inputAnswer")), null);
+            Build.Set(freetext, "startText", answer);
+            Build.Set(freetext, "toggleCollider", answer.GetComponent<BoxCollider>());
+            return go;
+        }
+
+        // The submit row: the student's name and e-mail, the teacher's e-mail and the send button.
+        private static UnityEngine.Object SubmitWidgetAsset()
+        {
+            GameObject go = new GameObject("SubmitWidget");
+            go.AddComponent<UIWidget>();
+            GuiSubmitAnswerWidget submit = go.AddComponent<GuiSubmitAnswerWidget>();
+            Build.Set(submit, "startStudentText", Build.Input(Build.Add<UIInput>(Build.Child(go, "inputStudentName")), null));
+            Build.Set(submit, "startStudentEmail", Build.Input(Build.Add<UIInput>(Build.Child(go, "inputStudentEmail")), null));
+            Build.Set(submit, "startTeacherEmail", Build.Input(Build.Add<UIInput>(Build.Child(go, "inputTeacherEmail")), null));
+            UIButton send = Build.Button(go, "buttonSubmit", (string)null);
+            Build.Set(submit, "submitAnswerText", Build.Label(send.gameObject, "Label", string.Empty));
+            Build.Set(submit, "toggleCollider", send.GetComponent<BoxCollider>());
             return go;
         }
     }

@@ -372,6 +372,13 @@ namespace Host
                     UIButton tab = Build.Button(panelObject, "panelButton", (string)null);
                     GuiPanelButton panelButton = tab.gameObject.AddComponent<GuiPanelButton>();
                     Build.Set(panelButton, "panelWidget", background);
+                    // The drilling-unit availability (cool-down fill) shown on the rig purchase panels.
+                    AvailabilityGUI availability = Build.Ref<AvailabilityGUI>(c, "availabilityGui", panelObject);
+                    Build.Ref<UISprite>(availability, "availabilitySprite", availability.gameObject);
+                }
+                else if (c is SeismicMiniGameGui)
+                {
+                    SeismicGui((SeismicMiniGameGui)c);
                 }
                 else if (c is GuiEndGameDebrief)
                 {
@@ -398,6 +405,28 @@ namespace Host
             tycoonObject.SetActive(true);
             rig.SetActive(true);
             game.SetActive(true);
+        }
+
+        // The seismic minigame's window: its buttons play their attention animations, the white flash
+        // is a sprite, and the game texture (where the seismic camera's picture is shown) takes taps
+        // through its collider, measured from its lower-left corner: an 8 x 8 square in the middle of
+        // the UI camera's view (screen pixels 352..928 across, 72..648 up on a 1280 x 720 screen).
+        private static void SeismicGui(SeismicMiniGameGui gui)
+        {
+            GameObject go = gui.gameObject;
+            foreach (string button in new string[] { "buttonLoadData", "buttonPlayMovie", "buttonAnalyze", "buttonAdvice",
+                "buttonResetClicked", "buttonClose", "buttonPlusClicked", "buttonMinusClicked", "buttonAccept", "fakeAdviceButton" })
+            {
+                Build.Add<Animation>(Build.Ref<UIButton>(gui, button, go).gameObject);
+            }
+            Build.Set(gui, "animateAdviseButtons", new Animation[] { Build.Get<UIButton>(gui, "buttonAdvice").GetComponent<Animation>() });
+            Build.Add<UISprite>(Build.Ref<TweenAlpha>(gui, "tweenFade", go).gameObject);
+            UITexture texture = Build.Ref<UITexture>(gui, "gameTexture", go);
+            texture.gameObject.name = "gameTexture";
+            texture.transform.localPosition = new Vector3(-4f, -4f, 1f);
+            BoxCollider box = Build.Add<BoxCollider>(texture.gameObject);
+            box.size = new Vector3(8f, 8f, 0.01f);
+            box.center = new Vector3(4f, 4f, 0f);
         }
 
         // Where a map generator may put islands: the four start corners (bases, BasePlayer.spawnPositions)

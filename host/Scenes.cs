@@ -437,6 +437,11 @@ namespace Host
             return kb;
         }
 
+        // The education centre: the start screen (student, teacher, reset), a splash per role, a header of
+        // page buttons per role, and the pages: the page view (GuiShowPage: rows built from a page file)
+        // and the student's menus (today, themes, experiments, tasks with GuiEduQuestions). Names the code
+        // compares (BackgroundEdu, ScrollView, MenuButtons, BackgroundTheme, HeaderStudentEducationCenter,
+        // ScrollViewEduToday, the tab names) are the scene's.
         private static GuiEducationCenter EducationCenter(GameObject ui, GuiMainMenu mainMenu)
         {
             GameObject go = Build.Child(ui, "GuiEducationCenter", false);
@@ -445,28 +450,294 @@ namespace Host
             Build.Set(edu, "StartMenu", mainMenu.tweenAlphaStartMenu.gameObject);
             Build.Label(go, "Title", ELocalizeKey.EducationCenter);
             Build.Ref<UILabel>(edu, "welcomeText");
-            GameObject start = Build.Child(go, "Welcome");
-            string[] buttons = { "studentButton", "teacherButton", "resetButton" };
-            foreach (string field in buttons)
+
+            // Start screen.
+            GameObject start = Build.Child(go, "BackgroundEdu");
+            UIButton student = LabelledButton(start, "studentButton", edu, "studentButton");
+            UIButton teacher = LabelledButton(start, "teacherButton", edu, "teacherButton");
+            UIButton reset = LabelledButton(start, "resetButton", edu, "resetButton");
+
+            // Splash screens.
+            GameObject splashes = Build.Child(go, "SplashScreens");
+            GuiEduSplashScreens splash = splashes.AddComponent<GuiEduSplashScreens>();
+            GameObject studentSplash = Build.Child(splashes, "BackgroundSplashScreenStudent", false);
+            Build.Set(splash, "studentButton", Build.Label(studentSplash, "Title", string.Empty));
+            Build.Ref<UILabel>(splash, "studentContentText", studentSplash);
+            UIButton studentContinue = LabelledButton(studentSplash, "studentContinueButton", splash, "studentContinueButton");
+            UIButton studentSplashBack = Build.Button(studentSplash, "buttonBackToStart", ELocalizeKey.Back);
+            GameObject teacherSplash = Build.Child(splashes, "BackgroundSplashScreenTeacher", false);
+            Build.Set(splash, "teacherButton", Build.Label(teacherSplash, "Title", string.Empty));
+            Build.Ref<UILabel>(splash, "teacherContentText", teacherSplash);
+            UIButton teacherContinue = LabelledButton(teacherSplash, "teacherContinueButton", splash, "teacherContinueButton");
+            UIButton teacherSplashBack = Build.Button(teacherSplash, "buttonBackToStart", ELocalizeKey.Back);
+
+            // Headers (filled below, once the pages exist).
+            GameObject headerStudent = Build.Child(go, "HeaderStudentEducationCenter", false);
+            GameObject headerTeacher = Build.Child(go, "HeaderTeacherEducationCenter", false);
+
+            // The pages: the page view first (its name is what the back button remembers).
+            GameObject menuPages = Build.Child(go, "MenuPages", false);
+            GameObject scrollView = Build.Child(menuPages, "ScrollView");
+            UIPanel scrollPanel = Build.Add<UIPanel>(scrollView);
+            UIScrollView scroll = Build.Add<UIScrollView>(scrollView);
+            scroll.movement = UIScrollView.Movement.Vertical;
+            GameObject pageObject = Build.Child(scrollView, "Page");
+            UIWidget pageWidget = Build.Add<UIWidget>(pageObject);
+            pageWidget.width = 1179;
+            pageWidget.height = 700;
+            GuiShowPage page = pageObject.AddComponent<GuiShowPage>();
+            GuiFingerGesturePinch pinch = pageObject.AddComponent<GuiFingerGesturePinch>();
+            Build.Set(pinch, "scrollView", scroll);
+            pageObject.AddComponent<PinchRecognizer>();
+            page.scrollView = scroll;
+            page.table = RowTable(pageObject, "Table");
+            GameObject backgroundPanel = Build.Child(menuPages, "BackgroundPanel");
+            UIPanel backgroundPanelPanel = Build.Add<UIPanel>(backgroundPanel);
+            GameObject backgroundScroll = Build.Child(backgroundPanel, "BackgroundScroll");
+            Build.Add<UISprite>(backgroundScroll);
+            page.backgroundPanel = backgroundPanel;
+            page.backgroundScroll = backgroundScroll;
+            GuiPlaceScrollBar scrollBar = Build.Add<GuiPlaceScrollBar>(Build.Child(menuPages, "ScrollBar"));
+            scrollBar.ScrollBarPanel = scrollPanel;
+            page.placeScrollBar = scrollBar;
+            page.headerLabel = Resources.Load<GameObject>(Prefabs.EduPath + "HeaderLabel");
+            page.textLabel = Resources.Load<GameObject>(Prefabs.EduPath + "TextLabel");
+            page.boldTextLabel = Resources.Load<GameObject>(Prefabs.EduPath + "BoldTextLabel");
+            page.bodyListLabel = Resources.Load<GameObject>(Prefabs.EduPath + "BodyListLabel");
+            page.DoubleColumnLabel = Resources.Load<GameObject>(Prefabs.EduPath + "DoubleColumnLabel");
+            page.contentImage = Resources.Load<GameObject>(Prefabs.EduPath + "ContentImage");
+            page.contentImageFooter = Resources.Load<GameObject>(Prefabs.EduPath + "ContentImageFooter");
+            page.contentPadding = Resources.Load<GameObject>(Prefabs.EduPath + "ContentPadding");
+            page.sectionBreak = Resources.Load<GameObject>(Prefabs.EduPath + "SectionBreak");
+
+            // The student's menus.
+            GameObject studentsMenuPages = Build.Child(menuPages, "StudentsMenuPages", false);
+            GameObject today = Build.Child(studentsMenuPages, "ScrollViewEduToday");
+            GameObject themes = Build.Child(studentsMenuPages, "ScrollViewEduThemes", false);
+            GameObject experiments = Build.Child(studentsMenuPages, "ScrollViewEduExperiments", false);
+            GameObject tasks = Build.Child(studentsMenuPages, "ScrollViewEduTasks", false);
+
+            // Themes and experiments: book buttons, each opening its page. The labels of theme 2/3 and
+            // experiment 5/6 are swapped by GuiEducationCenter.Start; each button opens the page its label names.
+            GameObject themeMenu = Build.Child(themes, "MenuButtons");
+            int[] themePages = { 1, 3, 2, 4, 5 };
+            for (int i = 1; i <= 5; i++)
             {
-                UIButton b = Build.Button(start, field, (string)null);
-                Build.Ref<UILabel>(edu, field, b.gameObject);
+                UIButton b = LabelledButton(themeMenu, "theme" + i + "Button", edu, "theme" + i + "Button");
+                BookButton(b, themeMenu, scrollView, page, "ContentTheme" + themePages[i - 1]);
             }
-            GameObject subjects = Build.RefObject(edu, "EduSubjectText", go);
-            string[] labels =
+            GameObject experimentMenu = Build.Child(experiments, "MenuButtons");
+            int[] experimentPages = { 1, 2, 3, 4, 6, 5 };
+            for (int i = 1; i <= 6; i++)
             {
-                "theme1Button", "theme2Button", "theme3Button", "theme4Button", "theme5Button",
-                "experiment1Button", "experiment2Button", "experiment3Button", "experiment4Button", "experiment5Button", "experiment6Button",
-                "themedTasks1Tab", "themedTasks2Tab", "themedTasks3Tab", "themedTasks4Tab"
-            };
-            foreach (string field in labels)
-            {
-                UIButton b = Build.Button(subjects, field, (string)null);
-                Build.Ref<UILabel>(edu, field, b.gameObject);
+                UIButton b = LabelledButton(experimentMenu, "experiment" + i + "Button", edu, "experiment" + i + "Button");
+                BookButton(b, experimentMenu, scrollView, page, "ContentExperiment" + experimentPages[i - 1]);
             }
-            UIButton back = Build.Button(go, "buttonBack", ELocalizeKey.Back);
-            Build.OnClick(back, edu.Hide);
+
+            // Tasks: the task-set buttons, and the task view (question number, previous/next, the themed
+            // tabs, the question rows, the progress dots).
+            GuiEduQuestions questions = tasks.AddComponent<GuiEduQuestions>();
+            GameObject taskMenu = Build.Child(tasks, "MenuButtons");
+            GameObject headlines = Build.Child(tasks, "Headlines", false);
+            questions.questionNumberText = Build.Label(headlines, "questionNumberText", string.Empty);
+            Build.Set(questions, "buttonPreviousQuestion", Build.Button(headlines, "buttonPreviousQuestion", "<"));
+            Build.Set(questions, "buttonNextQuestion", Build.Button(headlines, "buttonNextQuestion", ">"));
+            GameObject tapGrid = Build.Child(tasks, "TapGridMenu", false);
+            GuiTapGridMenu tabs = tapGrid.AddComponent<GuiTapGridMenu>();
+            string[] tabNames = { "TabSedimentology", "TabSeismology", "TabOilWell", "TabProduction" };
+            string[] tabFields = { "tapSedimentology", "tapSeismology", "tapOilWell", "tapProduction" };
+            for (int i = 0; i < tabNames.Length; i++)
+            {
+                UIButton tab = LabelledButton(tapGrid, tabNames[i], edu, "themedTasks" + (i + 1) + "Tab");
+                Build.Set(tabs, tabFields[i], tab.gameObject);
+                Build.OnClick(tab, tabs.OnClickTapThemedTasks);
+            }
+            Build.Set(tabs, "headlines", headlines);
+            Build.Set(tabs, "guiEduQuestion", questions);
+            GameObject taskPages = Build.Child(tasks, "TaskPages", false);
+            GameObject taskBackground = Build.Child(taskPages, "BackgroundTheme");
+            questions.table = RowTable(taskBackground, "Table");
+            GameObject swipe = Build.Child(tasks, "SwipeProgress", false);
+            GuiChoiceProgress progress = swipe.AddComponent<GuiChoiceProgress>();
+            Build.Set(progress, "guiEduQuestions", questions);
+            UITable dots = Build.Add<UITable>(Build.Child(swipe, "ProgressTable"));
+            Build.Set(progress, "progressTable", dots);
+            Build.Set(progress, "progressSprite", Resources.Load<GameObject>(Prefabs.EduPath + "ProgressDot"));
+            Build.Set(questions, "choiceProgress", progress);
+            Build.Set(questions, "questionLabelPrefab", Resources.Load<GameObject>(Prefabs.EduPath + "QuestionLabel"));
+            Build.Set(questions, "choiceWidgetPrefab", Resources.Load<GameObject>(Prefabs.EduPath + "ChoiceWidget"));
+            Build.Set(questions, "freetextWidgetPrefab", Resources.Load<GameObject>(Prefabs.EduPath + "FreetextWidget"));
+            Build.Set(questions, "submitWidgetPrefab", Resources.Load<GameObject>(Prefabs.EduPath + "SubmitWidget"));
+            // The mail sender on the task view itself (the view hides its other children between pages).
+            Build.Set(questions, "soapSendMail", tasks.AddComponent<SoapSendMail>());
+            string[] themedTasks = { "EduTask2", "EduTask3", "EduTask4", "EduTask5" };
+            TaskSetButton(taskMenu, "buttonGameTasks", "GameTasks", new string[0], headlines, taskBackground, headerStudent, tasks, swipe, tapGrid);
+            TaskSetButton(taskMenu, "buttonThemedTasks", themedTasks[0], themedTasks, headlines, taskBackground, headerStudent, tasks, swipe, tapGrid);
+
+            // The back button of both headers: saves the open page and returns to the start screen.
+            GuiBackEduButton back = Build.Add<GuiBackEduButton>(Build.Child(go, "BackEdu"));
+            Build.Set(back, "previousBackground", start);
+            Build.Set(back, "StudentsMenuPages", studentsMenuPages);
+            Build.Set(back, "MenuPages", menuPages);
+            Build.Set(back, "HeaderStudentEcuactionCenter", headerStudent);
+            Build.Set(back, "HeaderTeacherEduactionCenter", headerTeacher);
+            Build.Set(back, "guiShowPage", page);
+            Build.Set(back, "backgroundScroll", backgroundScroll);
+
+            // Student header: today, themes, experiments, tasks, glossary.
+            GuiEduChangePage studentHeader = headerStudent.AddComponent<GuiEduChangePage>();
+            UIButton todayButton = HeaderButton(headerStudent, studentHeader, page, "ButtonToday", "ContentTodaysProgramme");
+            HeaderButton(headerStudent, studentHeader, page, "ButtonThemes", string.Empty);
+            HeaderButton(headerStudent, studentHeader, page, "ButtonExperiments", string.Empty);
+            HeaderButton(headerStudent, studentHeader, page, "ButtonTasks", string.Empty);
+            HeaderButton(headerStudent, studentHeader, page, "ButtonGlossary", "ContentGlossary");
+            Build.OnClick(Build.Button(headerStudent, "buttonBackEdu", ELocalizeKey.Back), back.OnClickBackEduButton);
+            Build.Set(studentHeader, "startBackground", today);
+            Build.Set(studentHeader, "scrollViewOne", today);
+            Build.Set(studentHeader, "ScrollViewTwo", themes);
+            Build.Set(studentHeader, "ScrollViewThree", experiments);
+            Build.Set(studentHeader, "ScrollViewFour", tasks);
+            Build.Set(studentHeader, "scrollView", scrollView);
+            Build.Set(studentHeader, "startHeaderButton", todayButton);
+            Build.Set(studentHeader, "backgroundPanel", backgroundPanelPanel);
+            Build.Set(studentHeader, "guiShowPage", page);
+
+            // Teacher header: introduction, information, lessons, study; every page in the page view.
+            GuiEduChangePage teacherHeader = headerTeacher.AddComponent<GuiEduChangePage>();
+            UIButton introductionButton = HeaderButton(headerTeacher, teacherHeader, page, "ButtonIntroduction", "ContentTeacherIntroduction");
+            HeaderButton(headerTeacher, teacherHeader, page, "ButtonInformation", "ContentTeacherInformation");
+            HeaderButton(headerTeacher, teacherHeader, page, "ButtonLessons", "ContentTeacherLessons");
+            HeaderButton(headerTeacher, teacherHeader, page, "ButtonStudy", "ContentTeacherStudy");
+            Build.OnClick(Build.Button(headerTeacher, "buttonBackEdu", ELocalizeKey.Back), back.OnClickBackEduButton);
+            Build.Set(teacherHeader, "startBackground", scrollView);
+            Build.Unset(teacherHeader, "scrollViewOne");
+            Build.Unset(teacherHeader, "ScrollViewTwo");
+            Build.Unset(teacherHeader, "ScrollViewThree");
+            Build.Set(teacherHeader, "ScrollViewFour", tasks);
+            Build.Set(teacherHeader, "scrollView", scrollView);
+            Build.Set(teacherHeader, "startHeaderButton", introductionButton);
+            Build.Set(teacherHeader, "backgroundPanel", backgroundPanelPanel);
+            Build.Set(teacherHeader, "guiShowPage", page);
+
+            // Student and teacher buttons, the splashes' continue and back buttons, reset.
+            GuiStudentButton studentButton = student.gameObject.AddComponent<GuiStudentButton>();
+            Build.Set(studentButton, "backgroundEdu", start);
+            Build.Set(studentButton, "backgroundSplashScreenStudent", studentSplash);
+            Build.Set(studentButton, "studentsMenuPages", studentsMenuPages);
+            Build.Set(studentButton, "headerStudentEducationCenter", headerStudent);
+            Build.Set(studentButton, "scrollView", scrollView);
+            Build.Set(studentButton, "guiBackEduButton", back);
+            Build.Set(studentButton, "backgroundPanel", backgroundPanel);
+            Build.Set(studentButton, "guiEduQuestions", questions);
+            Build.OnClick(student, studentButton.OnClickButtonStudent);
+
+            GuiTeacherButton teacherButton = teacher.gameObject.AddComponent<GuiTeacherButton>();
+            Build.Set(teacherButton, "backgroundEdu", start);
+            Build.Set(teacherButton, "backgroundSplashScreenTeacher", teacherSplash);
+            Build.Set(teacherButton, "MenuPages", menuPages);
+            Build.Set(teacherButton, "scrollView", scrollView);
+            Build.Set(teacherButton, "backgroundPanel", backgroundPanel);
+            Build.Set(teacherButton, "headerTeacherEducationCenter", headerTeacher);
+            Build.Set(teacherButton, "guiBackEduButton", back);
+            Build.Set(teacherButton, "guiEduQuestions", questions);
+            Build.OnClick(teacher, teacherButton.OnClickButtonTea);
+
+            GoToButton(studentContinue, studentSplash, studentsMenuPages, headerStudent, null, page, scrollView);
+            GoToButton(studentSplashBack, studentSplash, start, headerStudent, null, page, scrollView);
+            GoToButton(teacherContinue, teacherSplash, scrollView, null, headerTeacher, page, scrollView);
+            GoToButton(teacherSplashBack, teacherSplash, start, null, headerTeacher, page, scrollView);
+
+            Build.OnClick(reset, questions.OnClickReset);
+
+            UIButton close = Build.Button(go, "buttonBack", ELocalizeKey.Back);
+            Build.OnClick(close, edu.Hide);
             return edu;
+        }
+
+        // A button whose caption is a label the code fills (a serialized UILabel of `owner`).
+        private static UIButton LabelledButton(GameObject parent, string name, Component owner, string labelField)
+        {
+            UIButton button = Build.Button(parent, name, (string)null);
+            Build.Set(owner, labelField, Build.Label(button.gameObject, "Label", string.Empty));
+            return button;
+        }
+
+        // A table of rows, one under the other, in the order they were added (the inspector's "no sorting").
+        private static UITable RowTable(GameObject parent, string name)
+        {
+            UITable table = Build.Add<UITable>(Build.Child(parent, name));
+            table.columns = 1;
+            table.onCustomSort = (a, b) => a.GetSiblingIndex().CompareTo(b.GetSiblingIndex());
+            return table;
+        }
+
+        // A book button (GuiMenuButton answers the click message itself): hides its menu and shows its page.
+        private static void BookButton(UIButton button, GameObject menu, GameObject scrollView, GuiShowPage page, string pageName)
+        {
+            GuiMenuButton book = button.gameObject.AddComponent<GuiMenuButton>();
+            Build.Set(book, "scrollView", scrollView);
+            Build.Set(book, "menuButtons", menu);
+            Build.Set(book, "key", button.name);
+            Build.Set(book, "guiShowPage", page);
+            Build.Set(book, "jsonFileName", pageName);
+        }
+
+        // A header button: the header's page switch runs first (bound to the button), then the button's
+        // own click message shows its page (none for an empty file name).
+        private static UIButton HeaderButton(GameObject header, GuiEduChangePage changePage, GuiShowPage page, string key, string pageName)
+        {
+            UIButton button = Build.Button(header, key, string.Empty);
+            Build.OnClick(button, changePage.OnClickPageButton);
+            GuiHeaderButton headerButton = button.gameObject.AddComponent<GuiHeaderButton>();
+            Build.Set(headerButton, "key", key);
+            Build.Set(headerButton, "guiShowPage", page);
+            Build.Set(headerButton, "jsonFileName", pageName);
+            return button;
+        }
+
+        // A task-set button (GuiGameTasksButtons answers the click message itself; its caption shows the progress).
+        private static void TaskSetButton(GameObject menu, string name, string taskFileName, string[] tabFiles, GameObject headlines,
+            GameObject background, GameObject header, GameObject tasks, GameObject swipe, GameObject tapGrid)
+        {
+            UIButton button = Build.Button(menu, name, string.Empty);
+            GuiGameTasksButtons set = button.gameObject.AddComponent<GuiGameTasksButtons>();
+            Build.Set(set, "menuButtons", menu);
+            Build.Set(set, "headlines", headlines);
+            Build.Set(set, "background", background);
+            Build.Set(set, "headerStudentEduactionCenter", header);
+            Build.Set(set, "ScrollViewEduTasks", tasks);
+            Build.Set(set, "swipeProgress", swipe);
+            Build.Set(set, "taskFileName", taskFileName);
+            Build.Set(set, "tapGrindMenu", tapGrid);
+            Build.Set(set, "tapFileNames", tabFiles);
+        }
+
+        // A splash button that goes on to the pages (or back to the start screen) with the role's header.
+        private static void GoToButton(UIButton button, GameObject from, GameObject to, GameObject headerStudent, GameObject headerTeacher,
+            GuiShowPage page, GameObject scrollBarPanel)
+        {
+            GuiGoToEduButton goTo = button.gameObject.AddComponent<GuiGoToEduButton>();
+            Build.Set(goTo, "currentBackground", from);
+            Build.Set(goTo, "goToBackground", to);
+            if (headerStudent != null)
+            {
+                Build.Set(goTo, "HeaderStudentEducationCenter", headerStudent);
+            }
+            else
+            {
+                Build.Unset(goTo, "HeaderStudentEducationCenter");
+            }
+            if (headerTeacher != null)
+            {
+                Build.Set(goTo, "HeaderTeacherEducationCenter", headerTeacher);
+            }
+            else
+            {
+                Build.Unset(goTo, "HeaderTeacherEducationCenter");
+            }
+            Build.Set(goTo, "guiShowPage", page);
+            Build.Set(goTo, "scrollBarPanel", scrollBarPanel);
+            Build.OnClick(button, goTo.OnClickGoToEduButton);
         }
 
         // ---------------------------------------------------------------- Exit, KillAll, LoadingLevel

@@ -76,4 +76,100 @@ public class EduTests
         Assert.True(Row(view, "000 b Choice").Find("toggle1").GetComponent<UIToggle>().value);
         Assert.Equal(2f / 3f, view.TaskProgress("EduTask2"), 4);
     }
+
+    // ---------------------------------------------------------------- from the main menu (host/Scenes.cs)
+
+    private static void OpenAsStudent()
+    {
+        MainMenuTests.Do("click buttonEducationCenter", "click studentButton", "click studentContinueButton", "wait 0.5");
+    }
+
+    private static string PageHeader()
+    {
+        return MainMenuTests.Text("Page/Table/HeaderLabel(Clone)");
+    }
+
+    private static string Progress(string buttonKey, int percent)
+    {
+        return Local.STR[buttonKey] + "    " + percent + Local.STR["EduCenterProgress"];
+    }
+
+    // J21: the student's splash leads to today's programme; the header opens the themes and the glossary.
+    [Fact]
+    public void StudentReadsTodaysProgrammeAThemeAndTheGlossary()
+    {
+        MainMenuTests.StartGame();
+        MainMenuTests.Do("click buttonEducationCenter", "click studentButton");
+        Assert.True(MainMenuTests.Shown("BackgroundSplashScreenStudent/studentContinueButton"));
+        Assert.False(MainMenuTests.Shown("BackgroundEdu/studentButton"));
+
+        MainMenuTests.Do("click studentContinueButton", "wait 0.5");
+        Assert.Equal("Today's programme", PageHeader());
+
+        MainMenuTests.Do("click ButtonThemes");
+        Assert.False(MainMenuTests.Shown("Page/Table/HeaderLabel(Clone)"));
+        MainMenuTests.Do("click theme1Button", "wait 0.5");
+        Assert.Equal("Theme 1: How oil is formed", PageHeader());
+        Assert.False(MainMenuTests.Shown("theme2Button"));
+
+        MainMenuTests.Do("click ButtonGlossary", "wait 0.5");
+        Assert.Equal("Glossary", PageHeader());
+        Assert.Equal("Licence", MainMenuTests.Text("Page/Table/DoubleColumnLabel(Clone)"));
+    }
+
+    // J22/J23: questions answered through the rows show as progress on the task button, are sent on
+    // the submit row (the mail service is not here) and outlive a restart; reset forgets them.
+    [Fact]
+    public void AnsweredQuestionsShowAsProgressOnTheTaskButton()
+    {
+        string prefs = MainMenuTests.StartGame();
+        OpenAsStudent();
+        MainMenuTests.Do("click ButtonTasks");
+        Assert.Equal(Progress("EduTask1Button", 0), MainMenuTests.Text("buttonGameTasks/Label"));
+
+        // GameTasks: three choice questions and a free-text one; answer the first and the last.
+        MainMenuTests.Do("click buttonGameTasks");
+        Assert.Equal(Local.STR["EduCenterQuestion"] + " 1", MainMenuTests.Text("questionNumberText"));
+        MainMenuTests.Do("click A", "click buttonNextQuestion", "click buttonNextQuestion", "click buttonNextQuestion",
+            "type inputAnswer To keep them from breaking down", "click buttonNextQuestion");
+        Assert.True(MainMenuTests.Shown("buttonSubmit"));
+        MainMenuTests.Do("type inputStudentName Alice", "type inputTeacherEmail teacher@example.org", "click buttonSubmit");
+        Assert.Equal("teacher@example.org", PlayerPrefs.GetString("teacherEmail"));
+        Assert.Equal("Alice", PlayerPrefs.GetString("studentName"));
+
+        MainMenuTests.Do("click ButtonTasks");
+        Assert.Equal(Progress("EduTask1Button", 50), MainMenuTests.Text("buttonGameTasks/Label"));
+
+        // The themed set averages its four tabs: one of EduTask3's three questions answered is 1/3 / 4.
+        MainMenuTests.Do("click buttonThemedTasks", "click TabSeismology", "click B", "click ButtonTasks");
+        Assert.Equal(Progress("EduTask2Button", 8), MainMenuTests.Text("buttonThemedTasks/Label"));
+
+        MainMenuTests.StartGame(prefs);
+        OpenAsStudent();
+        MainMenuTests.Do("click ButtonTasks");
+        Assert.Equal(Progress("EduTask1Button", 50), MainMenuTests.Text("buttonGameTasks/Label"));
+
+        // Reset: the answers are gone and the student's splash comes again.
+        MainMenuTests.Do("click buttonBackEdu", "click resetButton", "click studentButton");
+        Assert.True(MainMenuTests.Shown("studentContinueButton"));
+        MainMenuTests.Do("click studentContinueButton", "click ButtonTasks");
+        Assert.Equal(Progress("EduTask1Button", 0), MainMenuTests.Text("buttonGameTasks/Label"));
+    }
+
+    // J24: the teacher's splash leads to the guide; the page last read comes back on the next visit.
+    [Fact]
+    public void TeacherReadsTheGuideAndComesBackToTheLastPage()
+    {
+        MainMenuTests.StartGame();
+        MainMenuTests.Do("click buttonEducationCenter", "click teacherButton", "click teacherContinueButton", "wait 0.5");
+        Assert.Equal("Introduction for teachers", PageHeader());
+        MainMenuTests.Do("click ButtonLessons", "wait 0.5");
+        Assert.Equal("Lessons", PageHeader());
+
+        MainMenuTests.Do("click buttonBackEdu");
+        Assert.True(MainMenuTests.Shown("BackgroundEdu/teacherButton"));
+        Assert.False(MainMenuTests.Shown("ButtonLessons"));
+        MainMenuTests.Do("click teacherButton", "wait 0.5");
+        Assert.Equal("Lessons", PageHeader());
+    }
 }
