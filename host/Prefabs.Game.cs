@@ -69,6 +69,19 @@ namespace Host
             Unit<Building>("MainBase", UnitType.MainBase, UpgradeUnitType.None, 0, 0f, false, 40f, go =>
             {
                 go.GetComponent<Building>().buildableUnits = new BaseUnit[] { UnitAsset("ResearchShip"), UnitAsset("OilTanker") };
+                // The oil dock: three queue spots out at sea, the dock entry and exit.
+                ReceiveOil dock = AddAction<ReceiveOil>(go);
+                dock.que = new GameObject[3];
+                for (int i = 0; i < dock.que.Length; i++)
+                {
+                    dock.que[i] = Build.Child(dock.gameObject, "Que" + i);
+                    dock.que[i].transform.localPosition = new Vector3(120f + 40f * i, 0f, 0f);
+                }
+                dock.entry = new GameObject[] { Build.Child(dock.gameObject, "Entry") };
+                dock.entry[0].transform.localPosition = new Vector3(60f, 0f, 0f);
+                dock.exit = new GameObject[] { Build.Child(dock.gameObject, "Exit") };
+                dock.exit[0].transform.localPosition = new Vector3(60f, 0f, -40f);
+                dock.unitQue = new Unit[0];
             });
             Unit<Unit>("ResearchShip", UnitType.ResearchShip, UpgradeUnitType.ResearchShip, 1000000, 5f, true, 15f, go =>
             {
@@ -95,12 +108,17 @@ namespace Host
             Rig("DeepDrillShip", UnitType.DeepDrillShip, UpgradeUnitType.DeepDrillShip, 6000000, DrillPlatformType.DeepDrill, 2);
             Production("ProductionRigNew", UpgradeUnitType.ProductionRigClean, 5000000);
             Production("ProductionRigOld", UpgradeUnitType.ProductionRigDirty, 3000000);
-            Unit<Unit>("OilTanker", UnitType.OilTanker, UpgradeUnitType.Tanker, 1000000, 8f, true, 15f, go => AddAction<TaxiOil>(go));
+            Unit<Unit>("OilTanker", UnitType.OilTanker, UpgradeUnitType.Tanker, 1000000, 8f, true, 15f, go =>
+            {
+                // The tanker steers around other ships (local avoidance) on its oil runs.
+                go.AddComponent<Pathfinding.RVO.RVOController>();
+                AddAction<TaxiOil>(go);
+            });
         }
 
         private static void Rig(string name, UnitType type, UpgradeUnitType specific, int price, DrillPlatformType platform, int level)
         {
-            Unit<Building>(name, type, specific, price, 10f, true, 20f, go =>
+            Action<GameObject> setup = go =>
             {
                 Drilling d = AddAction<Drilling>(go);
                 d.DrillingType = platform;
@@ -108,7 +126,16 @@ namespace Host
                 d.prefabPrdouctionRigNew = UnitAsset("ProductionRigNew");
                 d.prefabPrdouctionRigOld = UnitAsset("ProductionRigOld");
                 AddAction<SafetyMaintenance>(go);
-            });
+            };
+            // The drill ship sails (a Unit: Drilling locks its movement while it drills); the rigs stand.
+            if (type == UnitType.DeepDrillShip)
+            {
+                Unit<Unit>(name, type, specific, price, 10f, true, 20f, setup);
+            }
+            else
+            {
+                Unit<Building>(name, type, specific, price, 10f, true, 20f, setup);
+            }
         }
 
         private static void Production(string name, UpgradeUnitType specific, int price)
@@ -130,7 +157,17 @@ namespace Host
         private static T AddAction<T>(GameObject unit) where T : BaseAction
         {
             GameObject go = Build.Child(unit, typeof(T).Name);
+            if (typeof(T) == typeof(ProductionUpgradeSatelite) || typeof(T) == typeof(SafetyMaintenance) || typeof(T) == typeof(TaxiOil))
+            {
+                // These actions keep their own network state (their own view, observing them).
+                go.AddComponent<PhotonView>();
+            }
             T action = go.AddComponent<T>();
+            PhotonView view = go.GetComponent<PhotonView>();
+            if (view != null)
+            {
+                view.observed = action;
+            }
             BaseUnit baseUnit = unit.GetComponent<BaseUnit>();
             List<BaseAction> actions = new List<BaseAction>(baseUnit.actions ?? new BaseAction[0]);
             actions.Add(action);
@@ -156,6 +193,8 @@ namespace Host
                 Build.Add<MeshRenderer>(go).sharedMaterial = new Material(Shader.Find("Diffuse"));
                 SphereCollider body = go.AddComponent<SphereCollider>();
                 body.radius = radius;
+                // The unit's own sound (engine, drilling), turned down while a minigame runs on it.
+                go.AddComponent<AudioSource>().loop = true;
                 if (typeof(T) == typeof(Unit))
                 {
                     go.AddComponent<Seeker>();
@@ -232,33 +271,118 @@ namespace Host
                     EngineHost.RegisterPrefab(folder + "/Seismic Map " + n, () => Assets.SeismicMap(n));
                 }
             }
+            EngineHost.RegisterPrefab("DrillGame/Drill", DrillAsset);
+            EngineHost.RegisterPrefab("DrillGame/DrillCamera", DrillCameraAsset);
+            EngineHost.RegisterPrefab("DrillGame/SplatMap", SplatMapAsset);
             EngineHost.RegisterPrefab("MiniGameDrill", MiniGameDrillAsset);
             EngineHost.RegisterPrefab("DrillGameGUI", DrillGameGuiAsset);
             EngineHost.RegisterPrefab("Atlas/DrillAtlasSD", DrillAtlasAsset);
         }
 
-        // The drill minigame's world: the drill, its ghost, spawn points and camera; one map per level.
+        // The drill minigame's world, far below the map (out of the UI's and the map's rays): spawn points
+        // and camera points, the start pipes, the event game's backdrop maps, and the drill terrain
+        // (TerrainController, beside the controller as its child): five rock layers, the splat plane
+        // (40 x 40 units just behind the drill's path, on its own layer) and its corners. The drill,
+        // its ghost and its camera are prefabs of their own; drillGUI is set when a round starts.
+        private const int DrillTerrainLayer = 25;
+
         private static UnityEngine.Object MiniGameDrillAsset()
         {
             GameObject go = new GameObject("MiniGameDrill");
+            go.transform.position = new Vector3(0f, -20000f, 0f);
             DrillGameController controller = go.AddComponent<DrillGameController>();
-            controller.drillSpawnPoints = new Transform[] { Point(go, "DrillSpawn0", -20f), Point(go, "DrillSpawn1", 20f), Point(go, "DrillSpawnMini", 0f) };
-            controller.drillCameraSpawnPoints = new Transform[] { Point(go, "CameraSpawn0", -20f), Point(go, "CameraSpawn1", 20f), Point(go, "CameraSpawnMini", 0f) };
-            controller.playerDrillColors = new Color[] { Data.PlayerColors[0], Data.PlayerColors[1] };
-            controller.playerPipeColors = new Color[] { Data.PlayerColors[0], Data.PlayerColors[1] };
+            Drop(controller, "drillGUI");
+            controller.drill = Resources.Load<GameObject>("DrillGame/Drill").transform;
+            controller.drillGhost = Resources.Load<GameObject>("DrillGame/Drill").transform;
+            controller.drillCamera = Resources.Load<GameObject>("DrillGame/DrillCamera").transform;
+            controller.drillSpawnPoints = new Transform[] { Point(go, "DrillSpawnMini", 0f), Point(go, "DrillSpawn1", -10f), Point(go, "DrillSpawn2", 10f) };
+            controller.drillCameraSpawnPoints = new Transform[] { Point(go, "CameraSpawnMini", 0f), Point(go, "CameraSpawn1", -10f), Point(go, "CameraSpawn2", 10f) };
+            foreach (Transform t in controller.drillCameraSpawnPoints)
+            {
+                t.localPosition += new Vector3(0f, 0f, -10f);
+            }
+            controller.playerDrillColors = new Color[] { Data.PlayerColors[0], Data.PlayerColors[0], Data.PlayerColors[1] };
+            controller.playerPipeColors = new Color[] { Data.PlayerColors[0], Data.PlayerColors[0], Data.PlayerColors[1] };
             controller.startPipeRenderers = new LineRenderer[]
             {
-                Build.Add<LineRenderer>(Build.Child(go, "StartPipe0")), Build.Add<LineRenderer>(Build.Child(go, "StartPipe1"))
+                Build.Add<LineRenderer>(Build.Child(go, "StartPipe0")), Build.Add<LineRenderer>(Build.Child(go, "StartPipe1")),
+                Build.Add<LineRenderer>(Build.Child(go, "StartPipe2"))
             };
             List<GameObject> maps = new List<GameObject>();
             for (int i = 0; i < Assets.DrillLevelCount; i++)
             {
-                GameObject map = Build.Child(go, "DrillMap" + i);
-                map.AddComponent<TerrainController>();
-                maps.Add(map);
+                maps.Add(Build.Child(go, "DrillMap" + i, false));
             }
             controller.drillMaps = maps.ToArray();
-            controller.underwaterLights = new GameObject[] { Build.Child(go, "UnderwaterLight") };
+            controller.underwaterLights = new GameObject[] { Build.Child(go, "UnderwaterLight", false) };
+
+            GameObject terrainObject = Build.Child(go, "DrillTerrain");
+            TerrainController terrain = terrainObject.AddComponent<TerrainController>();
+            terrain.terrainLayers = new List<TerrainLayer>();
+            string[] rocks = { "Sandstone", "Shale", "Limestone", "Chalk", "Granite" };
+            for (int i = 0; i < rocks.Length; i++)
+            {
+                TerrainLayer layer = ScriptableObject.CreateInstance<TerrainLayer>();
+                layer.name = rocks[i];
+                layer.hardness = 1f + i;
+                layer.maxROP = 1f - 0.12f * i;
+                layer.bitIntegrityLossOverROP = AnimationCurve.Linear(0f, 0f, 1f, 0.2f + 0.1f * i);
+                terrain.terrainLayers.Add(layer);
+            }
+            terrain.splatMapPlanePrefab = Resources.Load<GameObject>("DrillGame/SplatMap");
+            terrain.terrainLowerLeft = Build.Child(terrainObject, "TerrainLowerLeft").transform;
+            terrain.terrainLowerLeft.position = new Vector3(-20f, -20040f, 1f);
+            terrain.terrainUpperRight = Build.Child(terrainObject, "TerrainUpperRight").transform;
+            terrain.terrainUpperRight.position = new Vector3(20f, -20000f, 1f);
+            terrain.rayCastMask = 1 << DrillTerrainLayer;
+            return go;
+        }
+
+        // The drill: its pipe trail and tunnel lines, the points it steers and samples the rock by, its
+        // model, a kinematic body and its drilling animation.
+        private static UnityEngine.Object DrillAsset()
+        {
+            GameObject go = new GameObject("Drill");
+            DrillController drill = go.AddComponent<DrillController>();
+            go.AddComponent<LineRenderer>();
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            go.AddComponent<Animation>();
+            Build.Child(go, "TouchRotation");
+            Build.Child(go, "OilTargetRotation");
+            Build.Child(go, "DrillPoint").transform.localPosition = new Vector3(0f, -0.5f, 0f);
+            Build.Add<LineRenderer>(Build.Child(go, "Tunnel"));
+            GameObject model = Build.Child(go, "Model");
+            Build.Add<MeshFilter>(model);
+            Build.Add<MeshRenderer>(model).sharedMaterial = new Material(Shader.Find("Diffuse"));
+            drill.turningOverVelocity = AnimationCurve.Linear(0f, 0.2f, 1f, 1f);
+            drill.particleSystems = new ParticleSystem[0];
+            return go;
+        }
+
+        private static UnityEngine.Object DrillCameraAsset()
+        {
+            GameObject go = new GameObject("DrillCamera");
+            go.AddComponent<Camera>();
+            go.AddComponent<DrillCamera>();
+            return go;
+        }
+
+        // The rock section the drill passes: its face (texture coordinates 0..1 over the 40 x 40 units
+        // from the lower-left corner) and the two side strips.
+        private static UnityEngine.Object SplatMapAsset()
+        {
+            GameObject go = new GameObject("SplatMap");
+            go.layer = DrillTerrainLayer;
+            go.transform.position = new Vector3(0f, -20020f, 1f);
+            Build.Add<MeshFilter>(go);
+            Build.Add<MeshRenderer>(go).sharedMaterial = new Material(Shader.Find("Custom/DrillSplatMap"));
+            go.AddComponent<BoxCollider>().size = new Vector3(40f, 40f, 0.01f);
+            foreach (string side in new string[] { "DrillMapLeft", "DrillMapRight" })
+            {
+                GameObject strip = Build.Child(go, side);
+                Build.Add<MeshFilter>(strip);
+                Build.Add<MeshRenderer>(strip).sharedMaterial = new Material(Shader.Find("Custom/DrillSplatMap"));
+            }
             return go;
         }
 
@@ -269,12 +393,138 @@ namespace Host
             return go.transform;
         }
 
+        // The drill game's GUI (DrillingMiniGameGui adds a copy per round): its screens and their widgets
+        // (every reference filled, two levels down), the buttons' handlers that the prefab binds
+        // (ready crew -> start the tutorial, skip -> start drilling), and the player GUI's warning panel.
+        // gameController is set when a round starts.
         private static UnityEngine.Object DrillGameGuiAsset()
         {
             GameObject go = new GameObject("DrillGameGUI");
             Build.Add<UIPanel>(go);
-            go.AddComponent<DrillGameGUI>();
+            DrillGameGUI gui = go.AddComponent<DrillGameGUI>();
+            FillDeep(gui, gui, 2);
+            foreach (DrillPlayerGUI player in new DrillPlayerGUI[] { gui.drillPlayerGUI, gui.minigamePlayerGUI })
+            {
+                Build.Add<UIPanel>(Build.Child(player.gameObject, "WarningPanel"));
+                player.introTweens = new UITweener[0];
+                player.finalIntroTweens = new UITweener[0];
+                Build.Add<BoxCollider>(player.gameView.gameObject);
+            }
+            foreach (UIButton button in new UIButton[] { gui.readyDrillCrewButton, gui.videoButton })
+            {
+                Build.Add<Animation>(button.gameObject);
+            }
+            // Shown by the code when their moment comes: the player screens (the event game's and the
+            // minigame's), their wait and end screens, the skip button and the event game's screens.
+            foreach (DrillPlayerGUI player in new DrillPlayerGUI[] { gui.drillPlayerGUI, gui.minigamePlayerGUI })
+            {
+                // The minigame's end screen: its labels fade in (a tween on each label).
+                DrillMiniGameEndGUI end = player.miniGameEndGUI;
+                foreach (string label in new string[] { "titleLabel", "reservoirLabel", "reservoirValue", "hitLabel", "hitValue",
+                    "calculatedReservoirLabel", "calculatedReservoirValue" })
+                {
+                    GameObject labelObject = Build.Child(end.gameObject, label);
+                    Build.Add<UILabel>(labelObject);
+                    TweenAlpha fade = Build.Add<TweenAlpha>(labelObject);
+                    fade.enabled = false;
+                    Build.Set(end, label, fade);
+                }
+                end.disableLabels = new GameObject[0];
+                player.miniGameEndGUI.gameObject.SetActive(false);
+                player.endGUI.gameObject.SetActive(false);
+                player.waitGUI.SetActive(false);
+                player.gameObject.SetActive(false);
+            }
+            gui.miniGameSkipButton.SetActive(false);
+            gui.highscoreGUI.gameObject.SetActive(false);
+            gui.enterHighscoreGUI.gameObject.SetActive(false);
+            gui.eventStartGameGUI.gameObject.SetActive(false);
+            // The HUD and marker templates the GUI clones per player and pocket.
+            Build.Add<DrillAngleGUI>(gui.drillAngleHud);
+            Build.Add<TweenAlpha>(gui.oilAngleHud).enabled = false;
+            Build.Add<DrillOilAngleGUI>(gui.oilAngleHud);
+            foreach (GameObject marker in new GameObject[] { gui.gasPocketSprite, gui.oilPocketSprite })
+            {
+                Build.Add<UISprite>(marker);
+                Build.Add<PocketGUI>(marker);
+            }
+            foreach (GameObject marker in new GameObject[] { gui.gasPocketSpriteMiniMap, gui.oilPocketSpriteMiniMap })
+            {
+                Build.Add<UISprite>(marker);
+                Build.Add<TweenAlpha>(marker).enabled = false;
+                Build.Add<GasPocketMiniGUI>(marker);
+            }
+            Build.Add<Animation>(gui.miniGameSkipButton);
+            UIButton skip = Build.Add<UIButton>(gui.miniGameSkipButton);
+            AwakeBinding.Add(go, "DrillGameGUI.buttons", copy =>
+            {
+                DrillGameGUI g = copy.GetComponent<DrillGameGUI>();
+                g.readyDrillCrewButton.onClick.Add(new EventDelegate(g.DoStartMiniGame));
+                UIButton s = g.miniGameSkipButton.GetComponent<UIButton>();
+                s.onClick.Add(new EventDelegate(g.minigamePlayerGUI.SkipTutorial));
+                s.onClick.Add(new EventDelegate(g.HideMiniGameSkipButton));
+                s.onClick.Add(new EventDelegate(g.StartGame));
+            });
             return go;
+        }
+
+        // A reference the code sets at run time: empty, without the stand-in child the engine made for it.
+        private static void Drop(Component owner, string field)
+        {
+            Component c = Build.Get<Component>(owner, field);
+            if (c != null && c.gameObject != owner.gameObject && c.transform.parent == owner.transform)
+            {
+                UnityEngine.Object.DestroyImmediate(c.gameObject);
+            }
+            Build.Unset(owner, field);
+        }
+
+        // Fills a prefab's empty references as its inspector would: each null GameObject or component
+        // field (public or [SerializeField]) gets a child named after it carrying that component; the
+        // drill game's own screens among them get theirs filled `depth` levels further down.
+        private static void FillDeep(Component root, Component owner, int depth)
+        {
+            for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+                    | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    Type ft = f.FieldType;
+                    bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField), false);
+                    bool reference = ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract
+                        && ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour));
+                    if (!serialized || f.IsNotSerialized || !reference)
+                    {
+                        continue;
+                    }
+                    object value = f.GetValue(owner);
+                    if (ft.IsInstanceOfType(root) && owner != root)
+                    {
+                        // A screen's reference back to the GUI it belongs to.
+                        Drop(owner, f.Name);
+                        f.SetValue(owner, root);
+                        continue;
+                    }
+                    if (ft == typeof(DrillGameController))
+                    {
+                        // The running game, set when a round starts.
+                        Drop(owner, f.Name);
+                        continue;
+                    }
+                    if (value == null || (value is UnityEngine.Object && (UnityEngine.Object)value == null))
+                    {
+                        GameObject child = Build.Child(owner.gameObject, f.Name);
+                        value = ft == typeof(GameObject) ? (object)child : ft == typeof(Transform) ? child.transform : child.AddComponent(ft);
+                        f.SetValue(owner, value);
+                    }
+                    Component c = value as Component;
+                    if (depth > 0 && c != null && c.gameObject != owner.gameObject && c.transform.IsChildOf(owner.transform)
+                        && c.GetType().Name.StartsWith("Drill"))
+                    {
+                        FillDeep(root, c, depth - 1);
+                    }
+                }
+            }
         }
 
         private static UnityEngine.Object DrillAtlasAsset()
@@ -410,8 +660,10 @@ namespace Host
             return t;
         }
 
-        // A drill level: a splat map whose colour channels are the rock layers the drill passes
-        // (harder further down), with the oil pocket near the bottom and gas pockets on the way.
+        // A drill level as TerrainController reads it: rock bands in the splat map's colours (red, green,
+        // blue, yellow, white, from the top down; the boundaries wave a little), the oil as a black
+        // pocket near the bottom below the drill's start (the middle), gas pockets (alpha above 0) off
+        // to the sides; the pockets are then found as the level editor does (BuildPockets).
         public static LevelTerrain DrillLevel(int n)
         {
             LevelTerrain level = ScriptableObject.CreateInstance<LevelTerrain>();
@@ -420,34 +672,38 @@ namespace Host
             const int h = 128;
             Texture2D splat = new Texture2D(w, h);
             splat.name = "Level " + n + " splat";
+            Color[] bands = { Color.red, Color.green, Color.blue, new Color(1f, 1f, 0f, 0f), Color.white };
             System.Random random = new System.Random(1000 + n);
-            Color[] bands = { new Color(1f, 0f, 0f, 0f), new Color(0f, 1f, 0f, 0f), new Color(0f, 0f, 1f, 0f), new Color(0f, 0f, 0f, 1f) };
-            int oilX = 30 + random.Next(w - 60);
-            int oilY = 12 + random.Next(10);
+            List<Vector3> gas = new List<Vector3>();
+            for (int i = 0; i < 2 + n; i++)
+            {
+                int side = i % 2 == 0 ? -1 : 1;
+                gas.Add(new Vector3(64 + side * (16 + random.Next(40)), 30 + random.Next(80), 3 + random.Next(3)));
+            }
             for (int y = 0; y < h; y++)
             {
                 for (int x = 0; x < w; x++)
                 {
-                    // Layer boundaries wave a little with x; deeper rows (small y) are harder rock.
                     float depth = 1f - (y + 4f * Mathf.Sin((x + n * 17) * 0.1f)) / h;
-                    int band = Mathf.Clamp((int)(depth * bands.Length), 0, bands.Length - 1);
-                    splat.SetPixel(x, y, bands[band]);
+                    Color c = bands[Mathf.Clamp((int)(depth * bands.Length), 0, bands.Length - 1)];
+                    c.a = 0f;
+                    foreach (Vector3 g in gas)
+                    {
+                        if ((x - g.x) * (x - g.x) + (y - g.y) * (y - g.y) <= g.z * g.z)
+                        {
+                            c.a = 1f;
+                        }
+                    }
+                    if ((x - 64) * (x - 64) + (y - 16) * (y - 16) <= 36)
+                    {
+                        c = new Color(0f, 0f, 0f, 0f);
+                    }
+                    splat.SetPixel(x, y, c);
                 }
             }
             splat.Apply();
             level.splatMap = splat;
-            LevelTerrain.TerrainPocket oil = new LevelTerrain.TerrainPocket();
-            oil.midPointX = oilX;
-            oil.midPointY = oilY;
-            level.oilPocket = oil;
-            level.gasPockets = new List<LevelTerrain.TerrainPocket>();
-            for (int i = 0; i < 2 + n; i++)
-            {
-                LevelTerrain.TerrainPocket gas = new LevelTerrain.TerrainPocket();
-                gas.midPointX = 10 + random.Next(w - 20);
-                gas.midPointY = 40 + random.Next(h - 60);
-                level.gasPockets.Add(gas);
-            }
+            level.BuildPockets();
             return level;
         }
     }

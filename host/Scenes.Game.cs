@@ -175,7 +175,9 @@ namespace Host
             sun.type = LightType.Directional;
             GameObject weatherObject = Build.Child(game, "WeatherSystem");
             WeatherSystem weather = weatherObject.AddComponent<WeatherSystem>();
-            weather.thunders = new AudioClip[0];
+            // The storm's thunder, played on the weather object's own audio source.
+            weatherObject.AddComponent<AudioSource>();
+            weather.thunders = new AudioClip[] { AudioClip.Create("Thunder", 44100 * 3, 1, 44100, false) };
             weather.weatherSettings = Assets.WeatherSettings();
             weather.skyBox = new Material(Shader.Find("Skybox/Blended"));
             weather.skyBox.name = "SkyboxBlended";
@@ -187,7 +189,10 @@ namespace Host
             // The scene's lighting settings: the blended skybox that WeatherSystem fades.
             RenderSettings.skybox = weather.skyBox;
             RenderSettings.fog = true;
-            Build.Child(game, "OilPipeController").AddComponent<OilPipeController>();
+            // The pipe planner finds pipe routes with its own path seeker.
+            GameObject pipes = Build.Child(game, "OilPipeController");
+            pipes.AddComponent<Seeker>();
+            pipes.AddComponent<OilPipeController>();
             ProductionMinigame(game);
             Build.Child(game, "TimeCalendar").AddComponent<TimeCalendar>();
             Build.Child(game, "GameStatistics").AddComponent<GameStatistics>();
@@ -196,7 +201,25 @@ namespace Host
             Build.Add<MeshFilter>(los);
             Build.Add<MeshRenderer>(los).sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
             los.AddComponent<LineOfSight>().losTex = Assets.SightDisc(32);
-            Build.Child(game, "DrillMiniGameController").AddComponent<DrillMiniGameController>();
+            // The drill minigame's controller, with the receiver the drill reports its spending through.
+            GameObject drillMiniGame = Build.Child(game, "DrillMiniGameController");
+            drillMiniGame.AddComponent<DrillMiniGameController>();
+            drillMiniGame.AddComponent<DrillGameResultReceiver>();
+            // The drill sounds: start, loop, stop and out-of-bounds per player (two), and the join sound.
+            GameObject drillSounds = Build.Child(drillMiniGame, "DrillGameSoundController");
+            DrillGameSoundController.DrillSound[] drillers = new DrillGameSoundController.DrillSound[2];
+            for (int i = 0; i < drillers.Length; i++)
+            {
+                GameObject p = Build.Child(drillSounds, "Player" + (i + 1));
+                drillers[i].drillStart = Build.Child(p, "drillStart").AddComponent<AudioSource>();
+                drillers[i].drillLoop = Build.Child(p, "drillLoop").AddComponent<AudioSource>();
+                drillers[i].drillLoop.loop = true;
+                drillers[i].drillStop = Build.Child(p, "drillStop").AddComponent<AudioSource>();
+                drillers[i].outOfBounds = Build.Child(p, "outOfBounds").AddComponent<AudioSource>();
+                drillers[i].currentSound = drillers[i].drillStart;
+            }
+            DrillGameSoundController sounds = drillSounds.AddComponent<DrillGameSoundController>();
+            sounds.players = drillers;
             Build.Child(game, "MainGameFade").AddComponent<MainGameFade>();
             GameObject licenseObject = Build.Child(game, "LicenseMap");
             // The licence purchases go through RPCs on the licence map's own view.
@@ -375,6 +398,24 @@ namespace Host
                     // The drilling-unit availability (cool-down fill) shown on the rig purchase panels.
                     AvailabilityGUI availability = Build.Ref<AvailabilityGUI>(c, "availabilityGui", panelObject);
                     Build.Ref<UISprite>(availability, "availabilitySprite", availability.gameObject);
+                }
+                else if (c is DrillingMiniGameGui)
+                {
+                    // The close button quits the round (DrillingMiniGameGui.CloseButtonPushed).
+                    GameObject close = Build.RefObject(c, "closeGameButton", panelObject);
+                    Build.OnClick(Build.Add<UIButton>(close), ((DrillingMiniGameGui)c).CloseButtonPushed);
+                }
+                else if (c is ProductionMiniGameGui)
+                {
+                    // The production window: its buttons play their attention animations, the start/stop
+                    // button carries its caption, the moving slider its thumb.
+                    foreach (string button in new string[] { "buttonStartGame", "buttonStart", "buttonProceed", "buttonClose", "buttonViewVideo" })
+                    {
+                        Build.Add<Animation>(Build.Ref<UIButton>(c, button, panelObject).gameObject);
+                    }
+                    Build.Label(Build.Get<UIButton>(c, "buttonStart").gameObject, "Label", string.Empty);
+                    UISlider moving = Build.Ref<UISlider>(c, "gameSliderMovingValue", panelObject);
+                    moving.thumb = Build.Child(moving.gameObject, "Thumb").transform;
                 }
                 else if (c is SeismicMiniGameGui)
                 {

@@ -204,9 +204,12 @@ namespace Host
             UICustomPopupList fundsList = Build.PopupRef(gui, "startFundsList", rowFunds, typeof(StartFunds));
             UIButton settingsSave = Build.Button(rs, "buttonSave", ELocalizeKey.Save);
 
-            // Tournament panels (GuiTournament is not in the code; only dereferenced in a tournament).
+            // Tournament panels: the tournament menu holds GuiTournament, opened from the start menu.
             Build.FaderRef(gui, "tweenAlphaTournamentCreateGame", go, "TournamentCreateGame", false);
-            Build.FaderRef(gui, "tournamentMenu", go, "TournamentMenu", false);
+            TweenAlpha tournamentTween = Build.FaderRef(gui, "tournamentMenu", go, "TournamentMenu", false);
+            tournamentTween.gameObject.AddComponent<GuiTournament>();
+            UIButton tournamentButton = Build.Button(start, "buttonTournament", "Tournament");
+            Build.OnClick(tournamentButton, () => { startMenu.PlayReverse(); tournamentTween.PlayForward(); });
 
             // The settings as the scene shows them at start: window mode, music and sound on.
             fullscreenList.value = FullscreenOptions.FullscreenOptionsOff.LocalizedToString();

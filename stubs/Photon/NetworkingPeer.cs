@@ -1,6 +1,7 @@
-// Stand-in for PUN classic's NetworkingPeer (the client's connection state) and PhotonHandler (the
-// "PhotonMono" object that notices the application quitting). No transport exists yet: connecting fails
-// and is reported; offline mode needs none.
+// Stand-in for PUN classic's NetworkingPeer (the client's connection state and its transport to the local
+// server stand-in) and PhotonHandler (the "PhotonMono" object: handles incoming messages each frame and
+// notices the application quitting). While a connection is up, frames are paced to real time (the other
+// players and the server run in real time; a simulated second is then a real one).
 using UnityEngine;
 
 public class NetworkingPeer
@@ -31,30 +32,59 @@ public class NetworkingPeer
         PhotonNetwork.DestroyAllInstantiated(localOnly);
     }
 
+    /// <summary>The connection to the server while connecting or connected (null offline and disconnected).</summary>
+    internal PhotonTransport Transport;
+
+    /// <summary>The game version given to ConnectUsingSettings/ConnectToMaster: rooms are listed per version.</summary>
+    internal string GameVersion = string.Empty;
+
     /// <summary>
-    /// Starts a connection to a Photon server. There is no transport yet (a later issue adds the local
-    /// server), so the attempt fails at once: OnFailedToConnectToPhoton(ExceptionOnConnect), back to
-    /// Disconnected, false.
+    /// Starts connecting to the server at host:port on a background thread and returns true; the result
+    /// comes as a message handled on the main thread (PhotonNetwork.DispatchIncoming).
     /// </summary>
-    internal bool Connect(string address, ServerConnection server)
+    internal bool Connect(string host, int port, ServerConnection server, string version)
     {
-        if (address != null)
-        {
-            ServerAddress = address;
-        }
+        ServerAddress = host + ":" + port;
         Server = server;
+        GameVersion = version ?? string.Empty;
         Connection = ConnectionState.Connecting;
-        State = server == ServerConnection.NameServer ? ClientState.ConnectingToNameServer : ClientState.ConnectingToMasterserver;
-        FailConnect(DisconnectCause.ExceptionOnConnect);
-        return false;
+        State = ClientState.ConnectingToMasterserver;
+        if (string.IsNullOrEmpty(host))
+        {
+            FailConnect(DisconnectCause.ExceptionOnConnect);
+            return false;
+        }
+        Transport = new PhotonTransport(host, port);
+        Transport.Start();
+        return true;
     }
 
-    private void FailConnect(DisconnectCause cause)
+    internal void Send(System.Text.Json.Nodes.JsonObject message)
     {
+        if (Transport != null && Connection == ConnectionState.Connected)
+        {
+            Transport.Send(message);
+        }
+    }
+
+    internal void CloseTransport()
+    {
+        if (Transport != null)
+        {
+            Transport.Close();
+            Transport = null;
+        }
+    }
+
+    /// <summary>The server could not be reached: OnFailedToConnectToPhoton(cause), then OnDisconnectedFromPhoton, as PUN.</summary>
+    internal void FailConnect(DisconnectCause cause)
+    {
+        CloseTransport();
         Connection = ConnectionState.Disconnected;
         State = ClientState.Disconnected;
         InsideLobby = false;
         PhotonNetwork.SendMonoMessage("OnFailedToConnectToPhoton", cause);
+        PhotonNetwork.SendMonoMessage("OnDisconnectedFromPhoton");
     }
 }
 
@@ -75,6 +105,23 @@ public class PhotonHandler : MonoBehaviour
         GameObject handlerObject = new GameObject("PhotonMono");
         DontDestroyOnLoad(handlerObject);
         instance = handlerObject.AddComponent<PhotonHandler>();
+    }
+
+    private readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+    private double lastFrame;
+
+    private void Update()
+    {
+        PhotonNetwork.DispatchIncoming();
+        if (PhotonNetwork.networkingPeer.Transport != null)
+        {
+            double wait = lastFrame + EngineHost.FrameTime - clock.Elapsed.TotalSeconds;
+            if (wait > 0)
+            {
+                System.Threading.Thread.Sleep((int)(wait * 1000));
+            }
+        }
+        lastFrame = clock.Elapsed.TotalSeconds;
     }
 
     private void OnApplicationQuit()

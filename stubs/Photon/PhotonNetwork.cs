@@ -1,15 +1,15 @@
-// Stand-in for PUN classic's PhotonNetwork. Offline mode works for real in this process: a local room with
-// the local player as master, network instantiation with view ids, RPCs executed on the [RPC] methods of
-// the view's scripts, and PUN's callbacks sent to every active object. Connecting to a server is not
-// available yet (it fails and is reported); RPCs and callbacks pass through single points (RPC routing,
-// ExecuteRpc, SendMonoMessage) where an online transport can be added later.
+// Stand-in for PUN classic's PhotonNetwork. Offline mode works in this process: a local room with the local
+// player as master, network instantiation with view ids, RPCs executed on the [RPC] methods of the view's
+// scripts, and PUN's callbacks sent to every active object. Online (PhotonNetwork.Online.cs) the same
+// operations also go to the local server stand-in (stubs/Services) through NetworkingPeer's transport, and
+// what other players do arrives from it: lobby, rooms, players, properties, RPCs, instantiations.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-public static class PhotonNetwork
+public static partial class PhotonNetwork
 {
     private static readonly NetworkingPeer peer = new NetworkingPeer();
     private static readonly PhotonPlayer localPlayer = new PhotonPlayer(true, -1, string.Empty);
@@ -246,7 +246,9 @@ public static class PhotonNetwork
         {
             return false;
         }
-        return peer.Connect(null, ServerConnection.NameServer);
+        // Self-hosted: straight to the master server named by the settings (never the cloud).
+        ServerSettings settings = PhotonServerSettings;
+        return peer.Connect(settings.ServerAddress, settings.ServerPort, ServerConnection.MasterServer, gameVersion);
     }
 
     public static bool ConnectToMaster(string masterServerAddress, int port, string appID, string gameVersion)
@@ -255,7 +257,7 @@ public static class PhotonNetwork
         {
             return false;
         }
-        return peer.Connect(masterServerAddress + ":" + port, ServerConnection.MasterServer);
+        return peer.Connect(masterServerAddress, port, ServerConnection.MasterServer, gameVersion);
     }
 
     private static bool CanConnect(string caller)
@@ -294,7 +296,8 @@ public static class PhotonNetwork
             }
             return;
         }
-        // Online (once a transport exists): the server confirms, then the same cleanup and callback.
+        // Online: the connection is closed, then the same cleanup and callback.
+        peer.CloseTransport();
         LeaveRoomLocally();
         localPlayer.ChangeID(-1);
         peer.Connection = ConnectionState.Disconnected;
@@ -305,8 +308,8 @@ public static class PhotonNetwork
 
     public static RoomInfo[] GetRoomList()
     {
-        // Offline there is no lobby; online the list would come from the master server.
-        return new RoomInfo[0];
+        // Offline there is no lobby; online, the list the server sent last.
+        return isOfflineMode ? new RoomInfo[0] : (RoomInfo[])roomList.Clone();
     }
 
     // ------------------------------------------------------------------ rooms
@@ -328,8 +331,12 @@ public static class PhotonNetwork
             EnterOfflineRoom(string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName, roomOptions, true);
             return true;
         }
-        Debug.LogError("CreateRoom failed. Client is not on Master Server or not yet ready to call operations. Wait for callback: OnJoinedLobby or OnConnectedToMaster.");
-        return false;
+        if (!CanMatchmake("CreateRoom"))
+        {
+            return false;
+        }
+        SendCreateRoom(roomName, roomOptions ?? new RoomOptions());
+        return true;
     }
 
     public static bool JoinRoom(string roomName)
@@ -349,8 +356,12 @@ public static class PhotonNetwork
             Debug.LogError("JoinRoom failed. A roomname is required. If you don't know one, how will you join?");
             return false;
         }
-        Debug.LogError("JoinRoom failed. Client is not on Master Server or not yet ready to call operations. Wait for callback: OnJoinedLobby or OnConnectedToMaster.");
-        return false;
+        if (!CanMatchmake("JoinRoom"))
+        {
+            return false;
+        }
+        SendJoinRoom(roomName);
+        return true;
     }
 
     public static bool LeaveRoom()
@@ -359,6 +370,13 @@ public static class PhotonNetwork
         {
             Debug.LogWarning("PhotonNetwork.room is null. You don't have to call LeaveRoom() when you're not in one. State: " + peer.State);
             return false;
+        }
+        if (!isOfflineMode && peer.Transport != null)
+        {
+            // The server confirms ("left"); then the room is dropped and OnLeftRoom sent.
+            peer.State = ClientState.Leaving;
+            peer.Send(new System.Text.Json.Nodes.JsonObject { ["op"] = "leaveRoom" });
+            return true;
         }
         LeaveRoomLocally();
         SendMonoMessage("OnLeftRoom");
@@ -379,7 +397,7 @@ public static class PhotonNetwork
     }
 
     /// <summary>Leaves the current room: with autoCleanUpPlayerObjects, destroys what was instantiated in it.</summary>
-    private static void LeaveRoomLocally()
+    internal static void LeaveRoomLocally()
     {
         if (currentRoom == null)
         {
@@ -399,7 +417,8 @@ public static class PhotonNetwork
         currentRoom = null;
         masterClientId = 0;
         otherPlayers.Clear();
-        peer.State = isOfflineMode ? ClientState.ConnectedToMaster : ClientState.Disconnected;
+        peer.State = isOfflineMode || peer.Transport != null ? ClientState.ConnectedToMaster : ClientState.Disconnected;
+        peer.Server = ServerConnection.MasterServer;
     }
 
     // ------------------------------------------------------------------ callbacks
@@ -503,7 +522,7 @@ public static class PhotonNetwork
             Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Client should be in a room. Current connectionStateDetailed: " + peer.State);
             return null;
         }
-        return InstantiateLocally(prefabName, position, rotation, data, localPlayer.ID, localPlayer.ID);
+        return InstantiateLocally(prefabName, position, rotation, data, localPlayer.ID, localPlayer.ID, null, localPlayer);
     }
 
     public static GameObject InstantiateSceneObject(string prefabName, Vector3 position, Quaternion rotation, int group, object[] data)
@@ -518,7 +537,7 @@ public static class PhotonNetwork
             Debug.LogError("Failed to InstantiateSceneObject prefab: " + prefabName + ". Client is not the MasterClient in this room.");
             return null;
         }
-        return InstantiateLocally(prefabName, position, rotation, data, 0, 0);
+        return InstantiateLocally(prefabName, position, rotation, data, 0, 0, null, localPlayer);
     }
 
     public static GameObject InstantiateSceneObject(string prefabName, Vector3 position, Quaternion rotation, int group)
@@ -529,10 +548,10 @@ public static class PhotonNetwork
     /// <summary>
     /// Copies the prefab with fresh view ids, owner and instantiation data. The ids go on the prefab's views
     /// for the copy (and are set back afterwards) and the data waits under the instantiation id, so that the
-    /// copy's Awake already sees them; then OnPhotonInstantiate(info) goes to the new object. An online
-    /// transport would send the same event to the others.
+    /// copy's Awake already sees them; then OnPhotonInstantiate(info) goes to the new object. Online, the
+    /// local player's instantiation goes to the others (givenIds null); another's arrives with its ids.
     /// </summary>
-    private static GameObject InstantiateLocally(string prefabName, Vector3 position, Quaternion rotation, object[] data, int idActor, int ownerId)
+    private static GameObject InstantiateLocally(string prefabName, Vector3 position, Quaternion rotation, object[] data, int idActor, int ownerId, int[] givenIds, PhotonPlayer sender)
     {
         GameObject prefab = Resources.Load<GameObject>(prefabName);
         if (prefab == null)
@@ -550,8 +569,14 @@ public static class PhotonNetwork
         int[] ids = new int[prefabViews.Length];
         for (int i = 0; i < ids.Length; i++)
         {
-            ids[i] = AllocateViewId(idActor);
+            ids[i] = givenIds != null && i < givenIds.Length ? givenIds[i] : AllocateViewId(idActor);
             reservedViewIds.Add(ids[i]);
+        }
+
+        if (givenIds == null)
+        {
+            // As PUN: the others get the instantiation before anything the new object's Awake sends.
+            SendInstantiate(prefabName, position, rotation, data, ids, ownerId);
         }
 
         int[] oldViewIds = new int[prefabViews.Length];
@@ -593,7 +618,7 @@ public static class PhotonNetwork
         instantiatedObjects[ids[0]] = go;
 
         PhotonView firstView = newViews.Length > 0 ? newViews[0] : null;
-        go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo(localPlayer, time, firstView), SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo(sender, time, firstView), SendMessageOptions.DontRequireReceiver);
         return go;
     }
 
@@ -645,7 +670,7 @@ public static class PhotonNetwork
                 Debug.LogError("Failed to 'network-remove' GameObject because it is missing a valid InstantiationId on view: " + first + ". Not Destroying GameObject or PhotonViews!");
                 return;
             }
-            // An online transport would tell the others to destroy it here.
+            SendDestroy(first.instantiationId, goViews);
         }
         instantiatedObjects.Remove(first.instantiationId);
         foreach (PhotonView view in goViews)
@@ -696,6 +721,11 @@ public static class PhotonNetwork
             case PhotonTargets.MasterClient:
                 local = isMasterClient;
                 break;
+            case PhotonTargets.AllViaServer:
+            case PhotonTargets.AllBufferedViaServer:
+                // Online the server sends it back to the sender too, in its order among the others' calls.
+                local = !IsOnlineInRoom;
+                break;
             default:
                 local = true;
                 break;
@@ -704,10 +734,13 @@ public static class PhotonNetwork
         {
             view.BufferedRpcs.Add(new KeyValuePair<string, object[]>(methodName, parameters));
         }
-        // An online transport would send the call to the other targeted players here.
+        if (IsOnlineInRoom && !(target == PhotonTargets.MasterClient && isMasterClient))
+        {
+            SendRpc(view, methodName, target.ToString(), 0, parameters);
+        }
         if (local)
         {
-            ExecuteRpc(view, methodName, parameters, localPlayer);
+            ExecuteRpc(view, view.viewID, methodName, parameters, localPlayer);
         }
     }
 
@@ -724,9 +757,12 @@ public static class PhotonNetwork
         }
         if (targetPlayer.ID == localPlayer.ID)
         {
-            ExecuteRpc(view, methodName, parameters ?? new object[0], localPlayer);
+            ExecuteRpc(view, view.viewID, methodName, parameters ?? new object[0], localPlayer);
         }
-        // Otherwise: an online transport would send it to that player.
+        else if (IsOnlineInRoom)
+        {
+            SendRpc(view, methodName, null, targetPlayer.ID, parameters ?? new object[0]);
+        }
     }
 
     private static bool CanSendRpc(PhotonView view, string methodName)
@@ -749,12 +785,12 @@ public static class PhotonNetwork
     }
 
     /// <summary>The single delivery point of RPCs: another player's are queued while isMessageQueueRunning is false.</summary>
-    private static void ExecuteRpc(PhotonView view, string methodName, object[] parameters, PhotonPlayer sender)
+    private static void ExecuteRpc(PhotonView view, int viewId, string methodName, object[] parameters, PhotonPlayer sender)
     {
         RpcCall call = new RpcCall
         {
             View = view,
-            ViewId = view.viewID,
+            ViewId = viewId,
             MethodName = methodName,
             Parameters = parameters,
             Sender = sender,
@@ -773,7 +809,7 @@ public static class PhotonNetwork
     /// <summary>Calls the [RPC] method of that name on each script of the view's object whose parameters fit.</summary>
     private static void DeliverRpc(RpcCall call)
     {
-        PhotonView view = call.View;
+        PhotonView view = call.View ?? GetPhotonView(call.ViewId);
         if (view == null)
         {
             Debug.LogWarning("Received RPC \"" + call.MethodName + "\" for viewID " + call.ViewId + " but this PhotonView does not exist!");

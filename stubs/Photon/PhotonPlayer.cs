@@ -33,7 +33,14 @@ public class PhotonPlayer
                 return;
             }
             nameField = value ?? string.Empty;
+            PhotonNetwork.SendPlayerName(this);
         }
+    }
+
+    /// <summary>A remote player's name as the server reports it.</summary>
+    internal void SetName(string newName)
+    {
+        nameField = newName ?? string.Empty;
     }
 
     public Hashtable customProperties

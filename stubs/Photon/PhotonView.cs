@@ -128,6 +128,7 @@ public class PhotonView : Photon.MonoBehaviour
     public void TransferOwnership(int newOwnerId)
     {
         ownerIdField = newOwnerId;
+        PhotonNetwork.SendOwnership(this);
     }
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)

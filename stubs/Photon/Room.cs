@@ -1,5 +1,6 @@
 // Stand-in for PUN classic's RoomInfo, Room, RoomOptions and TypedLobby: plain room state. Room property
-// changes are merged locally and announced with OnPhotonCustomRoomPropertiesChanged (no server here yet).
+// changes are merged locally and announced with OnPhotonCustomRoomPropertiesChanged; online they (and
+// maxPlayers/open/visible) also go to the server, which tells the room's other players.
 using System.Collections.Generic;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
@@ -57,6 +58,15 @@ public class RoomInfo
         }
     }
 
+    /// <summary>A listed room's (or, playerCount aside, the joined room's) counts and flags as the server gave them.</summary>
+    internal void SetListing(int playerCount, int maxPlayers, bool open, bool visible)
+    {
+        playerCountField = playerCount;
+        maxPlayersField = maxPlayers;
+        openField = open;
+        visibleField = visible;
+    }
+
     /// <summary>Copies string-keyed entries into customProperties; a null value removes the key. Returns what changed.</summary>
     protected internal Hashtable MergeProperties(Hashtable properties)
     {
@@ -111,19 +121,31 @@ public class Room : RoomInfo
     public new int maxPlayers
     {
         get { return maxPlayersField; }
-        set { maxPlayersField = value; }
+        set
+        {
+            maxPlayersField = value;
+            PhotonNetwork.SendRoomFlag(this, "maxPlayers", value);
+        }
     }
 
     public new bool open
     {
         get { return openField; }
-        set { openField = value; }
+        set
+        {
+            openField = value;
+            PhotonNetwork.SendRoomFlag(this, "open", value);
+        }
     }
 
     public new bool visible
     {
         get { return visibleField; }
-        set { visibleField = value; }
+        set
+        {
+            visibleField = value;
+            PhotonNetwork.SendRoomFlag(this, "visible", value);
+        }
     }
 
     public string[] propertiesListedInLobby
@@ -144,6 +166,7 @@ public class Room : RoomInfo
         Hashtable changed = MergeProperties(propertiesToSet);
         if (ReferenceEquals(PhotonNetwork.room, this))
         {
+            PhotonNetwork.SendProperties(0, propertiesToSet);
             PhotonNetwork.SendMonoMessage("OnPhotonCustomRoomPropertiesChanged", changed);
         }
         return true;

@@ -17,7 +17,9 @@ namespace Services
 
         public static int Main(string[] args)
         {
+            args = PhotonServer.StartFromArgs(args);
             int port = DefaultPort;
+            string mailDir = Path.Combine(AppContext.BaseDirectory, "mail");
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--port" && i + 1 < args.Length)
@@ -28,14 +30,20 @@ namespace Services
                         return 2;
                     }
                 }
+                else if (args[i] == "--mail-dir" && i + 1 < args.Length)
+                {
+                    mailDir = args[++i];
+                }
                 else
                 {
-                    Console.Error.WriteLine("Usage: Services [--port N]");
+                    Console.Error.WriteLine("Usage: Services [--port N] [--mail-dir DIR]");
                     return 2;
                 }
             }
 
             WebFiles web = new WebFiles(Path.Combine(AppContext.BaseDirectory, "web"), port);
+            ServiceRoutes.Tournament = new TournamentApi(Path.Combine(AppContext.BaseDirectory, "tournaments.json"));
+            ServiceRoutes.Mail = new MailService(mailDir);
             try
             {
                 web.Start();
@@ -46,6 +54,7 @@ namespace Services
                 return 1;
             }
             Console.WriteLine("Web files from " + web.Root + " at http://127.0.0.1:" + port + "/ (Ctrl+C stops)");
+            Console.WriteLine("Tournament API at /api/v1/ from " + ServiceRoutes.Tournament.DataFile + "; mail service at " + MailService.Path + ", mails to " + ServiceRoutes.Mail.Folder);
 
             ManualResetEvent stop = new ManualResetEvent(false);
             Console.CancelKeyPress += (sender, e) =>
@@ -115,7 +124,13 @@ namespace Services
                 {
                     return;
                 }
-                ThreadPool.QueueUserWorkItem(_ => Answer(context));
+                ThreadPool.QueueUserWorkItem(_ =>
+                {
+                    if (!ServiceRoutes.TryAnswer(context))
+                    {
+                        Answer(context);
+                    }
+                });
             }
         }
 

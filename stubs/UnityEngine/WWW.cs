@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.WWW and WWWForm: real HTTP through HttpClient (GET, or POST with a body and headers)
 // and file:// reads. A request is waited for (up to WWW timeout) the first time its result is asked for, so runs
-// are deterministic in simulated time.
+// are deterministic in simulated time. Before a request its host goes through WWWHostRedirects (hosts.txt).
 
 namespace UnityEngine
 {
@@ -42,7 +42,8 @@ namespace UnityEngine
         {
             this.url = url;
             Dictionary<string, string> h = headers == null ? new Dictionary<string, string>() : new Dictionary<string, string>(headers);
-            task = System.Threading.Tasks.Task.Run(() => Fetch(url, postData, h));
+            string target = WWWHostRedirects.Apply(url);
+            task = System.Threading.Tasks.Task.Run(() => Fetch(target, postData, h));
         }
 
         public string url { get; private set; }
@@ -350,6 +351,60 @@ namespace UnityEngine
                 }
                 return Encoding.UTF8.GetBytes(sb.ToString());
             }
+        }
+    }
+
+    /// <summary>
+    /// Host API, not Unity's: a host redirect table applied to every WWW URL before the request, so a fixed
+    /// address in the game's code can be pointed at this machine by a setting. Read from hosts.txt in the base
+    /// directory, lines "from to" ("203.0.113.10 127.0.0.1:8080"; # starts a comment). "from" is a host or
+    /// host:port, "to" a host or host:port (without a port the URL's port is kept). Tests may change Table.
+    /// </summary>
+    public static class WWWHostRedirects
+    {
+        public const string FileName = "hosts.txt";
+        public static readonly System.Collections.Concurrent.ConcurrentDictionary<string, string> Table = Load(Path.Combine(AppContext.BaseDirectory, FileName));
+
+        private static System.Collections.Concurrent.ConcurrentDictionary<string, string> Load(string path)
+        {
+            var table = new System.Collections.Concurrent.ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            if (File.Exists(path))
+            {
+                foreach (string raw in File.ReadAllLines(path))
+                {
+                    string line = raw.Split('#')[0].Trim();
+                    string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                    if (parts.Length == 2)
+                    {
+                        table[parts[0]] = parts[1];
+                    }
+                }
+            }
+            return table;
+        }
+
+        public static string Apply(string url)
+        {
+            Uri uri;
+            string to;
+            if (url == null || !Uri.TryCreate(url, UriKind.Absolute, out uri) || uri.IsFile ||
+                !(Table.TryGetValue(uri.Authority, out to) || Table.TryGetValue(uri.Host, out to)))
+            {
+                return url;
+            }
+            UriBuilder builder = new UriBuilder(uri);
+            int colon = to.LastIndexOf(':');
+            int port;
+            if (colon > 0 && int.TryParse(to.Substring(colon + 1), out port))
+            {
+                builder.Host = to.Substring(0, colon);
+                builder.Port = port;
+            }
+            else
+            {
+                builder.Host = to;
+            }
+            return builder.Uri.AbsoluteUri;
         }
     }
 }

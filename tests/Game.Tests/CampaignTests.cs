@@ -1,0 +1,201 @@
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+using static MainMenuTests;
+
+/// <summary>
+/// The single-player campaign on the tycoon map (J29 onwards), played with the host's commands as
+/// host/campaign-session.txt does; each test plays the path up to its job.
+/// </summary>
+public class CampaignTests
+{
+    // J29: main menu -> campaign -> the globe's first level (North Sea) -> the match.
+    private static void StartMatch()
+    {
+        StartGame();
+        StartCampaign();
+        // The globe follows the trailer.
+        for (int i = 0; i < 30 && !Shown("start"); i++)
+        {
+            Do("wait 1");
+        }
+        Do("click start", "wait 20");
+    }
+
+    // J32: the research ship's licence panel, then Buy.
+    private static void BuyLicence()
+    {
+        Do("click buttonLogo", "wait 1", "click panelButton", "wait 1", "click buttonOk", "wait 3");
+    }
+
+    // J34/J35: the licence marker's seismic panel, then the minigame: load the data, tap the
+    // reservoir under the dome in the middle of the section, analyse, accept.
+    private static void PlaySeismic()
+    {
+        Do("click panelButton", "wait 1", "click buttonOk", "wait 6", "click buttonLoadData", "wait 6", "tap 640 372", "wait 0.5",
+            "click buttonAnalyze", "wait 1", "click buttonAccept", "wait 2");
+    }
+
+    // J36: a minute of income, then the jack-up.
+    private static void BuyRig()
+    {
+        Do("wait 60", "click panelButton", "wait 1", "click buttonOk", "wait 15");
+    }
+
+    // J37: select the rig again once the drilling price is earned, drill, and drill straight down to the oil.
+    private static void Drill()
+    {
+        Do("wait 15", "click GuiUnitPanel/buttonClose", "wait 1", "click buttonCycleRigs", "wait 1", "click leftGridPanelHolder/panelButton",
+            "wait 1", "click buttonOk", "wait 5", "click readyDrillCrewButton", "wait 1", "click miniGameSkipButton", "wait 1",
+            "axis Vertical1 1", "wait 15", "axis Vertical1 0", "wait 5");
+    }
+
+    // J38: accept the drilling result, earn the used platform (3M) and build it; select it again.
+    private static void BuyProduction()
+    {
+        Do("click minigamePlayerGUI/miniGameEndGUI/acceptResultButton", "wait 60", "click leftGridPanelHolder/panelButton", "wait 1", "click buttonOk",
+            "wait 15");
+    }
+
+    // J39: the production minigame: start it, start the pump, stop it, proceed.
+    private static void PlayProduction()
+    {
+        Do("click buttonCycleRigs", "wait 1", "click leftGridPanelHolder/panelButton", "wait 1", "click buttonOk", "wait 1", "click buttonStartGame",
+            "wait 1", "click buttonStart", "wait 1.3", "click buttonStart", "wait 0.5", "click buttonProceed", "wait 3");
+    }
+
+    private static License OwnLicence()
+    {
+        return LicenseMap.Instance.licenses.Single(l => Build.Get<BasePlayer>(l, "owner") == LocalPlayer.Instance);
+    }
+
+    private static int Income
+    {
+        get { return GameBalance.Instance.passiveIncome; }
+    }
+
+    [Fact]
+    public void MatchStartsWithTheHud()
+    {
+        StartMatch();
+        Assert.Equal(LevelNames.MainGame.ToString(), Application.loadedLevelName);
+        Assert.True(Shown("GuiTycoonHud/labelBalance"));
+        Assert.True(Shown("buttonCycleExplore"));
+        Assert.NotNull(LocalPlayer.Instance);
+        Assert.True(Time.timeScale > 0f);
+    }
+
+    [Fact]
+    public void BuyingALicenceChargesItsPriceAndGivesItToThePlayer()
+    {
+        StartMatch();
+        Do("click buttonLogo", "wait 1", "click panelButton", "wait 1");
+        int before = LocalPlayer.Instance.Balance;
+        Do("click buttonOk");
+        License licence = OwnLicence();
+        int paid = before - LocalPlayer.Instance.Balance;
+        Assert.True(paid == licence.price || paid == licence.price - Income, "paid " + paid);
+        Assert.Equal(License.State.Owned, licence.state);
+        Do("wait 3");
+        Assert.Contains(Object.FindObjectsOfType<BaseUnit>(), u => u.Owner == LocalPlayer.Instance && u.type == UnitType.LicenseMarker);
+    }
+
+    [Fact]
+    public void SeismicSurveyFindsTheReservoirTappedInTheMinigame()
+    {
+        StartMatch();
+        BuyLicence();
+        int before = LocalPlayer.Instance.Balance;
+        PlaySeismic();
+        License licence = OwnLicence();
+        Assert.Equal(License.State.SeismicPlayed, licence.state);
+        Reservoir found = Build.Get<Reservoir>(licence, "_reservoir");
+        Assert.NotNull(found);
+        Assert.True(Build.Get<Vector2>(found, "sizeRange").y > 0f);
+        // The survey (500K) and one analysis (300K), less the passive income of the unpaused seconds.
+        Assert.True(before - LocalPlayer.Instance.Balance >= 800000 - 5 * Income);
+        // The rig purchase panels follow.
+        Assert.True(Shown("GuiUnitPanel/labelTitel"));
+    }
+
+    [Fact]
+    public void DrillingRigIsBoughtOnTheSurveyedLicence()
+    {
+        StartMatch();
+        BuyLicence();
+        PlaySeismic();
+        // The jack-up (3M) is affordable after a minute of passive income.
+        BuyRig();
+        License licence = OwnLicence();
+        Assert.Equal(License.State.Drilling, licence.state);
+        Assert.Contains(Object.FindObjectsOfType<BaseUnit>(), u => u.Owner == LocalPlayer.Instance && u.type == UnitType.OilRig);
+    }
+
+    [Fact]
+    public void DrillingToTheOilRecordsTheResultAndChargesTheSpending()
+    {
+        StartMatch();
+        BuyLicence();
+        PlaySeismic();
+        BuyRig();
+        Drill();
+        Assert.True(Shown("miniGameEndGUI/acceptResultButton"));
+        Assert.True(DrillMiniGameController.get.DrillGameResult > 0f);
+        int before = LocalPlayer.Instance.Balance;
+        float spent = DrillMiniGameController.get.MoneySpent;
+        Assert.True(spent > 0f);
+        Do("click minigamePlayerGUI/miniGameEndGUI/acceptResultButton");
+        Assert.Equal(License.State.DrillingPlayed, OwnLicence().state);
+        Assert.True(before - LocalPlayer.Instance.Balance >= Mathf.FloorToInt(spent) - Income);
+        Assert.True(Time.timeScale > 0f);
+    }
+
+    [Fact]
+    public void ProductionPlatformReplacesTheRig()
+    {
+        StartMatch();
+        BuyLicence();
+        PlaySeismic();
+        BuyRig();
+        Drill();
+        BuyProduction();
+        Assert.Equal(License.State.Production, OwnLicence().state);
+        BaseUnit[] own = Object.FindObjectsOfType<BaseUnit>().Where(u => u.Owner == LocalPlayer.Instance).ToArray();
+        Assert.Contains(own, u => u.type == UnitType.ProductionRig);
+    }
+
+    [Fact]
+    public void ProductionMinigameSetsTheProductionAndResumesTheGame()
+    {
+        StartMatch();
+        BuyLicence();
+        PlaySeismic();
+        BuyRig();
+        Drill();
+        BuyProduction();
+        PlayProduction();
+        Assert.Contains(OwnLicence().state, new[] { License.State.ProductionPlayed, License.State.Producing });
+        Assert.True(Time.timeScale > 0f);
+        Assert.True(Shown("GuiMessageButtonValue(PurchaseTanker)") || Shown("leftGridPanelHolder/panelButton"));
+    }
+
+    [Fact]
+    public void TankerCarriesTheOilToTheBase()
+    {
+        StartMatch();
+        BuyLicence();
+        PlaySeismic();
+        BuyRig();
+        Drill();
+        BuyProduction();
+        PlayProduction();
+        int before = LocalPlayer.Instance.Balance;
+        Do("click leftGridPanelHolder/panelButton", "wait 1", "click buttonOk");
+        Assert.True(before - LocalPlayer.Instance.Balance >= 1000000 - Income);
+        Do("wait 30");
+        Assert.Equal(License.State.Producing, OwnLicence().state);
+        Assert.Contains(Object.FindObjectsOfType<BaseUnit>(), u => u.Owner == LocalPlayer.Instance && u.type == UnitType.OilTanker);
+        Assert.True(LocalPlayer.Instance.Oil > 0);
+    }
+}

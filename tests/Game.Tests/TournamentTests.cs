@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game's TournamentController against the tournament API stand-in (stubs/Services) started in this process
+/// on a free port; the engine's host redirect points the game's fixed API address at it.
+/// </summary>
+public class TournamentTests : IDisposable
+{
+    private const string ApiHost = "203.0.113.10";
+    private readonly Services.WebFiles server;
+
+    public TournamentTests()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Services.ServiceRoutes.Tournament = new Services.TournamentApi(Path.Combine(AppContext.BaseDirectory, "tournaments.json"));
+        server = new Services.WebFiles(Path.Combine(AppContext.BaseDirectory, "web"), port);
+        server.Start();
+        WWWHostRedirects.Table[ApiHost] = "127.0.0.1:" + port;
+        World.Fresh();
+    }
+
+    public void Dispose()
+    {
+        WWWHostRedirects.Table.TryRemove(ApiHost, out _);
+        server.Stop();
+    }
+
+    private static void RunUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 300 && !done(); i++)
+        {
+            EngineHost.Step();
+        }
+        Assert.True(done());
+    }
+
+    [Fact]
+    public void KnownCodeAndTeamPasswordGiveAToken_WrongPasswordIsRefused()
+    {
+        TournamentController controller = new GameObject("TournamentController").AddComponent<TournamentController>();
+        string result = null;
+        controller.StartCoroutine(controller.LoginTournament("NOPE", (end, name) => result = "ok", () => result = "incorrect", (s, e, n) => result = "not started", () => result = "ended"));
+        RunUntil(() => result != null);
+        Assert.Equal("incorrect", result);
+
+        result = null;
+        controller.StartCoroutine(controller.LoginTournament("SPRING26", (end, name) => result = name, () => result = "incorrect", (s, e, n) => result = "not started", () => result = "ended"));
+        RunUntil(() => result != null);
+        Assert.Equal("Spring School Tournament", result);
+        Assert.Equal(12, controller.tournament.organizations[0].teams[1].id);
+
+        result = null;
+        controller.StartCoroutine(controller.LoginTeam(1, 12, "wrong", () => result = "success", () => result = "fail", () => result = "password wrong"));
+        RunUntil(() => result != null);
+        Assert.Equal("password wrong", result);
+        Assert.False(controller.inTournament);
+
+        result = null;
+        controller.StartCoroutine(controller.LoginTeam(1, 12, "blue-12", () => result = "success", () => result = "fail", () => result = "password wrong"));
+        RunUntil(() => result != null);
+        Assert.Equal("success", result);
+        Assert.True(controller.inTournament);
+        Assert.Equal(12, controller.teamId);
+        Assert.Equal(32, Host.Build.Get<TournamentToken>(controller, "_token").token.Length);
+        controller.inTournament = false;
+        controller.Reset();
+    }
+}
