@@ -13,6 +13,11 @@ public class MainMenuTests
     // Starts the game as Program.Main does; passing the PlayerPrefs file of an earlier start starts again.
     internal static string StartGame(string prefsFile = null)
     {
+        // A connection an earlier test left (or is still making) would keep offline mode from starting.
+        if (PhotonNetwork.connectionState != ConnectionState.Disconnected)
+        {
+            PhotonNetwork.Disconnect();
+        }
         EngineHost.Reset();
         EngineHost.PlayerPrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
         string dir = AppContext.BaseDirectory;

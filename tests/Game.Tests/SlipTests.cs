@@ -13,6 +13,11 @@ internal static class World
 {
     public static void Fresh()
     {
+        // A connection an earlier test left (or is still making) would keep offline mode from starting.
+        if (PhotonNetwork.connectionState != ConnectionState.Disconnected)
+        {
+            PhotonNetwork.Disconnect();
+        }
         EngineHost.Reset();
         PhotonNetwork.offlineMode = false;
         PhotonNetwork.isMessageQueueRunning = true;
