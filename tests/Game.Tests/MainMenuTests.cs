@@ -20,12 +20,7 @@ public class MainMenuTests
         }
         EngineHost.Reset();
         EngineHost.PlayerPrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
-        string dir = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "Game.csproj")))
-        {
-            dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-        }
-        EngineHost.ResourcesFolder = Path.Combine(dir, "Resources");
+        EngineHost.ResourcesFolder = Path.Combine(World.RepoFolder(), "Resources");
         RequestParameters.Load(new string[0]);
         Scenes.RegisterAll();
         Prefabs.RegisterAll();
