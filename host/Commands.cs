@@ -13,7 +13,7 @@ namespace Host
     {
         public const string Help =
             "  wait S              run frames for S simulated seconds\n" +
-            "  click NAME          NGUI click (OnClick) on the visible object of that name or path suffix (a/b/c)\n" +
+            "  click NAME          NGUI click (OnClick) on the visible object of that name or path suffix (a/b/c), or the caption it shows\n" +
             "  type NAME TEXT      set an input's value, then submit it\n" +
             "  select NAME ITEM    choose an item of a popup list\n" +
             "  key KEY             press and release a key (KeyCode name, e.g. Escape, F9, M)\n" +

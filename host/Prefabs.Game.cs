@@ -149,6 +149,9 @@ namespace Host
                 p.SatelitePrefab3 = Build.Child(go, "Satellite3", false);
                 p.pipes = Build.Child(go, "Pipes", false);
                 Build.Unset(p, "reservoir");
+                // The satellites are shown to every player through the platform's own view.
+                Drop(p, "networkUpgrader");
+                Build.Set(p, "networkUpgrader", go.AddComponent<ProductionNetworkUpgradeSatellite>());
                 AddAction<SafetyMaintenance>(go);
             });
         }

@@ -159,7 +159,10 @@ namespace Host
             // The match's singletons (scene objects).
             GameObject game = Build.Root("Game", false);
             GameObject balanceObject = Build.Child(game, "GameBalance");
-            balanceObject.AddComponent<GameBalance>();
+            GameBalance balance = balanceObject.AddComponent<GameBalance>();
+            // The inspector's value that Awake leaves as it is: a pipe carries what the balance
+            // table gives for it (40000 barrels a minute).
+            balance.pipeCapacityPrMinute = 40000f;
             // The sea: flat water at height 0 with the reflection script, and the sun.
             Material waves = new Material(Shader.Find("FX/Water"));
             waves.name = "Waves";
@@ -395,6 +398,9 @@ namespace Host
                     UIButton tab = Build.Button(panelObject, "panelButton", (string)null);
                     GuiPanelButton panelButton = tab.gameObject.AddComponent<GuiPanelButton>();
                     Build.Set(panelButton, "panelWidget", background);
+                    // Its icon (the sprite SetPanelType gives it) is what tells the tabs apart.
+                    Build.Add<UISprite>(tab.gameObject);
+                    tab.gameObject.AddComponent<PanelIcon>();
                     // The drilling-unit availability (cool-down fill) shown on the rig purchase panels.
                     AvailabilityGUI availability = Build.Ref<AvailabilityGUI>(c, "availabilityGui", panelObject);
                     Build.Ref<UISprite>(availability, "availabilitySprite", availability.gameObject);
@@ -439,7 +445,9 @@ namespace Host
             Build.Add<UIPanel>(upgrade);
             upgrade.AddComponent<GuiUpgrade>();
             tycoonObject.AddComponent<GuiTycoon>();
-            Modal(ui);
+            // The in-game menu's confirmations (exit to the main menu) and its knowledge base.
+            Build.Set(hud, "modalMessage", Modal(ui));
+            KnowledgeBase(ui).gameObject.SetActive(true);
 
             // Woken in the order the code leans on: HUD and GUI register with GuiLocator, then the match.
             hudObject.SetActive(true);
@@ -572,6 +580,23 @@ namespace Host
             cameraObject.AddComponent<ProductionGameCameraController>();
             production.AddComponent<ProductionGameController>();
             production.SetActive(true);
+        }
+    }
+
+    // The text screen's picture of a popup tab's icon: the tab is called by the icon the code gives
+    // it (GuiPanelButton.SetPanelType: btn_oiltanker, btn_satellite_link...; the safety tab's
+    // follows the rig's safety level, btn_sm_high...), so `show` lists it and `click` picks it by
+    // what the player sees on it. An open tab shows its pressed icon and keeps its name.
+    public class PanelIcon : MonoBehaviour
+    {
+        private void LateUpdate()
+        {
+            UIButton button = GetComponent<UIButton>();
+            string icon = button.normalSprite;
+            if (!string.IsNullOrEmpty(icon) && icon != button.pressedSprite && icon != gameObject.name)
+            {
+                gameObject.name = icon;
+            }
         }
     }
 

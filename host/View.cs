@@ -1,6 +1,6 @@
 // The screen as text: `show` prints each visible widget (active, and not faded out by its own or a
 // parent's NGUI alpha) in hierarchy order; Find resolves the names the commands use (an object name
-// or a path suffix a/b/c).
+// or a path suffix a/b/c, else the caption of a visible button or toggle).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -104,6 +104,18 @@ namespace Host
                     if (hidden == null)
                     {
                         hidden = go;
+                    }
+                }
+            }
+            if (hidden == null)
+            {
+                // No such name: a visible button or toggle whose caption is that text (clones share a name).
+                foreach (GameObject go in Ordered())
+                {
+                    if ((go.GetComponent<UIButton>() != null || go.GetComponent<UIToggle>() != null) && Visible(go)
+                        && Caption(go) == " \"" + name + "\"")
+                    {
+                        return go;
                     }
                 }
             }

@@ -492,7 +492,9 @@ public static partial class PhotonNetwork
         {
             ids[i] = (int)idList[i];
         }
-        if (ids.Length == 0 || instantiatedObjects.ContainsKey(ids[0]))
+        // Made here already (e.g. the replay of a room rejoined); an object destroyed since (a level load) is made again.
+        GameObject existing;
+        if (ids.Length == 0 || (instantiatedObjects.TryGetValue(ids[0], out existing) && existing != null))
         {
             return;
         }

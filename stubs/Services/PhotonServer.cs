@@ -102,6 +102,24 @@ namespace Services
             }
         }
 
+        /// <summary>Closes the named client's connection from the server's side, as a network failure would (for checks).</summary>
+        public bool Drop(string playerName)
+        {
+            lock (sync)
+            {
+                foreach (Peer peer in peers)
+                {
+                    if (peer.Name == playerName)
+                    {
+                        peer.Client.Client.Shutdown(SocketShutdown.Both);
+                        peer.Client.Close();
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
         /// <summary>The rooms as the lobby lists them (for checks): name → the listed entry.</summary>
         public Dictionary<string, JsonObject> ListRooms()
         {

@@ -26,27 +26,27 @@ public class CampaignTests
     // J32: the research ship's licence panel, then Buy.
     private static void BuyLicence()
     {
-        Do("click buttonLogo", "wait 1", "click panelButton", "wait 1", "click buttonOk", "wait 3");
+        Do("click buttonLogo", "wait 1", "click btn_license_marker", "wait 1", "click buttonOk", "wait 3");
     }
 
     // J34/J35: the licence marker's seismic panel, then the minigame: load the data, tap the
     // reservoir under the dome in the middle of the section, analyse, accept.
     private static void PlaySeismic()
     {
-        Do("click panelButton", "wait 1", "click buttonOk", "wait 6", "click buttonLoadData", "wait 6", "tap 640 372", "wait 0.5",
+        Do("click btn_seismic_analysis", "wait 1", "click buttonOk", "wait 6", "click buttonLoadData", "wait 6", "tap 640 372", "wait 0.5",
             "click buttonAnalyze", "wait 1", "click buttonAccept", "wait 2");
     }
 
     // J36: a minute of income, then the jack-up.
     private static void BuyRig()
     {
-        Do("wait 60", "click panelButton", "wait 1", "click buttonOk", "wait 15");
+        Do("wait 60", "click btn_jackup", "wait 1", "click buttonOk", "wait 15");
     }
 
     // J37: select the rig again once the drilling price is earned, drill, and drill straight down to the oil.
     private static void Drill()
     {
-        Do("wait 15", "click GuiUnitPanel/buttonClose", "wait 1", "click buttonCycleRigs", "wait 1", "click leftGridPanelHolder/panelButton",
+        Do("wait 15", "click GuiUnitPanel/buttonClose", "wait 1", "click buttonCycleRigs", "wait 1", "click btn_drilling",
             "wait 1", "click buttonOk", "wait 5", "click readyDrillCrewButton", "wait 1", "click miniGameSkipButton", "wait 1",
             "axis Vertical1 1", "wait 15", "axis Vertical1 0", "wait 5");
     }
@@ -54,14 +54,14 @@ public class CampaignTests
     // J38: accept the drilling result, earn the used platform (3M) and build it; select it again.
     private static void BuyProduction()
     {
-        Do("click minigamePlayerGUI/miniGameEndGUI/acceptResultButton", "wait 60", "click leftGridPanelHolder/panelButton", "wait 1", "click buttonOk",
+        Do("click minigamePlayerGUI/miniGameEndGUI/acceptResultButton", "wait 60", "click btn_production_platform_used", "wait 1", "click buttonOk",
             "wait 15");
     }
 
     // J39: the production minigame: start it, start the pump, stop it, proceed.
     private static void PlayProduction()
     {
-        Do("click buttonCycleRigs", "wait 1", "click leftGridPanelHolder/panelButton", "wait 1", "click buttonOk", "wait 1", "click buttonStartGame",
+        Do("click buttonCycleRigs", "wait 1", "click btn_water_injection", "wait 1", "click buttonOk", "wait 1", "click buttonStartGame",
             "wait 1", "click buttonStart", "wait 1.3", "click buttonStart", "wait 0.5", "click buttonProceed", "wait 3");
     }
 
@@ -90,7 +90,7 @@ public class CampaignTests
     public void BuyingALicenceChargesItsPriceAndGivesItToThePlayer()
     {
         StartMatch();
-        Do("click buttonLogo", "wait 1", "click panelButton", "wait 1");
+        Do("click buttonLogo", "wait 1", "click btn_license_marker", "wait 1");
         int before = LocalPlayer.Instance.Balance;
         Do("click buttonOk");
         License licence = OwnLicence();
@@ -177,7 +177,7 @@ public class CampaignTests
         PlayProduction();
         Assert.Contains(OwnLicence().state, new[] { License.State.ProductionPlayed, License.State.Producing });
         Assert.True(Time.timeScale > 0f);
-        Assert.True(Shown("GuiMessageButtonValue(PurchaseTanker)") || Shown("leftGridPanelHolder/panelButton"));
+        Assert.True(Shown("leftGridPanelHolder/btn_oiltanker"));
     }
 
     [Fact]
@@ -191,11 +191,83 @@ public class CampaignTests
         BuyProduction();
         PlayProduction();
         int before = LocalPlayer.Instance.Balance;
-        Do("click leftGridPanelHolder/panelButton", "wait 1", "click buttonOk");
+        Do("click btn_oiltanker", "wait 1", "click buttonOk");
         Assert.True(before - LocalPlayer.Instance.Balance >= 1000000 - Income);
         Do("wait 30");
         Assert.Equal(License.State.Producing, OwnLicence().state);
         Assert.Contains(Object.FindObjectsOfType<BaseUnit>(), u => u.Owner == LocalPlayer.Instance && u.type == UnitType.OilTanker);
         Assert.True(LocalPlayer.Instance.Oil > 0);
+    }
+
+    private static ProductionUpgradeSatelite OwnPlatform()
+    {
+        return Object.FindObjectsOfType<ProductionUpgradeSatelite>().Single(p => p.GetComponentInParent<BaseUnit>().Owner == LocalPlayer.Instance);
+    }
+
+    [Fact]
+    public void ResearchShipIsUpgradedToAHelicopter()
+    {
+        StartMatch();
+        Do("click buttonLogo", "wait 1", "click btn_helicopter", "wait 1");
+        int before = LocalPlayer.Instance.Balance;
+        Do("click buttonOk");
+        Assert.True(before - LocalPlayer.Instance.Balance >= 2000000 - Income);
+        Do("wait 12");
+        Assert.Contains(Object.FindObjectsOfType<BaseUnit>(), u => u.Owner == LocalPlayer.Instance && u.type == UnitType.Helicopter);
+    }
+
+    [Fact]
+    public void SatelliteAndTechnologyUpgradesRaiseThePlatformsOutput()
+    {
+        StartMatch();
+        BuyLicence();
+        PlaySeismic();
+        BuyRig();
+        Drill();
+        BuyProduction();
+        PlayProduction();
+        ProductionUpgradeSatelite platform = OwnPlatform();
+        int rate = Build.Get<int>(platform, "barrelsPumpPrMinute");
+        int before = LocalPlayer.Instance.Balance;
+        Do("click btn_satellite_link", "wait 1", "click buttonOk");
+        Assert.True(before - LocalPlayer.Instance.Balance >= 500000 - Income);
+        Assert.True(Build.Get<int>(platform, "barrelsPumpPrMinute") > rate);
+        Assert.Equal(1, Build.Get<int>(platform, "numberOfSatelites"));
+        Do("wait 1", "click buttonCycleRigs", "wait 1", "click btn_production_tech", "wait 1", "click buttonOk", "wait 1");
+        Assert.Equal(1, Build.Get<int>(platform, "numberOfUpgradeTech"));
+    }
+
+    [Fact]
+    public void SafetyMaintenanceRaisesThePlatformsSafety()
+    {
+        StartMatch();
+        BuyLicence();
+        PlaySeismic();
+        BuyRig();
+        Drill();
+        BuyProduction();
+        PlayProduction();
+        BaseUnit platform = OwnPlatform().GetComponentInParent<BaseUnit>();
+        Assert.True(platform.SafetyMaintenanceValue < 0.99f);
+        // The safety tab (the popup's right grid) is named by the safety level's icon.
+        GameObject tab = View.Find("GuiUnitPanel/rightGridPanelHolder", false).transform.GetChild(0).gameObject;
+        Do("click " + tab.name, "wait 1");
+        int before = LocalPlayer.Instance.Balance;
+        Do("click GuiMessageButtonValue(SafetyMaintenance)/buttonOk");
+        Assert.True(platform.SafetyMaintenanceValue > 0.99f);
+        Assert.True(before - LocalPlayer.Instance.Balance >= 250000 - Income);
+    }
+
+    [Fact]
+    public void InGameMenuOpensTheKnowledgeBaseAndExitsToTheMainMenu()
+    {
+        StartMatch();
+        Do("select buttonMenu InGameMenuKnowledgeBase", "wait 1");
+        Assert.True(Shown("GuiKnowledgeBase/buttonClose"));
+        Do("click GuiKnowledgeBase/buttonClose", "wait 1", "select buttonMenu InGameMenuExitToMainMenu", "wait 1");
+        Assert.Equal(LevelNames.MainGame.ToString(), Application.loadedLevelName);
+        Do("click buttonConfirm", "wait 5");
+        Assert.Equal(LevelNames.MainMenu.ToString(), Application.loadedLevelName);
+        Assert.True(Shown("buttonSinglePlayerMenu"));
     }
 }

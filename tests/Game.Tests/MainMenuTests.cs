@@ -10,8 +10,9 @@ using Xunit;
 /// </summary>
 public class MainMenuTests
 {
-    // Starts the game as Program.Main does; passing the PlayerPrefs file of an earlier start starts again.
-    internal static string StartGame(string prefsFile = null)
+    // Starts the game as Program.Main does; passing the PlayerPrefs file of an earlier start starts again;
+    // parameters as on the host's command line (--param key=value).
+    internal static string StartGame(string prefsFile = null, params string[] parameters)
     {
         // A connection an earlier test left (or is still making) would keep offline mode from starting.
         if (PhotonNetwork.connectionState != ConnectionState.Disconnected)
@@ -21,7 +22,7 @@ public class MainMenuTests
         EngineHost.Reset();
         EngineHost.PlayerPrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
         EngineHost.ResourcesFolder = Path.Combine(World.RepoFolder(), "Resources");
-        RequestParameters.Load(new string[0]);
+        RequestParameters.Load(parameters);
         Scenes.RegisterAll();
         Prefabs.RegisterAll();
         Application.LoadLevel(LevelNames.MainMenu.ToString());

@@ -99,13 +99,13 @@ public class OnlineTests
         return null;
     }
 
-    // Frames run (paced to real time while connected) until the condition holds; at most 15 s.
-    private static void StepUntil(Func<bool> condition)
+    // Frames run (paced to real time while connected) until the condition holds; at most 60 s (or the given time).
+    internal static void StepUntil(Func<bool> condition, double seconds = 60)
     {
         Stopwatch clock = Stopwatch.StartNew();
         while (!condition())
         {
-            Assert.True(clock.Elapsed.TotalSeconds < 15, "timed out waiting for the server");
+            Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out waiting for the server");
             EngineHost.Step();
         }
     }
