@@ -429,15 +429,7 @@ namespace Host
                 }
                 else if (c is GuiEndGameDebrief)
                 {
-                    Build.ButtonRef(c, "buttonNext", panelObject, GUIString.EndScreenNext);
-                    // The stats view: one label per player slot (four).
-                    UISprite stats = Build.Ref<UISprite>(c, "secondViewStats", panelObject);
-                    UILabel[] players = new UILabel[4];
-                    for (int i = 0; i < players.Length; i++)
-                    {
-                        players[i] = Build.Label(stats.gameObject, "labelPlayer" + i, string.Empty);
-                    }
-                    Build.Set(c, "labelPlayers", players);
+                    EndGameDebrief((GuiEndGameDebrief)c);
                 }
             }
             GameObject upgrades = Build.Child(tycoonObject, "Upgrades");
@@ -454,6 +446,34 @@ namespace Host
             tycoonObject.SetActive(true);
             rig.SetActive(true);
             game.SetActive(true);
+        }
+
+        // The end-of-game debrief: the first view (headline, score, advisor's message, the local player's
+        // time, balance, oil and ROI, and Next), then the stats view (its headline, one label per player
+        // slot, the oil or ROI graph, and the buttons: main menu, highscore, challenge, share). The
+        // captions are set by MainGame (SetButtonTexts).
+        private static void EndGameDebrief(GuiEndGameDebrief gui)
+        {
+            GameObject go = gui.gameObject;
+            GameObject first = Build.Ref<UISprite>(gui, "firstViewMain", go).gameObject;
+            foreach (string label in new string[] { "labelHeadline", "labelScore", "labelMessage", "labelTime", "labelBalance", "labelOil", "labelROI" })
+            {
+                Build.Ref<UILabel>(gui, label, first);
+            }
+            Build.ButtonRef(gui, "buttonNext", first, GUIString.EndScreenNext);
+            GameObject stats = Build.Ref<UISprite>(gui, "secondViewStats", go).gameObject;
+            Build.Ref<UILabel>(gui, "labelStatsHeadline", stats);
+            UILabel[] players = new UILabel[4];
+            for (int i = 0; i < players.Length; i++)
+            {
+                players[i] = Build.Label(stats, "labelPlayer" + i, string.Empty);
+            }
+            Build.Set(gui, "labelPlayers", players);
+            Build.Ref<WMG_Axis_Graph>(gui, "theGraph", stats);
+            foreach (string button in new string[] { "buttonGoToMainMenu", "buttonPostMyHighscore", "buttonChallengeAFriend", "buttonShareOnFacebook" })
+            {
+                Build.ButtonRef(gui, button, stats, string.Empty);
+            }
         }
 
         // The seismic minigame's window: its buttons play their attention animations, the white flash

@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Host;
+using UnityEngine;
+using Xunit;
+using static MainMenuTests;
+
+/// <summary>
+/// J44: a custom single-player game (J5) in Timed mode played to its end, as host/endgame-session.txt does,
+/// with the share config served by the web-files stand-in (stubs/Services) started in this process.
+/// </summary>
+public class EndGameTests
+{
+    private static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    // The shortest timed game ends after 10 minutes: the debrief shows the result, Next shows the
+    // statistics (a label and a graph series per player), and Main menu goes back to the main menu.
+    [Fact]
+    public void TimedGameEndsWithTheDebriefAndItsMainMenuButton()
+    {
+        int port = FreePort();
+        Services.WebFiles web = new Services.WebFiles(Path.Combine(AppContext.BaseDirectory, "web"), port);
+        web.Start();
+        try
+        {
+            StartGame(null, "--param", "domain=127.0.0.1:" + port);
+            Do("click buttonSinglePlayerMenu", "wait 0.5", "click buttonCustomGame", "wait 2", "click editSettings", "wait 1",
+                "select gameModeList Timed", "select timedModeDurationList 10 minutes", "click buttonSave", "wait 1",
+                "click Player0/readyToggle", "wait 0.5", "click Player1/button", "wait 0.5", "click buttonStartGame", "wait 620");
+            Assert.Contains(Text("firstViewMain/labelHeadline"), new[] { GUIString.EndScreenWinHeadline, GUIString.EndScreenLossHeadline });
+            Assert.Equal("10:00", Text("firstViewMain/labelTime"));
+            Assert.False(Shown("GuiTycoonHud/labelBalance"));
+
+            Do("click buttonNext", "wait 3");
+            Assert.True(Shown("secondViewStats/labelPlayer0"));
+            Assert.True(Shown("secondViewStats/labelPlayer1"));
+            WMG_Axis_Graph graph = UnityEngine.Object.FindObjectOfType<WMG_Axis_Graph>();
+            Assert.Equal(2, graph.lineSeries.Count);
+            Assert.All(graph.lineSeries, s => Assert.NotEmpty(s.GetComponent<WMG_Series>().pointValues));
+            // Not the tutorial seed: no highscore button.
+            Assert.False(Shown("buttonPostMyHighscore"));
+
+            Do("click buttonGoToMainMenu", "wait 5");
+            Assert.Equal(LevelNames.MainMenu.ToString(), Application.loadedLevelName);
+            Assert.True(Shown("buttonSinglePlayerMenu"));
+        }
+        finally
+        {
+            web.Stop();
+        }
+    }
+
+    // J31: the research ship, selected by its HUD logo, is sent by a tap on the open sea of its start
+    // corner (kept free of islands on every map) and sails there.
+    [Fact]
+    public void SelectedShipSailsToTheTappedSea()
+    {
+        StartGame();
+        Do("click buttonSinglePlayerMenu", "wait 0.5", "click buttonCustomGame", "wait 2", "click Player0/readyToggle", "wait 0.5",
+            "click Player1/button", "wait 0.5", "click buttonStartGame", "wait 20", "click buttonLogo", "wait 1",
+            "click GuiUnitPanel/buttonClose", "wait 1");
+        BaseUnit ship = LocalPlayer.Instance.GetComponent<UnitController>().selectedUnit;
+        Assert.NotNull(ship);
+        Assert.Equal(UnitType.ResearchShip, ship.type);
+        Vector3 start = ship.transform.position;
+        // 200 m towards the map's middle, on the sea.
+        Vector3 towards = new Vector3(-Mathf.Sign(start.x), 0f, -Mathf.Sign(start.z)) * 141f;
+        Vector3 target = new Vector3(start.x + towards.x, 0f, start.z + towards.z);
+        Vector3 screen = Camera.main.WorldToScreenPoint(target);
+        Do("tap " + Mathf.RoundToInt(screen.x) + " " + Mathf.RoundToInt(screen.y), "wait 30");
+        Vector3 end = ship.transform.position;
+        Assert.True(new Vector2(end.x - target.x, end.z - target.z).magnitude < 50f, "from " + start + " to " + target + ", at " + end);
+    }
+}
