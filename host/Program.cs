@@ -65,7 +65,13 @@ namespace Host
             EngineHost.Step();
 
             Commands commands = new Commands();
-            return commands.Run(input);
+            int result = commands.Run(input);
+            // `quit` and the end of input end as the player's quit does (OnApplicationQuit, OnDisable, OnDestroy).
+            if (!EngineHost.QuitRequested)
+            {
+                Application.Quit();
+            }
+            return result;
         }
 
         private static void PrintUsage()

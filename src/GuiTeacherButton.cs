@@ -36,7 +36,7 @@ public class GuiTeacherButton : MonoBehaviour {
         string toJson = guiBackEduButton.TeacherJsonString; // json string
         bool shouldAdd = false; // add the toggle button
         // An empty JSON string means no page to display, so only the menu chrome is shown.
-        if (toJson != string.Empty)
+        if (!string.IsNullOrEmpty(toJson))
         {
             shouldAdd = true;
         }

@@ -156,6 +156,9 @@ public class GuiTournament : MonoBehaviour
             return;
         }
         waitingForServer = true;
+        // A code refused now must not leave an earlier tournament's title and countdown on the panel.
+        startTime = DateTime.MinValue;
+        SetState(State.Code);
         StartCoroutine(Controller.LoginTournament(code, OnLoginSuccessful, OnCodeIncorrect, OnTournamentNotStarted, OnTournamentEnded));
     }
 
@@ -264,7 +267,7 @@ public class GuiTournament : MonoBehaviour
     private void DisplayTeamStats(string rank, float points, float averageROI, string games)
     {
         labelRanking.text = GUIString.TournamentRanking + " " + rank;
-        labelPoints.text = GUIString.TournamentPoints + " " + Mathf.RoundToInt(points);
+        labelPoints.text = GUIString.TournamentPoints + " " + points.ToString("0.0");
         labelAverageROI.text = GUIString.TournamentAverageROI + " " + averageROI.ToString("0.0") + "%";
         labelGamesCompleted.text = GUIString.TournamentGamesCompleted + " " + games;
     }

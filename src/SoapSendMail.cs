@@ -18,7 +18,7 @@ public class SoapSendMail : MonoBehaviour {
 	private string SoapUrl = "https://edit.mailservice.example/services/questforoilservice.asmx";
 	
 	public void SendMail(EmailContainer mail) {
-		string content = "<content>" + JsonWriter.Serialize(mail) + "</content>";
+		string content = "<content>" + System.Security.SecurityElement.Escape(JsonWriter.Serialize(mail)) + "</content>";
 		StartCoroutine(DoSendMail(content));
 	}
 	

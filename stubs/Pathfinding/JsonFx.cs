@@ -1,6 +1,6 @@
 // Stand-in for the JsonFx copy bundled with A* Pathfinding (Pathfinding.Serialization.JsonFx): reads
 // and writes the public fields and properties of plain data classes, handing the work to Newtonsoft.Json
-// (unknown members and nulls are skipped, enums are written by name, as JsonFx does).
+// (unknown members and nulls are skipped, enums are written by name, `<` is written as \u003C, as JsonFx does).
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
@@ -35,7 +35,7 @@ namespace Pathfinding.Serialization.JsonFx
 
         public static string Serialize(object value)
         {
-            return JsonConvert.SerializeObject(value, Settings);
+            return JsonConvert.SerializeObject(value, Settings).Replace("<", "\\u003C");
         }
     }
 }

@@ -106,6 +106,10 @@ namespace UnityEngine
                 ProcessDestroys();
                 CompleteLevelLoads();
                 Compact();
+                if (QuitRequested)
+                {
+                    UnloadAll();
+                }
             }
             finally
             {
@@ -1295,10 +1299,28 @@ namespace UnityEngine
             SendToAll("OnLevelWasLoaded", loadedLevel);
         }
 
+        // As the player quits: OnApplicationQuit to all, then every object is destroyed (OnDisable, OnDestroy), at the
+        // end of the frame when asked for within one.
         internal static void Quit()
         {
             SendToAll("OnApplicationQuit", null);
             QuitRequested = true;
+            if (!inFrame)
+            {
+                UnloadAll();
+            }
+        }
+
+        private static void UnloadAll()
+        {
+            foreach (GameObject go in sceneObjects.ToArray())
+            {
+                if (!go.destroyed && ReferenceEquals(go.transformComponent.parentTransform, null))
+                {
+                    DestroyGameObject(go);
+                }
+            }
+            Compact();
         }
 
         // ---------------------------------------------------------------- prefabs

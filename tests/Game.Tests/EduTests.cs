@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -117,25 +122,42 @@ public class EduTests
         Assert.Equal("Licence", MainMenuTests.Text("Page/Table/DoubleColumnLabel(Clone)"));
     }
 
-    // J22/J23: questions answered through the rows show as progress on the task button, are sent on
-    // the submit row (the mail service is not here) and outlive a restart; reset forgets them.
+    // J22/J23: questions answered through the rows show as progress on the task button, are mailed on
+    // the submit row (to the mail stand-in, started here) as typed and outlive a restart; reset forgets them.
     [Fact]
     public void AnsweredQuestionsShowAsProgressOnTheTaskButton()
     {
-        string prefs = MainMenuTests.StartGame();
-        OpenAsStudent();
-        MainMenuTests.Do("click ButtonTasks");
-        Assert.Equal(Progress("EduTask1Button", 0), MainMenuTests.Text("buttonGameTasks/Label"));
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        string mailDir = Path.Combine(Path.GetTempPath(), "mail-" + Guid.NewGuid().ToString("N"));
+        Services.ServiceRoutes.Mail = new Services.MailService(mailDir);
+        Services.WebFiles web = new Services.WebFiles(Path.Combine(AppContext.BaseDirectory, "web"), port);
+        web.Start();
+        string prefs;
+        try
+        {
+            prefs = MainMenuTests.StartGame(null, "--param", "domain=127.0.0.1:" + port);
+            OpenAsStudent();
+            MainMenuTests.Do("click ButtonTasks");
+            Assert.Equal(Progress("EduTask1Button", 0), MainMenuTests.Text("buttonGameTasks/Label"));
 
-        // GameTasks: three choice questions and a free-text one; answer the first and the last.
-        MainMenuTests.Do("click buttonGameTasks");
-        Assert.Equal(Local.STR["EduCenterQuestion"] + " 1", MainMenuTests.Text("questionNumberText"));
-        MainMenuTests.Do("click A", "click buttonNextQuestion", "click buttonNextQuestion", "click buttonNextQuestion",
-            "type inputAnswer To keep them from breaking down", "click buttonNextQuestion");
-        Assert.True(MainMenuTests.Shown("buttonSubmit"));
-        MainMenuTests.Do("type inputStudentName Alice", "type inputTeacherEmail teacher@example.org", "click buttonSubmit");
-        Assert.Equal("teacher@example.org", PlayerPrefs.GetString("teacherEmail"));
-        Assert.Equal("Alice", PlayerPrefs.GetString("studentName"));
+            // GameTasks: three choice questions and a free-text one; answer the first and the last.
+            MainMenuTests.Do("click buttonGameTasks");
+            Assert.Equal(Local.STR["EduCenterQuestion"] + " 1", MainMenuTests.Text("questionNumberText"));
+            MainMenuTests.Do("click A", "click buttonNextQuestion", "click buttonNextQuestion", "click buttonNextQuestion",
+                "type inputAnswer Wear & tear < 5%", "click buttonNextQuestion");
+            Assert.True(MainMenuTests.Shown("buttonSubmit"));
+            MainMenuTests.Do("type inputStudentName Alice", "type inputTeacherEmail teacher@example.org", "click buttonSubmit", "wait 1");
+            Assert.Equal("teacher@example.org", PlayerPrefs.GetString("teacherEmail"));
+            Assert.Equal("Alice", PlayerPrefs.GetString("studentName"));
+            Assert.Contains("Wear & tear < 5%", File.ReadAllText(Assert.Single(Directory.GetFiles(mailDir))));
+        }
+        finally
+        {
+            web.Stop();
+        }
 
         MainMenuTests.Do("click ButtonTasks");
         Assert.Equal(Progress("EduTask1Button", 50), MainMenuTests.Text("buttonGameTasks/Label"));
@@ -154,6 +176,28 @@ public class EduTests
         Assert.True(MainMenuTests.Shown("studentContinueButton"));
         MainMenuTests.Do("click studentContinueButton", "click ButtonTasks");
         Assert.Equal(Progress("EduTask1Button", 0), MainMenuTests.Text("buttonGameTasks/Label"));
+    }
+
+    // J24: the teacher's splash left by its Back: Teacher then opens the guide, with no page read yet.
+    [Fact]
+    public void TeacherSplashBackThenTeacherOpensTheGuide()
+    {
+        MainMenuTests.StartGame();
+        MainMenuTests.Do("click buttonEducationCenter", "click teacherButton", "click buttonBackToStart");
+        List<string> exceptions = new List<string>();
+        Action<LogType, string> onLog = (type, text) => { if (type == LogType.Exception) exceptions.Add(text); };
+        EngineHost.LogWritten += onLog;
+        try
+        {
+            MainMenuTests.Do("click teacherButton", "wait 0.5");
+        }
+        finally
+        {
+            EngineHost.LogWritten -= onLog;
+        }
+        Assert.Empty(exceptions);
+        Assert.True(MainMenuTests.Shown("ButtonLessons"));
+        Assert.False(MainMenuTests.Shown("Page/Table/HeaderLabel(Clone)"));
     }
 
     // J24: the teacher's splash leads to the guide; the page last read comes back on the next visit.

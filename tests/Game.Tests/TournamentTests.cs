@@ -73,4 +73,28 @@ public class TournamentTests : IDisposable
         controller.inTournament = false;
         controller.Reset();
     }
+
+    // J18, the main menu's tournament panel: a code refused after one not yet started brings back the panel's
+    // own title; the lobby shows the team's points, sent as a game's end sends them, with their decimals.
+    [Fact]
+    public void PanelShowsItsTitleAfterARefusedCodeAndPointsWithDecimals()
+    {
+        MainMenuTests.StartGame();
+        MainMenuTests.Do("click buttonTournament", "type inputCode AUTUMN31", "click buttonLoginCode", "wait 1", "click buttonConfirm");
+        Assert.Equal("Autumn Cup", MainMenuTests.Text("TournamentMenu/labelTitle"));
+        MainMenuTests.Do("type inputCode WRONG", "click buttonLoginCode", "wait 1", "click buttonConfirm");
+        Assert.Equal(GUIString.TournamentTitle, MainMenuTests.Text("TournamentMenu/labelTitle"));
+
+        string[] login = { "type inputCode SPRING26", "click buttonLoginCode", "wait 1", "click buttonConfirm", "select organizationList Harbour School",
+            "select teamList Blue Rigs", "type inputPassword blue-12", "click buttonLoginTeam", "wait 1", "click buttonConfirm" };
+        MainMenuTests.Do(login);
+        TournamentController controller = TournamentController.Instance;
+        int session = -1;
+        controller.StartCoroutine(controller.StartGameSession("12", "northSea", id => session = id, () => session = 0));
+        RunUntil(() => session >= 0);
+        controller.StartCoroutine(controller.SubmitPoints(0.3f, 5f, 30000));
+        MainMenuTests.Do("wait 0.5", "click buttonLogout", "wait 1", "click buttonTournament");
+        MainMenuTests.Do(login);
+        Assert.Equal(GUIString.TournamentPoints + " 0.3", MainMenuTests.Text("TournamentMenu/labelPoints"));
+    }
 }
