@@ -4,6 +4,8 @@ using Host;
 using UnityEngine;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// The main menu as the start program brings it up (host/Program.cs), used through the host's own
 /// commands (click, type, select, wait) as a player would.

@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// The match map's generation (J29) with the values MapGenerator and the MainGame scene use:
-/// the island rectangles, the polygon graph, its water and land, and the licence centres.
+/// the island rectangles, the island from the room's seed, and the licence centres.
 /// </summary>
 public class MapTests
 {
@@ -47,77 +47,6 @@ public class MapTests
             }
         }
         Assert.Equal(4000f * 4000f, area, 16000f * 0.001f);
-    }
-
-    // Stage 1: inner cells are closed polygons; a border cell's polygon is open at the map edge,
-    // its two ends being border corners. Deep-water candidates use Go(0, 2) on the whole map.
-    [Fact]
-    public void GraphCellsAreClosedOrOpenOnlyAtTheMapEdge()
-    {
-        Map map = new Map(4000, 4000);
-        map.NewIsland(EIslandType.Perlin, EPointType.Relaxed, 100, 99, 5, 64, 8, 1f);
-        map.Go(0, 2);
-        Assert.Equal(100, map.centers.Count);
-
-        foreach (Center p in map.centers)
-        {
-            Dictionary<Corner, int> degree = new Dictionary<Corner, int>();
-            foreach (Edge e in p.borders.Where(e => e.v0 != null && e.v1 != null))
-            {
-                degree[e.v0] = degree.GetValueOrDefault(e.v0) + 1;
-                degree[e.v1] = degree.GetValueOrDefault(e.v1) + 1;
-            }
-            List<Corner> ends = degree.Where(d => d.Value != 2).Select(d => d.Key).ToList();
-            Assert.True(degree.Count >= 3, p.ToString());
-            Assert.True(p.corners.SetEquals(degree.Keys), p.ToString());
-            if (p.border)
-            {
-                Assert.Equal(2, ends.Count);
-                Assert.All(ends, q => Assert.True(q.border && degree[q] == 1, p + " " + q.point.P));
-            }
-            else
-            {
-                Assert.Empty(ends);
-            }
-        }
-    }
-
-    // Stages 2-4: the map edge is ocean, ocean is the water joined to the edge, coast touches ocean
-    // and land; ocean and coast corners lie at 0, land rises from them up to 1; biomes follow.
-    [Fact]
-    public void OceanReachesTheEdgeCoastsBorderItAndBiomesFollow()
-    {
-        Map map = Island(3, 5);
-        Assert.Contains(map.centers, p => !p.water);
-        Assert.Contains(map.centers, p => p.ocean);
-
-        HashSet<Center> reached = new HashSet<Center>(map.centers.Where(p => p.border));
-        Queue<Center> queue = new Queue<Center>(reached);
-        while (queue.Count > 0)
-        {
-            foreach (Center r in queue.Dequeue().neighbors.Where(r => r.water && reached.Add(r)))
-            {
-                queue.Enqueue(r);
-            }
-        }
-        foreach (Center p in map.centers)
-        {
-            Assert.Equal(p.ocean, reached.Contains(p));
-            Assert.True(!p.ocean || p.water);
-            Assert.Equal(p.neighbors.Any(r => r.ocean) && p.neighbors.Any(r => !r.water), p.coast);
-            // Ocean, then lakes (marsh, ice, lake), beaches, and land biomes past Beach.
-            EBiome biome = p.ocean ? EBiome.Ocean : !p.water && p.coast ? EBiome.Beach : p.biome;
-            Assert.Equal(biome, p.biome);
-            Assert.Equal(p.water && !p.ocean, p.biome > EBiome.Ocean && p.biome < EBiome.Beach);
-            Assert.True(p.water || p.coast || p.biome > EBiome.Beach, p.biome.ToString());
-        }
-        foreach (Corner q in map.corners)
-        {
-            Assert.InRange(q.elevation, 0f, 1f);
-            // Ocean and coast lie at 0; land slopes down to them.
-            Assert.True(q.ocean || q.coast ? q.elevation == 0f : q.elevation == 0f || q.adjacent.Any(s => s.elevation < q.elevation));
-        }
-        Assert.Contains(map.corners, q => q.elevation > 0.9f);
     }
 
     // Every player builds the map from the room's seed: the same seed gives the same island

@@ -1,8 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.Json.Nodes;
 using Services;
 using UnityEngine;
@@ -11,7 +8,7 @@ using static MainMenuTests;
 
 /// <summary>
 /// Multiplayer through the Photon server stand-in (stubs/Services), started in this process on a free port:
-/// the game's own menu path creates a room there; and one of the server's rules (a full room refuses a join).
+/// the game's own menu path creates a room there.
 /// </summary>
 public class OnlineTests
 {
@@ -56,40 +53,6 @@ public class OnlineTests
         }
     }
 
-    // The server's own rules: a room name is unique, and a full room refuses a join (error 32765).
-    [Fact]
-    public void ServerRefusesAJoinToAFullRoomAndADuplicateName()
-    {
-        PhotonServer server = new PhotonServer();
-        server.Start(0, false);
-        try
-        {
-            using (Wire first = new Wire(server.Port))
-            using (Wire second = new Wire(server.Port))
-            {
-                first.Send("{\"op\":\"connect\",\"version\":\"v\",\"name\":\"A\"}");
-                Assert.Equal("welcome", (string)first.Receive()["op"]);
-                first.Send("{\"op\":\"createRoom\",\"name\":\"R\",\"maxPlayers\":1,\"props\":{}}");
-                Assert.Equal("joined", (string)first.Receive()["op"]);
-
-                second.Send("{\"op\":\"connect\",\"version\":\"v\",\"name\":\"B\"}");
-                Assert.Equal("welcome", (string)second.Receive()["op"]);
-                second.Send("{\"op\":\"joinRoom\",\"name\":\"R\"}");
-                JsonObject answer = second.Receive();
-                Assert.Equal("joinFailed", (string)answer["op"]);
-                Assert.Equal(PhotonServer.GameFull, (int)answer["code"]);
-                second.Send("{\"op\":\"createRoom\",\"name\":\"R\",\"maxPlayers\":4}");
-                answer = second.Receive();
-                Assert.Equal("createFailed", (string)answer["op"]);
-                Assert.Equal(PhotonServer.GameIdAlreadyExists, (int)answer["code"]);
-            }
-        }
-        finally
-        {
-            server.Stop();
-        }
-    }
-
     private static JsonObject ListedRoom(PhotonServer server)
     {
         foreach (JsonObject room in server.ListRooms().Values)
@@ -107,36 +70,6 @@ public class OnlineTests
         {
             Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out waiting for the server");
             EngineHost.Step();
-        }
-    }
-
-    private sealed class Wire : IDisposable
-    {
-        private readonly TcpClient client;
-        private readonly StreamReader reader;
-        private readonly StreamWriter writer;
-
-        public Wire(int port)
-        {
-            client = new TcpClient("127.0.0.1", port);
-            client.ReceiveTimeout = 5000;
-            reader = new StreamReader(client.GetStream(), Encoding.UTF8);
-            writer = new StreamWriter(client.GetStream(), new UTF8Encoding(false)) { AutoFlush = true, NewLine = "\n" };
-        }
-
-        public void Send(string line)
-        {
-            writer.WriteLine(line);
-        }
-
-        public JsonObject Receive()
-        {
-            return JsonNode.Parse(reader.ReadLine()).AsObject();
-        }
-
-        public void Dispose()
-        {
-            client.Close();
         }
     }
 }

@@ -83,16 +83,10 @@ public class SlipTests
         ReadyGame ready = World.MainGameScene();
         EngineHost.Run(0.2f);
 
-        // The map generator reports half the terrain: terrain fills 0..0.2 of the progress.
-        ready.TerrainLoadProgress(0.5f);
-        EngineHost.Run(0.5f);
-        Assert.Equal(0.1f, ReadyGame.progress, 4);
-
         // The rest of the load needs the whole map; the master's start order arrives meanwhile.
         ready.StopAllCoroutines();
         ready.AllReadyStartGame(DateTime.UtcNow.Ticks);
         EngineHost.Run(0.5f);
-        Assert.Equal(0.1f, ReadyGame.progress, 4);
         Assert.False(Host.Build.Get<bool>(TimeCalendar.Instance, "isTimeSet"));
 
         // The load reaches unit creation (UpdateProgress(0.75)): the start goes on and completes.

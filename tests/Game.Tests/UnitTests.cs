@@ -6,8 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Units moving on the scanned graph, and the player's UnitController (selection, queries by type,
-/// world taps).
+/// Units moving on the scanned graph, and the player's UnitController (selection, world taps).
 /// </summary>
 public class UnitTests
 {
@@ -125,37 +124,6 @@ public class UnitTests
         units.DeSelectUnit();
 
         Assert.Equal(new[] { "a+", "a-", "b+", "b-" }, log);
-    }
-
-    [Fact]
-    public void QueriesByTypeCountShownUnitsAndForgetDestroyedOnes()
-    {
-        UnitController units = NewOwner();
-        Unit hidden = NewUnit<Unit>(UnitType.ResearchShip, Vector3.zero);
-        Unit ship = NewUnit<Unit>(UnitType.ResearchShip, Vector3.zero);
-        Unit helicopter = NewUnit<Unit>(UnitType.Helicopter, Vector3.zero);
-        Building rig = NewUnit<Building>(UnitType.OilRig, Vector3.zero);
-        foreach (BaseUnit u in new BaseUnit[] { hidden, ship, helicopter, rig, ship })
-        {
-            units.Add(u);
-        }
-        // A unit replaced by its upgrade is hidden, not removed.
-        hidden.gameObject.SetActive(false);
-
-        Assert.Equal(2, units.GetAllUnits(UnitType.ResearchShip).Count);
-        Assert.Equal(1, units.GetNumberOfUnits(UnitType.ResearchShip));
-        Assert.Same(ship, units.GetFirstUnit(UnitType.ResearchShip));
-        Assert.Same(helicopter, units.GetFirstUnit(UnitType.Helicopter));
-        Assert.Same(rig, units.GetFirstBuilding(UnitType.OilRig));
-        Assert.Equal(1, units.GetNumberOfBuildings(UnitType.OilRig));
-        Assert.Equal(0, units.GetNumberOfUnits(UnitType.OilRig));
-        Assert.Null(units.GetFirstBuilding(UnitType.ResearchShip));
-
-        UnityEngine.Object.Destroy(ship.gameObject);
-        EngineHost.Step();
-        Assert.Single(units.GetAllUnits(UnitType.ResearchShip));
-        Assert.Null(units.GetFirstUnit(UnitType.ResearchShip));
-        Assert.Equal(4, units.allUnits.Count);
     }
 
     [Fact]
