@@ -1,5 +1,8 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Text;
 using System.Text.Json.Nodes;
 using Services;
 using UnityEngine;
@@ -70,6 +73,36 @@ public class OnlineTests
         {
             Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out waiting for the server");
             EngineHost.Step();
+        }
+    }
+
+    private sealed class Wire : IDisposable
+    {
+        private readonly TcpClient client;
+        private readonly StreamReader reader;
+        private readonly StreamWriter writer;
+
+        public Wire(int port)
+        {
+            client = new TcpClient("127.0.0.1", port);
+            client.ReceiveTimeout = 5000;
+            reader = new StreamReader(client.GetStream(), Encoding.UTF8);
+            writer = new StreamWriter(client.GetStream(), new UTF8Encoding(false)) { AutoFlush = true, NewLine = "\n" };
+        }
+
+        public void Send(string line)
+        {
+            writer.WriteLine(line);
+        }
+
+        public JsonObject Receive()
+        {
+            return JsonNode.Parse(reader.ReadLine()).AsObject();
+        }
+
+        public void Dispose()
+        {
+            client.Close();
         }
     }
 }
