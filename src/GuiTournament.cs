@@ -51,8 +51,6 @@ public class GuiTournament : MonoBehaviour
     private UIButton buttonCreateGame;
     [SerializeField]
     private UIButton buttonJoinGame;
-    [SerializeField]
-    private UIButton buttonLogout;
 
     private State state;
     private bool waitingForServer;
@@ -66,7 +64,6 @@ public class GuiTournament : MonoBehaviour
         buttonLoginTeam.onClick.Add(new EventDelegate(OnClickLoginTeam));
         buttonCreateGame.onClick.Add(new EventDelegate(OnClickCreateGame));
         buttonJoinGame.onClick.Add(new EventDelegate(OnClickJoinGame));
-        buttonLogout.onClick.Add(new EventDelegate(OnClickLogout));
         organizationList.onChange.Add(new EventDelegate(OnOrganizationChanged));
     }
 
@@ -286,26 +283,6 @@ public class GuiTournament : MonoBehaviour
         SingletonInstantiatingMonoBehaviour<GuiLocator>.Instance.GuiLobbyRoomsList.Show();
     }
 
-    private void OnClickLogout()
-    {
-        StopAllCoroutines();
-        rankRunning = false;
-        waitingForServer = false;
-        Controller.inTournament = false;
-        Controller.Reset();
-        SetState(State.Code);
-
-        TweenAlpha tween = GetComponent<TweenAlpha>();
-        if (tween != null)
-        {
-            tween.PlayReverse();
-        }
-        if (MainMenu != null)
-        {
-            MainMenu.tweenAlphaStartMenu.PlayForward();
-        }
-    }
-
     /// <summary>
     /// Creates the team's tournament room for the scenario. The room gets no "Organizations" entry:
     /// NetworkRoom fills it (and "Teams") as the players join, which is how the lobby list tells
@@ -362,7 +339,6 @@ public class GuiTournament : MonoBehaviour
         labelTimeRemaining.gameObject.SetActive(lobby);
         buttonCreateGame.gameObject.SetActive(lobby);
         buttonJoinGame.gameObject.SetActive(lobby);
-        buttonLogout.gameObject.SetActive(lobby);
 
         if (code)
         {

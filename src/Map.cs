@@ -5,21 +5,18 @@ using UnityEngine;
 /// <summary>
 /// Polygon map generator on a sizeX by sizeZ rectangle (Point.P.x is the map's x, P.y its z):
 /// places points, builds their Voronoi/Delaunay graph (a Center per point, a Corner per Voronoi
-/// vertex, an Edge per pair of neighbouring points), then gives corners and centers elevation,
-/// water, moisture and a biome.
+/// vertex, an Edge per pair of neighbouring points), then gives corners and centers elevation
+/// and water.
 /// Use: new Map(x, z), NewIsland(...) to choose the island shape and the points, then Go(first,
-/// last) to run the stages first to last - 1: 0 points, 1 graph, 2 elevation and water,
-/// 3 moisture and rivers, 4 biomes. Running stage 0 again hands the old centers and corners back
-/// to their pools.
+/// last) to run the stages first to last - 1: 0 points, 1 graph, 2 elevation and water. Running
+/// stage 0 again hands the old centers and corners back to their pools.
 /// </summary>
 public class Map
 {
     public const int StagePoints = 0;
     public const int StageGraph = 1;
     public const int StageElevation = 2;
-    public const int StageMoisture = 3;
-    public const int StageBiomes = 4;
-    private const int NumberOfStages = 5;
+    private const int NumberOfStages = 3;
 
     // Lloyd relaxation passes for EPointType.Relaxed
     private const int NumberOfLloydIterations = 2;
@@ -58,7 +55,7 @@ public class Map
     /// <summary>
     /// Chooses the island: its shape from seed (for Perlin, a noise grid made with frequency,
     /// octaves and amplitude), the point layout and count, and variant, the seed of the random
-    /// choices of the later stages (rivers, extra roughness). Clears what was built before.
+    /// choices of the later stages (extra roughness). Clears what was built before.
     /// </summary>
     public void NewIsland(EIslandType type, EPointType pointType, int numberOfPoints, int seed, int variant,
         int frequency, int octaves, float amplitude)
@@ -116,20 +113,6 @@ public class Map
                         }
                     }
                     AssignPolygonElevations();
-                    break;
-                case StageMoisture:
-                    CalculateDownslopes();
-                    CalculateWatersheds();
-                    CreateRivers();
-                    AssignCornerMoisture();
-                    RedistributeMoisture(LandCorners());
-                    AssignPolygonMoisture();
-                    break;
-                case StageBiomes:
-                    foreach (Center p in centers)
-                    {
-                        p.biome = GetBiome(p);
-                    }
                     break;
             }
         }
@@ -763,256 +746,6 @@ public class Map
             }
             p.elevation = p.corners.Count > 0 ? sum / p.corners.Count : 0f;
         }
-    }
-    #endregion
-
-    #region Moisture
-    private void CalculateDownslopes()
-    {
-        foreach (Corner q in corners)
-        {
-            Corner r = q;
-            foreach (Corner s in q.adjacent)
-            {
-                if (s.elevation <= r.elevation)
-                {
-                    r = s;
-                }
-            }
-            q.downslope = r;
-        }
-    }
-
-    /// <summary>
-    /// A corner's watershed is the coast corner its water finally runs to.
-    /// </summary>
-    private void CalculateWatersheds()
-    {
-        foreach (Corner q in corners)
-        {
-            q.watershed = q;
-            if (!q.ocean && !q.coast)
-            {
-                q.watershed = q.downslope;
-            }
-        }
-        for (int i = 0; i < 100; i++)
-        {
-            bool changed = false;
-            foreach (Corner q in corners)
-            {
-                if (!q.ocean && !q.coast && !q.watershed.coast)
-                {
-                    Corner r = q.downslope.watershed;
-                    if (!r.ocean && r != q.watershed)
-                    {
-                        q.watershed = r;
-                        changed = true;
-                    }
-                }
-            }
-            if (!changed)
-            {
-                break;
-            }
-        }
-        foreach (Corner q in corners)
-        {
-            q.watershed_size = 0;
-        }
-        foreach (Corner q in corners)
-        {
-            q.watershed.watershed_size++;
-        }
-    }
-
-    /// <summary>
-    /// Rivers start at random mid-height corners and follow the downslopes to the coast; each
-    /// river through an edge or corner adds one to its volume.
-    /// </summary>
-    private void CreateRivers()
-    {
-        if (corners.Count == 0)
-        {
-            return;
-        }
-        int attempts = corners.Count / 8;
-        for (int i = 0; i < attempts; i++)
-        {
-            Corner q = corners[mapRandom.Next(0, corners.Count)];
-            if (q.ocean || q.elevation < 0.3f || q.elevation > 0.9f)
-            {
-                continue;
-            }
-            while (!q.coast)
-            {
-                if (q == q.downslope)
-                {
-                    break;
-                }
-                int edgeIndex = FindEdgeIndex(q, q.downslope);
-                if (edgeIndex >= 0)
-                {
-                    AddRiver(edgeIndex);
-                }
-                q.river++;
-                q.downslope.river++;
-                q = q.downslope;
-            }
-        }
-    }
-
-    private static int FindEdgeIndex(Corner from, Corner to)
-    {
-        foreach (Edge edge in from.protrudes)
-        {
-            if (edge.v0 == to || edge.v1 == to)
-            {
-                return edge.index;
-            }
-        }
-        return -1;
-    }
-
-    /// <summary>
-    /// Edge is a struct, so the copies held by its centers and corners are updated too.
-    /// </summary>
-    private void AddRiver(int edgeIndex)
-    {
-        Edge edge = edges[edgeIndex];
-        edge.river++;
-        edges[edgeIndex] = edge;
-        SetRiver(edge.d0.borders, edgeIndex, edge.river);
-        SetRiver(edge.d1.borders, edgeIndex, edge.river);
-        if (edge.v0 != null) SetRiver(edge.v0.protrudes, edgeIndex, edge.river);
-        if (edge.v1 != null) SetRiver(edge.v1.protrudes, edgeIndex, edge.river);
-    }
-
-    private static void SetRiver(List<Edge> list, int edgeIndex, int river)
-    {
-        for (int i = 0; i < list.Count; i++)
-        {
-            if (list[i].index == edgeIndex)
-            {
-                Edge copy = list[i];
-                copy.river = river;
-                list[i] = copy;
-            }
-        }
-    }
-
-    /// <summary>
-    /// Fresh water (lakes and rivers) wets its corners, and the wetness fades by a tenth per step
-    /// away from it. Ocean and coast corners count as fully wet.
-    /// </summary>
-    private void AssignCornerMoisture()
-    {
-        var queue = new Queue<Corner>();
-        foreach (Corner q in corners)
-        {
-            if ((q.water || q.river > 0) && !q.ocean)
-            {
-                q.moisture = q.river > 0 ? Mathf.Min(3f, 0.2f * q.river) : 1f;
-                queue.Enqueue(q);
-            }
-            else
-            {
-                q.moisture = 0f;
-            }
-        }
-        while (queue.Count > 0)
-        {
-            Corner q = queue.Dequeue();
-            foreach (Corner r in q.adjacent)
-            {
-                float newMoisture = q.moisture * 0.9f;
-                if (newMoisture > r.moisture)
-                {
-                    r.moisture = newMoisture;
-                    queue.Enqueue(r);
-                }
-            }
-        }
-        foreach (Corner q in corners)
-        {
-            if (q.ocean || q.coast)
-            {
-                q.moisture = 1f;
-            }
-        }
-    }
-
-    /// <summary>
-    /// Land moisture becomes its rank, evenly spread over 0..1.
-    /// </summary>
-    private static void RedistributeMoisture(List<Corner> land)
-    {
-        land.Sort(new CornerMoistureComparer());
-        for (int i = 0; i < land.Count; i++)
-        {
-            land[i].moisture = land.Count > 1 ? i / (float)(land.Count - 1) : 0f;
-        }
-    }
-
-    private void AssignPolygonMoisture()
-    {
-        foreach (Center p in centers)
-        {
-            float sum = 0f;
-            foreach (Corner q in p.corners)
-            {
-                sum += Mathf.Min(q.moisture, 1f);
-            }
-            p.moisture = p.corners.Count > 0 ? sum / p.corners.Count : 0f;
-        }
-    }
-    #endregion
-
-    #region Biomes
-    /// <summary>
-    /// Water first, then a Whittaker-style table: elevation picks the climate zone, moisture the
-    /// biome within it.
-    /// </summary>
-    private static EBiome GetBiome(Center p)
-    {
-        if (p.ocean)
-        {
-            return EBiome.Ocean;
-        }
-        if (p.water)
-        {
-            if (p.elevation < 0.1f) return EBiome.Marsh;
-            if (p.elevation > 0.8f) return EBiome.Ice;
-            return EBiome.Lake;
-        }
-        if (p.coast)
-        {
-            return EBiome.Beach;
-        }
-        if (p.elevation > 0.8f)
-        {
-            if (p.moisture > 0.50f) return EBiome.Snow;
-            if (p.moisture > 0.33f) return EBiome.Tundra;
-            if (p.moisture > 0.16f) return EBiome.Bare;
-            return EBiome.Scorched;
-        }
-        if (p.elevation > 0.6f)
-        {
-            if (p.moisture > 0.66f) return EBiome.Taiga;
-            if (p.moisture > 0.33f) return EBiome.Shrubland;
-            return EBiome.TemperateDesert;
-        }
-        if (p.elevation > 0.3f)
-        {
-            if (p.moisture > 0.83f) return EBiome.TemperateRainForest;
-            if (p.moisture > 0.50f) return EBiome.TemperateDeciduousForest;
-            if (p.moisture > 0.16f) return EBiome.Grassland;
-            return EBiome.TemperateDesert;
-        }
-        if (p.moisture > 0.66f) return EBiome.TropicalRainForest;
-        if (p.moisture > 0.33f) return EBiome.TropicalSeasonalForest;
-        if (p.moisture > 0.16f) return EBiome.Grassland;
-        return EBiome.SubtropicalDesert;
     }
     #endregion
 

@@ -18,7 +18,6 @@ public static class RequestParameters
     public const string DefaultHostname = "127.0.0.1";
 
     private static readonly Dictionary<string, string> parameters = new Dictionary<string, string>(StringComparer.Ordinal);
-    private static readonly object loadLock = new object();
     private static bool isLoaded;
 
     public static bool IsLoaded
@@ -33,10 +32,7 @@ public static class RequestParameters
     public static bool HasKey(string key)
     {
         EnsureLoaded();
-        lock (loadLock)
-        {
-            return key != null && parameters.ContainsKey(key);
-        }
+        return key != null && parameters.ContainsKey(key);
     }
 
     /// <summary>
@@ -45,11 +41,8 @@ public static class RequestParameters
     public static string GetValue(string key)
     {
         EnsureLoaded();
-        lock (loadLock)
-        {
-            string value;
-            return key != null && parameters.TryGetValue(key, out value) ? value : string.Empty;
-        }
+        string value;
+        return key != null && parameters.TryGetValue(key, out value) ? value : string.Empty;
     }
 
     /// <summary>
@@ -66,19 +59,16 @@ public static class RequestParameters
     /// </summary>
     public static void Load(string[] args)
     {
-        lock (loadLock)
+        parameters.Clear();
+        string baseFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FileName);
+        string workingFile = Path.Combine(Directory.GetCurrentDirectory(), FileName);
+        ReadFile(baseFile);
+        if (!string.Equals(Path.GetFullPath(baseFile), Path.GetFullPath(workingFile), StringComparison.Ordinal))
         {
-            parameters.Clear();
-            string baseFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FileName);
-            string workingFile = Path.Combine(Directory.GetCurrentDirectory(), FileName);
-            ReadFile(baseFile);
-            if (!string.Equals(Path.GetFullPath(baseFile), Path.GetFullPath(workingFile), StringComparison.Ordinal))
-            {
-                ReadFile(workingFile);
-            }
-            ReadArguments(args);
-            isLoaded = true;
+            ReadFile(workingFile);
         }
+        ReadArguments(args);
+        isLoaded = true;
         Debug.Log("RequestParameters: " + parameters.Count + " parameter(s)" + (HasKey("domain") ? ", domain=" + GetValue("domain") : string.Empty));
     }
 

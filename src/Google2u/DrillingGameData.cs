@@ -9,18 +9,12 @@ namespace Google2u
 	/// DrillingGameData.Instance
 	/// Accessing the table through the singleton -- example:
 	/// DrillingGameData.Instance.Rows[0]	-or-
-	/// DrillingGameData.Instance.GetRow("rowId")
+	/// DrillingGameData.Instance.GetRow(rowIds.Game)
 	/// returns an instance of DrillingGameDataRow containing the 
 	/// corresponding row.
 	/// </summary>	
 	public sealed class DrillingGameData : IGoogle2uDB
 	{
-		/// <summary>
-		/// This order must follow rowIds and the order of rows added in the constructor, because
-		/// lookups use the enum value as the list index.
-		/// </summary>
-		public string[] rowNames = new string[1]{"Game"};
-
 		/// <summary>
 		/// The rows of the sheet, in rowIds order.
 		/// </summary>
@@ -59,42 +53,6 @@ namespace Google2u
 				return NestedDrillingGameData.instance;
 			}
 		}
-		
-		/// <summary>
-		/// Returns the specified generic row converted from string
-		/// </summary>
-		public IGoogle2uRow GetGenRow(string in_RowString)
-		{
-			IGoogle2uRow ret = null;
-			try
-			{
-				// An unknown or null name throws an ArgumentException subtype, which is logged,
-				// and null is returned.
-				ret = Rows[(int)Enum.Parse(typeof(rowIds), in_RowString)];
-			}
-			catch(ArgumentException)
-			{
-				Debug.LogError(in_RowString + " is not a member of the rowIds enumeration.");
-			}
-			return ret;
-		}
-
-		/// <summary>
-		/// Returns the specified generic row
-		/// </summary>
-		public IGoogle2uRow GetGenRow(rowIds in_RowID)
-		{
-			IGoogle2uRow ret = null;
-			try
-			{
-				ret = Rows[(int)in_RowID];
-			}
-			catch(KeyNotFoundException ex)
-			{
-				Debug.LogError(in_RowID + " not found: " + ex.Message);
-			}
-			return ret;
-		}
 
 		/// <summary>
 		/// Returns the specified row
@@ -109,25 +67,6 @@ namespace Google2u
 			catch(KeyNotFoundException ex)
 			{
 				Debug.LogError(in_RowID + " not found: " + ex.Message);
-			}
-			return ret;
-		}
-
-		/// <summary>
-		/// Returns the specified row converted from string
-		/// </summary>
-		public DrillingGameDataRow GetRow(string in_RowString)
-		{
-			DrillingGameDataRow ret = null;
-			try
-			{
-				// An unknown or null name throws an ArgumentException subtype, which is logged,
-				// and null is returned.
-				ret = Rows[(int)Enum.Parse(typeof(rowIds), in_RowString)];
-			}
-			catch(ArgumentException)
-			{
-				Debug.LogError(in_RowString + " is not a member of the rowIds enumeration.");
 			}
 			return ret;
 		}

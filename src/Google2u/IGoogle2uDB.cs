@@ -1,10 +1,9 @@
 namespace Google2u
 {
 	/// <summary>
-	/// A generated sheet table: its rows by row id name.
+	/// A generated sheet table.
 	/// </summary>
 	public interface IGoogle2uDB
 	{
-		IGoogle2uRow GetGenRow(string in_RowString);
 	}
 }

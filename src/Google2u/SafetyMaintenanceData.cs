@@ -16,7 +16,7 @@ namespace Google2u
 		/// <summary>
 		/// Prices of the safety maintenance actions on a unit: one improvement step, lifting a
 		/// lockdown and restarting after a shutdown. Field order matches the constructor
-		/// arguments after the row id and the indices in GetStringDataByIndex.
+		/// arguments after the row id.
 		/// </summary>
 		public int _improvePrice;
 		public int _lockDownPrice;
@@ -54,71 +54,6 @@ namespace Google2u
 		}
 
 		/// <summary>
-		/// Get the number of elements
-		/// </summary>
-		public int Length
-		{
-			// Must equal the number of cases in GetStringDataByIndex.
-			get { return 3;}
-		}
-			
-		/// <summary>
-		/// Gets the data as an indexed array as strings.
-		/// Number and order of items in this array will match 
-		/// the data columns of the source spreadsheet with
-		/// the first data column starting at index 0.
-		/// </summary>
-		public string this[int i]
-		{
-			get  { return GetStringDataByIndex(i); }
-		}
-		
-		/// <summary>
-		/// Returns the string value of the column by its index.
-		/// </summary>
-		public string GetStringDataByIndex(int index)
-		{
-			// An index outside the columns returns this empty string instead of throwing.
-			string ret = string.Empty;
-			switch (index)
-			{
-				case 0:
-				ret = _improvePrice.ToString();
-				break;
-				case 1:
-				ret = _lockDownPrice.ToString();
-				break;
-				case 2:
-				ret = _shutDownPrice.ToString();
-				break;
-			}
-			return ret;
-		}
-
-		/// <summary>
-		/// Returns the string value of the column by its column name.
-		/// </summary>
-		public string GetStringData(string colID)
-		{
-			// Names match case-sensitively and have no leading underscore. Any other name, null
-			// included, returns the empty string.
-			string ret = string.Empty;
-			switch(colID)
-			{
-			case "improvePrice":
-				ret = _improvePrice.ToString();
-			break;
-			case "lockDownPrice":
-				ret = _lockDownPrice.ToString();
-			break;
-			case "shutDownPrice":
-				ret = _shutDownPrice.ToString();
-			break;
-			}
-			return ret;
-		}
-
-		/// <summary>
 		/// Returns a string listing each column name with its value. 
 		/// </summary>
 		public override string ToString()
@@ -138,18 +73,12 @@ namespace Google2u
 	/// SafetyMaintenanceData.Instance
 	/// Accessing the table through the singleton -- example:
 	/// SafetyMaintenanceData.Instance.Rows[0]	-or-
-	/// SafetyMaintenanceData.Instance.GetRow("rowId")
+	/// SafetyMaintenanceData.Instance.GetRow(rowIds.Game)
 	/// returns an instance of SafetyMaintenanceDataRow containing the 
 	/// corresponding row.
 	/// </summary>	
 	public sealed class SafetyMaintenanceData : IGoogle2uDB
 	{
-		/// <summary>
-		/// This order must follow rowIds and the order of rows added in the constructor, because
-		/// lookups use the enum value as the list index.
-		/// </summary>
-		public string[] rowNames = new string[1]{"Game"};
-
 		/// <summary>
 		/// The rows of the sheet, in rowIds order.
 		/// </summary>
@@ -185,42 +114,6 @@ namespace Google2u
 				return NestedSafetyMaintenanceData.instance;
 			}
 		}
-		
-		/// <summary>
-		/// Returns the specified generic row converted from string
-		/// </summary>
-		public IGoogle2uRow GetGenRow(string in_RowString)
-		{
-			IGoogle2uRow ret = null;
-			try
-			{
-				// An unknown or null name throws an ArgumentException subtype, which is logged,
-				// and null is returned.
-				ret = Rows[(int)Enum.Parse(typeof(rowIds), in_RowString)];
-			}
-			catch(ArgumentException)
-			{
-				Debug.LogError(in_RowString + " is not a member of the rowIds enumeration.");
-			}
-			return ret;
-		}
-
-		/// <summary>
-		/// Returns the specified generic row
-		/// </summary>
-		public IGoogle2uRow GetGenRow(rowIds in_RowID)
-		{
-			IGoogle2uRow ret = null;
-			try
-			{
-				ret = Rows[(int)in_RowID];
-			}
-			catch(KeyNotFoundException ex)
-			{
-				Debug.LogError(in_RowID + " not found: " + ex.Message);
-			}
-			return ret;
-		}
 
 		/// <summary>
 		/// Returns the specified row
@@ -235,25 +128,6 @@ namespace Google2u
 			catch(KeyNotFoundException ex)
 			{
 				Debug.LogError(in_RowID + " not found: " + ex.Message);
-			}
-			return ret;
-		}
-
-		/// <summary>
-		/// Returns the specified row converted from string
-		/// </summary>
-		public SafetyMaintenanceDataRow GetRow(string in_RowString)
-		{
-			SafetyMaintenanceDataRow ret = null;
-			try
-			{
-				// An unknown or null name throws an ArgumentException subtype, which is logged,
-				// and null is returned.
-				ret = Rows[(int)Enum.Parse(typeof(rowIds), in_RowString)];
-			}
-			catch(ArgumentException)
-			{
-				Debug.LogError(in_RowString + " is not a member of the rowIds enumeration.");
 			}
 			return ret;
 		}

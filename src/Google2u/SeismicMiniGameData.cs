@@ -15,8 +15,7 @@ namespace Google2u
 	{
 		/// <summary>
 		/// Prices of the seismic survey steps. Field order matches the constructor arguments after
-		/// the row id and the indices in GetStringDataByIndex. _seismicAnalysis is the price of
-		/// a new analysis (GameBalance.seismicAnalysisRedo).
+		/// the row id. _seismicAnalysis is the price of a new analysis (GameBalance.seismicAnalysisRedo).
 		/// </summary>
 		public int _seismicStartMinigame;
 		public int _seismicAnalysisTrap;
@@ -70,83 +69,6 @@ namespace Google2u
 		}
 
 		/// <summary>
-		/// Get the number of elements
-		/// </summary>
-		public int Length
-		{
-			// Must equal the number of cases in GetStringDataByIndex.
-			get { return 5;}
-		}
-			
-		/// <summary>
-		/// Gets the data as an indexed array as strings.
-		/// Number and order of items in this array will match 
-		/// the data columns of the source spreadsheet with
-		/// the first data column starting at index 0.
-		/// </summary>
-		public string this[int i]
-		{
-			get  { return GetStringDataByIndex(i); }
-		}
-		
-		/// <summary>
-		/// Returns the string value of the column by its index.
-		/// </summary>
-		public string GetStringDataByIndex(int index)
-		{
-			// An index outside the columns returns this empty string instead of throwing.
-			string ret = string.Empty;
-			switch (index)
-			{
-				case 0:
-				ret = _seismicStartMinigame.ToString();
-				break;
-				case 1:
-				ret = _seismicAnalysisTrap.ToString();
-				break;
-				case 2:
-				ret = _seismicAnalysisTrapCap.ToString();
-				break;
-				case 3:
-				ret = _seismicAnalysisReservoir.ToString();
-				break;
-				case 4:
-				ret = _seismicAnalysis.ToString();
-				break;
-			}
-			return ret;
-		}
-
-		/// <summary>
-		/// Returns the string value of the column by its column name.
-		/// </summary>
-		public string GetStringData(string colID)
-		{
-			// Names match case-sensitively and have no leading underscore. Any other name, null
-			// included, returns the empty string.
-			string ret = string.Empty;
-			switch(colID)
-			{
-			case "seismicStartMinigame":
-				ret = _seismicStartMinigame.ToString();
-			break;
-			case "seismicAnalysisTrap":
-				ret = _seismicAnalysisTrap.ToString();
-			break;
-			case "seismicAnalysisTrapCap":
-				ret = _seismicAnalysisTrapCap.ToString();
-			break;
-			case "seismicAnalysisReservoir":
-				ret = _seismicAnalysisReservoir.ToString();
-			break;
-			case "seismicAnalysis":
-				ret = _seismicAnalysis.ToString();
-			break;
-			}
-			return ret;
-		}
-
-		/// <summary>
 		/// Returns a string listing each column name with its value. 
 		/// </summary>
 		public override string ToString()
@@ -168,18 +90,12 @@ namespace Google2u
 	/// SeismicMiniGameData.Instance
 	/// Accessing the table through the singleton -- example:
 	/// SeismicMiniGameData.Instance.Rows[0]	-or-
-	/// SeismicMiniGameData.Instance.GetRow("rowId")
+	/// SeismicMiniGameData.Instance.GetRow(rowIds.Game)
 	/// returns an instance of SeismicMiniGameDataRow containing the 
 	/// corresponding row.
 	/// </summary>	
 	public sealed class SeismicMiniGameData : IGoogle2uDB
 	{
-		/// <summary>
-		/// This order must follow rowIds and the order of rows added in the constructor, because
-		/// lookups use the enum value as the list index.
-		/// </summary>
-		public string[] rowNames = new string[1]{"Game"};
-
 		/// <summary>
 		/// The rows of the sheet, in rowIds order.
 		/// </summary>
@@ -216,42 +132,6 @@ namespace Google2u
 				return NestedSeismicMiniGameData.instance;
 			}
 		}
-		
-		/// <summary>
-		/// Returns the specified generic row converted from string
-		/// </summary>
-		public IGoogle2uRow GetGenRow(string in_RowString)
-		{
-			IGoogle2uRow ret = null;
-			try
-			{
-				// An unknown or null name throws an ArgumentException subtype, which is logged,
-				// and null is returned.
-				ret = Rows[(int)Enum.Parse(typeof(rowIds), in_RowString)];
-			}
-			catch(ArgumentException)
-			{
-				Debug.LogError(in_RowString + " is not a member of the rowIds enumeration.");
-			}
-			return ret;
-		}
-
-		/// <summary>
-		/// Returns the specified generic row
-		/// </summary>
-		public IGoogle2uRow GetGenRow(rowIds in_RowID)
-		{
-			IGoogle2uRow ret = null;
-			try
-			{
-				ret = Rows[(int)in_RowID];
-			}
-			catch(KeyNotFoundException ex)
-			{
-				Debug.LogError(in_RowID + " not found: " + ex.Message);
-			}
-			return ret;
-		}
 
 		/// <summary>
 		/// Returns the specified row
@@ -266,25 +146,6 @@ namespace Google2u
 			catch(KeyNotFoundException ex)
 			{
 				Debug.LogError(in_RowID + " not found: " + ex.Message);
-			}
-			return ret;
-		}
-
-		/// <summary>
-		/// Returns the specified row converted from string
-		/// </summary>
-		public SeismicMiniGameDataRow GetRow(string in_RowString)
-		{
-			SeismicMiniGameDataRow ret = null;
-			try
-			{
-				// An unknown or null name throws an ArgumentException subtype, which is logged,
-				// and null is returned.
-				ret = Rows[(int)Enum.Parse(typeof(rowIds), in_RowString)];
-			}
-			catch(ArgumentException)
-			{
-				Debug.LogError(in_RowString + " is not a member of the rowIds enumeration.");
 			}
 			return ret;
 		}

@@ -54,10 +54,10 @@ public class MapTests
     [Fact]
     public void TheSameSeedGivesTheSameIsland()
     {
-        string Shape(Map m) => string.Concat(m.centers.Select(p => p.point.P + ":" + p.biome + ";"));
-        Map a = Island(11, 5);
-        Map b = Island(11, 5);
-        Map c = Island(12, 5);
+        string Shape(Map m) => string.Concat(m.centers.Select(p => p.point.P + ":" + p.elevation + ";"));
+        Map a = Island(11, 3);
+        Map b = Island(11, 3);
+        Map c = Island(12, 3);
         Assert.Equal(Shape(a), Shape(b));
         Assert.NotEqual(string.Concat(a.centers.Select(p => p.water ? 'w' : 'l')), string.Concat(c.centers.Select(p => p.water ? 'w' : 'l')));
     }

@@ -93,7 +93,10 @@ public class TournamentTests : IDisposable
         controller.StartCoroutine(controller.StartGameSession("12", "northSea", id => session = id, () => session = 0));
         RunUntil(() => session >= 0);
         controller.StartCoroutine(controller.SubmitPoints(0.3f, 5f, 30000));
-        MainMenuTests.Do("wait 0.5", "click buttonLogout", "wait 1", "click buttonTournament");
+        MainMenuTests.Do("wait 0.5");
+        // The lobby reads the team's rank when it opens: a new start logs in again.
+        MainMenuTests.StartGame();
+        MainMenuTests.Do("click buttonTournament");
         MainMenuTests.Do(login);
         Assert.Equal(GUIString.TournamentPoints + " 0.3", MainMenuTests.Text("TournamentMenu/labelPoints"));
     }
