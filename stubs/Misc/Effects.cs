@@ -1,7 +1,7 @@
 // Stand-ins for small asset/sample scripts: the community Ocean (flat water at the object's height),
-// the project's MirrorReflection water script (singleton holding the water alpha and the shore line
-// state), Standard Assets' FastBloom and Vignetting image effects (hold their settings, draw nothing)
-// and HighlightingSystem's HighlightableObject (holds the constant highlight state).
+// the project's MirrorReflection water script (singleton holding the water alpha; rebuilding the shore
+// line takes a frame), Standard Assets' FastBloom and Vignetting image effects (hold their settings, draw
+// nothing) and HighlightingSystem's HighlightableObject (shows nothing).
 using System.Collections;
 using UnityEngine;
 
@@ -19,9 +19,6 @@ public class MirrorReflection : MonoBehaviour
     private static MirrorReflection instance;
 
     public float alpha = 1f;
-    /// <summary>True once the shore line has been rebuilt for the current terrain.</summary>
-    public bool shoreLineReady;
-    public int shoreLineResets;
 
     public static MirrorReflection Instance
     {
@@ -54,10 +51,7 @@ public class MirrorReflection : MonoBehaviour
     /// <summary>Rebuilds the shore line after the terrain changed; takes a frame.</summary>
     public IEnumerator ResetShoreLine()
     {
-        shoreLineReady = false;
         yield return null;
-        shoreLineResets++;
-        shoreLineReady = true;
     }
 }
 
@@ -74,17 +68,11 @@ public class Vignetting : MonoBehaviour
 
 public class HighlightableObject : MonoBehaviour
 {
-    public bool constantly;
-    public Color constantColor = Color.clear;
-
     public void ConstantOn(Color color)
     {
-        constantly = true;
-        constantColor = color;
     }
 
     public void ConstantOff()
     {
-        constantly = false;
     }
 }

@@ -10,12 +10,10 @@ namespace UnityEngine
 
     public enum WrapMode
     {
-        Once = 1,
         Loop = 2,
         PingPong = 4,
         Default = 0,
-        ClampForever = 8,
-        Clamp = 1
+        ClampForever = 8
     }
 
     public enum PlayMode
@@ -24,18 +22,10 @@ namespace UnityEngine
         StopAll = 4
     }
 
-    public enum QueueMode
-    {
-        CompleteOthers = 0,
-        PlayNow = 2
-    }
-
     public sealed class AnimationClip : Object
     {
         [SerializeField] internal float m_Length;
-        public float frameRate = 60f;
         public WrapMode wrapMode;
-        public bool legacy = true;
 
         public AnimationClip()
         {
@@ -51,14 +41,6 @@ namespace UnityEngine
         {
             get { return m_Length; }
         }
-
-        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
-        {
-            if (curve != null && curve.length > 0)
-            {
-                m_Length = Math.Max(m_Length, curve[curve.length - 1].time);
-            }
-        }
     }
 
     public sealed class AnimationState
@@ -66,10 +48,8 @@ namespace UnityEngine
         internal readonly Animation owner;
         private float baseTime;
         private float startTime;
-        internal bool playing;
         public AnimationClip clip;
         public string name;
-        public float weight = 1f;
         public int layer;
         public WrapMode wrapMode;
         private float m_Speed = 1f;
@@ -126,12 +106,6 @@ namespace UnityEngine
             }
         }
 
-        public float normalizedTime
-        {
-            get { return length > 0f ? time / length : 0f; }
-            set { time = value * length; }
-        }
-
         internal bool IsRunning
         {
             get
@@ -156,7 +130,6 @@ namespace UnityEngine
         public AnimationClip clip;
         public bool playAutomatically = true;
         public WrapMode wrapMode;
-        public bool animatePhysics;
         [SerializeField] private List<AnimationClip> m_Clips = new List<AnimationClip>();
         [NonSerialized] private List<AnimationState> states;
 
@@ -200,39 +173,6 @@ namespace UnityEngine
             get { return Find(name); }
         }
 
-        public int GetClipCount()
-        {
-            return States.Count;
-        }
-
-        public AnimationClip GetClip(string name)
-        {
-            AnimationState s = Find(name);
-            return s == null ? null : s.clip;
-        }
-
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            if (ReferenceEquals(clip, null))
-            {
-                return;
-            }
-            m_Clips.Add(clip);
-            RemoveClip(newName);
-            States.Add(new AnimationState(this, clip, newName));
-        }
-
-        public void RemoveClip(string clipName)
-        {
-            States.RemoveAll(s => s.name == clipName);
-        }
-
-        public void RemoveClip(AnimationClip clip)
-        {
-            m_Clips.Remove(clip);
-            States.RemoveAll(s => ReferenceEquals(s.clip, clip));
-        }
-
         public bool isPlaying
         {
             get
@@ -248,20 +188,9 @@ namespace UnityEngine
             }
         }
 
-        public bool IsPlaying(string name)
-        {
-            AnimationState s = Find(name);
-            return s != null && s.IsRunning;
-        }
-
         public bool Play()
         {
             return ReferenceEquals(clip, null) ? false : Play(clip.name);
-        }
-
-        public bool Play(PlayMode mode)
-        {
-            return Play();
         }
 
         public bool Play(string animation)
@@ -292,58 +221,9 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation)
-        {
-            Play(animation);
-        }
-
-        public void CrossFade(string animation, float fadeLength)
-        {
-            Play(animation);
-        }
-
-        public void CrossFade(string animation, float fadeLength, PlayMode mode)
-        {
-            Play(animation, mode);
-        }
-
-        public AnimationState PlayQueued(string animation)
-        {
-            Play(animation);
-            return Find(animation);
-        }
-
-        public void Stop()
-        {
-            foreach (AnimationState s in States)
-            {
-                s.enabled = false;
-                s.time = 0f;
-            }
-        }
-
-        public void Stop(string name)
-        {
-            AnimationState s = Find(name);
-            if (s != null)
-            {
-                s.enabled = false;
-                s.time = 0f;
-            }
-        }
-
         public void Rewind()
         {
             foreach (AnimationState s in States)
-            {
-                s.time = 0f;
-            }
-        }
-
-        public void Rewind(string name)
-        {
-            AnimationState s = Find(name);
-            if (s != null)
             {
                 s.time = 0f;
             }
@@ -374,15 +254,6 @@ namespace UnityEngine
         public float inTangent;
         public float outTangent;
         public int tangentMode;
-
-        public Keyframe(float time, float value)
-        {
-            this.time = time;
-            this.value = value;
-            inTangent = 0f;
-            outTangent = 0f;
-            tangentMode = 0;
-        }
 
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
@@ -418,54 +289,6 @@ namespace UnityEngine
                 m_Keys = new List<Keyframe>(value ?? new Keyframe[0]);
                 m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
             }
-        }
-
-        public int length
-        {
-            get { return m_Keys.Count; }
-        }
-
-        public Keyframe this[int index]
-        {
-            get { return m_Keys[index]; }
-        }
-
-        public int AddKey(float time, float value)
-        {
-            return AddKey(new Keyframe(time, value));
-        }
-
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < m_Keys.Count; i++)
-            {
-                if (m_Keys[i].time == key.time)
-                {
-                    return -1;
-                }
-                if (m_Keys[i].time > key.time)
-                {
-                    m_Keys.Insert(i, key);
-                    return i;
-                }
-            }
-            m_Keys.Add(key);
-            return m_Keys.Count - 1;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            m_Keys.RemoveAt(index);
-            return AddKey(key);
-        }
-
-        public void RemoveKey(int index)
-        {
-            m_Keys.RemoveAt(index);
-        }
-
-        public void SmoothTangents(int index, float weight)
-        {
         }
 
         public float Evaluate(float time)
@@ -533,16 +356,6 @@ namespace UnityEngine
         {
             float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
         }
     }
 }

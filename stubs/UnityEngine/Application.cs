@@ -11,24 +11,13 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
         OSXPlayer = 1,
         WindowsPlayer = 2,
         OSXWebPlayer = 3,
-        OSXDashboardPlayer = 4,
         WindowsWebPlayer = 5,
         WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        WebGLPlayer = 17
-    }
-
-    public enum NetworkReachability
-    {
-        NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
-        ReachableViaLocalAreaNetwork = 2
     }
 
     public class UnityException : Exception
@@ -66,18 +55,10 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
         public static bool isEditor { get { return false; } }
         public static bool isWebPlayer { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isLoadingLevel { get { return false; } }
-        public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
-        public static string unityVersion { get { return "4.6.0f1"; } }
-        public static string version { get { return "1.0"; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static string dataPath { get { return Path.Combine(baseDir, "Data"); } }
         public static string streamingAssetsPath { get { return Path.Combine(baseDir, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { return Path.Combine(Path.GetTempPath(), "GameCache"); } }
 
         public static string persistentDataPath
         {
@@ -96,21 +77,6 @@ namespace UnityEngine
         public static void LoadLevel(string name)
         {
             EngineHost.LoadLevel(name);
-        }
-
-        public static void LoadLevel(int index)
-        {
-            EngineHost.LoadLevel(EngineHost.LevelName(index));
-        }
-
-        public static AsyncOperation LoadLevelAsync(string levelName)
-        {
-            return EngineHost.LoadLevelAsync(levelName);
-        }
-
-        public static AsyncOperation LoadLevelAsync(int index)
-        {
-            return EngineHost.LoadLevelAsync(EngineHost.LevelName(index));
         }
 
         public static bool CanStreamedLevelBeLoaded(string levelName)
@@ -153,23 +119,10 @@ namespace UnityEngine
             Debug.Log("Application.ExternalEval: " + script);
         }
 
-        public static void CaptureScreenshot(string filename)
-        {
-            CaptureScreenshot(filename, 0);
-        }
-
         public static void CaptureScreenshot(string filename, int superSize)
         {
             Debug.Log("Application.CaptureScreenshot: " + filename);
         }
-    }
-
-    public enum SystemLanguage
-    {
-        Danish = 7,
-        English = 10,
-        German = 15,
-        Unknown = 42
     }
 
     public static class Time
@@ -182,9 +135,6 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get { return EngineHost.unscaledTime; } }
         public static float timeSinceLevelLoad { get { return EngineHost.time - EngineHost.levelLoadTime; } }
         public static int frameCount { get { return EngineHost.frameCount; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return EngineHost.time; } }
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
 
         public static float timeScale
         {
@@ -205,17 +155,6 @@ namespace UnityEngine
         }
     }
 
-    public enum ScreenOrientation
-    {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5,
-        Landscape = 3
-    }
-
     public static class Screen
     {
         private static int w = 1280;
@@ -231,11 +170,7 @@ namespace UnityEngine
 
         public static int width { get { return w; } }
         public static int height { get { return h; } }
-        public static float dpi { get { return 96f; } }
         public static bool fullScreen { get { return full; } set { full = value; } }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Landscape;
-        public static bool showCursor { get; set; } = true;
-        public static int sleepTimeout { get; set; }
 
         public static Resolution currentResolution
         {
@@ -288,22 +223,11 @@ namespace UnityEngine
                 return deviceId;
             }
         }
-
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static string deviceModel { get { return "PC"; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-        public static int systemMemorySize { get { return 8192; } }
-        public static int graphicsMemorySize { get { return 1024; } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static string graphicsDeviceName { get { return "Null Device"; } }
-        public static bool supportsImageEffects { get { return true; } }
-        public static bool supportsRenderTextures { get { return true; } }
     }
 
     public enum LogType
     {
         Error = 0,
-        Assert = 1,
         Warning = 2,
         Log = 3,
         Exception = 4
@@ -311,8 +235,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
-
         public static void Log(object message)
         {
             EngineHost.Log(LogType.Log, Text(message));
@@ -323,24 +245,9 @@ namespace UnityEngine
             Log(message);
         }
 
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
         public static void LogWarning(object message)
         {
             EngineHost.Log(LogType.Warning, Text(message));
-        }
-
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
-        }
-
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            LogWarning(string.Format(format, args));
         }
 
         public static void LogError(object message)
@@ -353,11 +260,6 @@ namespace UnityEngine
             LogError(message);
         }
 
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            LogError(string.Format(format, args));
-        }
-
         public static void LogException(Exception exception)
         {
             EngineHost.Log(LogType.Exception, exception == null ? "Null" : exception.ToString());
@@ -368,31 +270,11 @@ namespace UnityEngine
             LogException(exception);
         }
 
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
         public static void DrawLine(Vector3 start, Vector3 end, Color color)
         {
         }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
         {
         }
 

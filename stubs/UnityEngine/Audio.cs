@@ -7,28 +7,15 @@ namespace UnityEngine
     using System;
     using System.Text;
 
-    public enum AudioRolloffMode
-    {
-        Logarithmic = 0,
-        Linear = 1,
-        Custom = 2
-    }
-
     public sealed class AudioClip : Object
     {
         [SerializeField] internal float m_Length;
         public int frequency = 44100;
         public int channels = 2;
-        public bool isReadyToPlay = true;
 
         public float length
         {
             get { return m_Length; }
-        }
-
-        public int samples
-        {
-            get { return (int)(m_Length * frequency); }
         }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
@@ -53,18 +40,8 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool playOnAwake = true;
-        public bool mute;
         public float volume = 1f;
         public float pitch = 1f;
-        public int priority = 128;
-        public float minDistance = 1f;
-        public float maxDistance = 500f;
-        public float spatialBlend;
-        public float panStereo;
-        public float dopplerLevel = 1f;
-        public bool ignoreListenerPause;
-        public bool ignoreListenerVolume;
-        public AudioRolloffMode rolloffMode;
         [NonSerialized] private float playStart = float.NaN;
         [NonSerialized] private float playLength;
         [NonSerialized] private float pausedAt = float.NaN;
@@ -126,11 +103,6 @@ namespace UnityEngine
             pausedAt = float.NaN;
         }
 
-        public void PlayScheduled(double time)
-        {
-            Play();
-        }
-
         public void PlayOneShot(AudioClip oneShot)
         {
             PlayOneShot(oneShot, 1f);
@@ -159,35 +131,10 @@ namespace UnityEngine
             }
         }
 
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
-        {
-        }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
-        {
-        }
-
         public void Stop()
         {
             playStart = float.NaN;
             pausedAt = float.NaN;
-        }
-
-        public void Pause()
-        {
-            if (isPlaying)
-            {
-                pausedAt = Time.unscaledTime;
-            }
-        }
-
-        public void UnPause()
-        {
-            if (!float.IsNaN(pausedAt))
-            {
-                playStart += Time.unscaledTime - pausedAt;
-                pausedAt = float.NaN;
-            }
         }
     }
 
@@ -370,14 +317,6 @@ namespace UnityEngine
             else if (!isPlaying)
             {
                 playStart = Time.unscaledTime;
-            }
-        }
-
-        public void Pause()
-        {
-            if (isPlaying)
-            {
-                pausedAt = Time.unscaledTime;
             }
         }
 

@@ -585,18 +585,6 @@ namespace UnityEngine
             return typesByName.TryGetValue(name, out result) ? result : null;
         }
 
-        internal static bool TypeNameMatches(Type t, string name)
-        {
-            for (; t != null; t = t.BaseType)
-            {
-                if (t.Name == name || t.FullName == name)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         // ---------------------------------------------------------------- destruction
 
         internal static void ScheduleDestroy(Object obj, float delay)
@@ -1086,29 +1074,6 @@ namespace UnityEngine
             invokes.Add(new InvokeEntry { owner = owner, method = method, time = time + delay, repeat = repeat });
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            foreach (InvokeEntry e in invokes)
-            {
-                if (ReferenceEquals(e.owner, owner) && (method == null || e.method == method))
-                {
-                    e.cancelled = true;
-                }
-            }
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (InvokeEntry e in invokes)
-            {
-                if (!e.cancelled && ReferenceEquals(e.owner, owner) && (method == null || e.method == method))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         private static void RunInvokes()
         {
             foreach (InvokeEntry e in invokes.ToArray())
@@ -1216,20 +1181,6 @@ namespace UnityEngine
             {
                 DoLoadLevel(name);
             }
-        }
-
-        internal static AsyncOperation LoadLevelAsync(string name)
-        {
-            AsyncOperation op = new AsyncOperation();
-            if (!HasScene(name))
-            {
-                Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
-                op.Finish();
-                return op;
-            }
-            op.levelName = name;
-            asyncOps.Add(op);
-            return op;
         }
 
         private static void UpdateAsyncOps()

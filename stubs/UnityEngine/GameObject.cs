@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.GameObject: components, hierarchy activation, tags and layers, Find by name/path/tag,
-// SendMessage/BroadcastMessage by reflection. Objects made while a prefab is being built are assets (not in the scene).
+// SendMessage by reflection. Objects made while a prefab is being built are assets (not in the scene).
 
 namespace UnityEngine
 {
@@ -10,16 +10,6 @@ namespace UnityEngine
     {
         RequireReceiver = 0,
         DontRequireReceiver = 1
-    }
-
-    public enum PrimitiveType
-    {
-        Sphere = 0,
-        Capsule = 1,
-        Cylinder = 2,
-        Cube = 3,
-        Plane = 4,
-        Quad = 5
     }
 
     public sealed class GameObject : Object
@@ -80,11 +70,6 @@ namespace UnityEngine
             set { tagName = value ?? "Untagged"; }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return tagName == tag;
-        }
-
         public int layer
         {
             get { return layerIndex; }
@@ -111,13 +96,6 @@ namespace UnityEngine
             }
         }
 
-        // Unity 3.x name for activeSelf/SetActive.
-        public bool active
-        {
-            get { return activeInHierarchy; }
-            set { SetActive(value); }
-        }
-
         public void SetActive(bool value)
         {
             if (selfActive == value || destroyed)
@@ -131,15 +109,6 @@ namespace UnityEngine
             {
                 EngineHost.ActivationChanged(this, now);
             }
-        }
-
-        public void SetActiveRecursively(bool state)
-        {
-            foreach (Transform t in transformComponent.children.ToArray())
-            {
-                t.go.SetActiveRecursively(state);
-            }
-            SetActive(state);
         }
 
         // Components.
@@ -186,18 +155,6 @@ namespace UnityEngine
             return (T)(object)GetComponent(typeof(T));
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                if (!c.destroyed && EngineHost.TypeNameMatches(c.GetType(), type))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public Component[] GetComponents(Type type)
         {
             List<Component> list = new List<Component>();
@@ -208,17 +165,6 @@ namespace UnityEngine
         public T[] GetComponents<T>()
         {
             return Convert<T>(GetComponents(typeof(T)));
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
         }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -248,11 +194,6 @@ namespace UnityEngine
             return (T)(object)GetComponentInChildren(typeof(T), false);
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
         public Component GetComponentInParent(Type type)
         {
             GameObject g = this;
@@ -277,11 +218,6 @@ namespace UnityEngine
             return (T)(object)GetComponentInParent(typeof(T));
         }
 
-        public Component[] GetComponentsInChildren(Type type)
-        {
-            return GetComponentsInChildren(type, false);
-        }
-
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             List<Component> list = new List<Component>();
@@ -297,43 +233,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             return Convert<T>(GetComponentsInChildren(typeof(T), includeInactive));
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponentsInChildren<T>(includeInactive));
-        }
-
-        public Component[] GetComponentsInParent(Type type)
-        {
-            return GetComponentsInParent(type, false);
-        }
-
-        public Component[] GetComponentsInParent(Type type, bool includeInactive)
-        {
-            List<Component> list = new List<Component>();
-            GameObject g = this;
-            while (!ReferenceEquals(g, null))
-            {
-                if (includeInactive || g.activeInHierarchy)
-                {
-                    g.CollectOwn(type, list);
-                }
-                Transform p = g.transformComponent.parentTransform;
-                g = ReferenceEquals(p, null) ? null : p.go;
-            }
-            return Typed(type, list);
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return Convert<T>(GetComponentsInParent(typeof(T), false));
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            return Convert<T>(GetComponentsInParent(typeof(T), includeInactive));
         }
 
         internal void CollectOwn(Type type, List<Component> list)
@@ -385,11 +284,6 @@ namespace UnityEngine
             get { return GetComponent<Renderer>(); }
         }
 
-        public AudioSource audio
-        {
-            get { return GetComponent<AudioSource>(); }
-        }
-
         public Camera camera
         {
             get { return GetComponent<Camera>(); }
@@ -400,24 +294,9 @@ namespace UnityEngine
             get { return GetComponent<Collider>(); }
         }
 
-        public Rigidbody rigidbody
-        {
-            get { return GetComponent<Rigidbody>(); }
-        }
-
         public Animation animation
         {
             get { return GetComponent<Animation>(); }
-        }
-
-        public Light light
-        {
-            get { return GetComponent<Light>(); }
-        }
-
-        public ParticleSystem particleSystem
-        {
-            get { return GetComponent<ParticleSystem>(); }
         }
 
         // Messages.
@@ -425,11 +304,6 @@ namespace UnityEngine
         public void SendMessage(string methodName)
         {
             SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         }
 
         public void SendMessage(string methodName, SendMessageOptions options)
@@ -443,73 +317,6 @@ namespace UnityEngine
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
-        }
-
-        public void SendMessageUpwards(string methodName)
-        {
-            SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string methodName, object value)
-        {
-            SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            SendMessageUpwards(methodName, null, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            bool any = false;
-            Transform t = transformComponent;
-            while (!ReferenceEquals(t, null))
-            {
-                any |= EngineHost.SendMessageTo(t.go, methodName, value, true);
-                t = t.parentTransform;
-            }
-            if (!any && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, null, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            if (!Broadcast(methodName, parameter) && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        private bool Broadcast(string methodName, object parameter)
-        {
-            if (!activeInHierarchy)
-            {
-                return false;
-            }
-            bool any = EngineHost.SendMessageTo(this, methodName, parameter, true);
-            foreach (Transform child in transformComponent.children.ToArray())
-            {
-                any |= child.go.Broadcast(methodName, parameter);
-            }
-            return any;
         }
 
         // Finding.
@@ -556,35 +363,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in EngineHost.sceneObjects)
-            {
-                if (!go.destroyed && go.activeInHierarchy && go.tagName == tag)
-                {
-                    list.Add(go);
-                }
-            }
-            return list.ToArray();
-        }
-
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            GameObject go = new GameObject(type.ToString());
-            MeshFilter filter = go.AddComponent<MeshFilter>();
-            filter.sharedMesh = Mesh.CreateBox(Vector3.one);
-            go.AddComponent<MeshRenderer>();
-            BoxCollider box = go.AddComponent<BoxCollider>();
-            box.size = type == PrimitiveType.Plane ? new Vector3(10f, 0f, 10f) : (type == PrimitiveType.Quad ? new Vector3(1f, 1f, 0f) : Vector3.one);
-            return go;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Rect, Bounds, Ray, RaycastHit and Plane: plain geometry with real maths.
+// Stand-in for UnityEngine.Rect, Bounds, Ray and RaycastHit: plain geometry with real maths.
 
 namespace UnityEngine
 {
@@ -20,28 +20,10 @@ namespace UnityEngine
             m_h = height;
         }
 
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
-        {
-        }
-
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
-        {
-            return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-        }
-
         public float x { get { return m_x; } set { m_x = value; } }
         public float y { get { return m_y; } set { m_y = value; } }
         public float width { get { return m_w; } set { m_w = value; } }
         public float height { get { return m_h; } set { m_h = value; } }
-        public Vector2 position { get { return new Vector2(m_x, m_y); } set { m_x = value.x; m_y = value.y; } }
-        public Vector2 size { get { return new Vector2(m_w, m_h); } set { m_w = value.x; m_h = value.y; } }
-        public Vector2 center
-        {
-            get { return new Vector2(m_x + m_w / 2f, m_y + m_h / 2f); }
-            set { m_x = value.x - m_w / 2f; m_y = value.y - m_h / 2f; }
-        }
-        public Vector2 min { get { return new Vector2(xMin, yMin); } }
-        public Vector2 max { get { return new Vector2(xMax, yMax); } }
         public float xMin { get { return m_x; } set { float old = xMax; m_x = value; m_w = old - m_x; } }
         public float yMin { get { return m_y; } set { float old = yMax; m_y = value; m_h = old - m_y; } }
         public float xMax { get { return m_x + m_w; } set { m_w = value - m_x; } }
@@ -55,19 +37,6 @@ namespace UnityEngine
         public bool Contains(Vector3 point)
         {
             return Contains(new Vector2(point.x, point.y));
-        }
-
-        public bool Overlaps(Rect other)
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-        }
-
-        public void Set(float x, float y, float width, float height)
-        {
-            m_x = x;
-            m_y = y;
-            m_w = width;
-            m_h = height;
         }
 
         public static bool operator ==(Rect a, Rect b) { return a.m_x == b.m_x && a.m_y == b.m_y && a.m_w == b.m_w && a.m_h == b.m_h; }
@@ -135,22 +104,6 @@ namespace UnityEngine
         {
             Vector3 lo = min, hi = max;
             return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        public float SqrDistance(Vector3 point)
-        {
-            return (ClosestPoint(point) - point).sqrMagnitude;
-        }
-
-        public Vector3 ClosestPoint(Vector3 point)
-        {
-            return Vector3.Max(min, Vector3.Min(max, point));
-        }
-
-        public bool IntersectRay(Ray ray)
-        {
-            float d;
-            return IntersectRay(ray, out d);
         }
 
         // Slab test; distance is 0 when the origin is inside.
@@ -234,62 +187,7 @@ namespace UnityEngine
         internal Collider m_Collider;
 
         public Vector3 point { get { return m_Point; } set { m_Point = value; } }
-        public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-        public float distance { get { return m_Distance; } set { m_Distance = value; } }
         public Vector2 textureCoord { get { return m_UV; } }
-        public Vector2 textureCoord2 { get { return m_UV; } }
-        public Vector3 barycentricCoordinate { get { return m_Barycentric; } set { m_Barycentric = value; } }
-        public int triangleIndex { get { return m_Triangle; } }
         public Collider collider { get { return m_Collider; } }
-        public Rigidbody rigidbody { get { return ReferenceEquals(m_Collider, null) ? null : m_Collider.GetComponentInParent<Rigidbody>(); } }
-        public Transform transform { get { return ReferenceEquals(m_Collider, null) ? null : m_Collider.transform; } }
-    }
-
-    public struct Plane
-    {
-        private Vector3 m_Normal;
-        private float m_Distance;
-
-        public Plane(Vector3 inNormal, Vector3 inPoint)
-        {
-            m_Normal = inNormal.normalized;
-            m_Distance = -Vector3.Dot(m_Normal, inPoint);
-        }
-
-        public Plane(Vector3 inNormal, float d)
-        {
-            m_Normal = inNormal.normalized;
-            m_Distance = d;
-        }
-
-        public Plane(Vector3 a, Vector3 b, Vector3 c) : this(Vector3.Cross(b - a, c - a), a)
-        {
-        }
-
-        public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-        public float distance { get { return m_Distance; } set { m_Distance = value; } }
-
-        public float GetDistanceToPoint(Vector3 p)
-        {
-            return Vector3.Dot(m_Normal, p) + m_Distance;
-        }
-
-        public bool GetSide(Vector3 p)
-        {
-            return GetDistanceToPoint(p) > 0f;
-        }
-
-        public bool Raycast(Ray ray, out float enter)
-        {
-            float vdot = Vector3.Dot(ray.direction, m_Normal);
-            float ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;
-            if (Math.Abs(vdot) < 1e-9f)
-            {
-                enter = 0f;
-                return false;
-            }
-            enter = ndot / vdot;
-            return enter > 0f;
-        }
     }
 }

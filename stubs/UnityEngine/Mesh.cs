@@ -31,21 +31,10 @@ namespace UnityEngine
             }
         }
 
-        public int vertexCount
-        {
-            get { return m_Vertices.Length; }
-        }
-
         public Vector3[] normals
         {
             get { return (Vector3[])m_Normals.Clone(); }
             set { m_Normals = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
-        }
-
-        public Vector4[] tangents
-        {
-            get { return (Vector4[])m_Tangents.Clone(); }
-            set { m_Tangents = value == null ? new Vector4[0] : (Vector4[])value.Clone(); }
         }
 
         public Vector2[] uv
@@ -54,28 +43,10 @@ namespace UnityEngine
             set { m_UV = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
         }
 
-        public Vector2[] uv1
-        {
-            get { return uv2; }
-            set { uv2 = value; }
-        }
-
-        public Vector2[] uv2
-        {
-            get { return (Vector2[])m_UV2.Clone(); }
-            set { m_UV2 = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-        }
-
         public Color[] colors
         {
             get { return (Color[])m_Colors.Clone(); }
             set { m_Colors = value == null ? new Color[0] : (Color[])value.Clone(); }
-        }
-
-        public Color32[] colors32
-        {
-            get { return Array.ConvertAll(m_Colors, c => (Color32)c); }
-            set { m_Colors = value == null ? new Color[0] : Array.ConvertAll(value, c => (Color)c); }
         }
 
         public int[] triangles
@@ -98,44 +69,6 @@ namespace UnityEngine
                 m_SubMeshes = new[] { value == null ? new int[0] : (int[])value.Clone() };
                 RecalculateBounds();
             }
-        }
-
-        public int subMeshCount
-        {
-            get { return m_SubMeshes.Length; }
-            set
-            {
-                int[][] s = new int[Math.Max(1, value)][];
-                for (int i = 0; i < s.Length; i++)
-                {
-                    s[i] = i < m_SubMeshes.Length ? m_SubMeshes[i] : new int[0];
-                }
-                m_SubMeshes = s;
-            }
-        }
-
-        public int[] GetTriangles(int submesh)
-        {
-            return (int[])m_SubMeshes[submesh].Clone();
-        }
-
-        public int[] GetIndices(int submesh)
-        {
-            return GetTriangles(submesh);
-        }
-
-        public void SetTriangles(int[] triangles, int submesh)
-        {
-            if (!CheckIndices(triangles))
-            {
-                return;
-            }
-            if (submesh >= m_SubMeshes.Length)
-            {
-                subMeshCount = submesh + 1;
-            }
-            m_SubMeshes[submesh] = (int[])triangles.Clone();
-            RecalculateBounds();
         }
 
         private bool CheckIndices(int[] indices)
@@ -198,15 +131,7 @@ namespace UnityEngine
             m_Normals = n;
         }
 
-        public void RecalculateTangents()
-        {
-        }
-
         public void Optimize()
-        {
-        }
-
-        public void MarkDynamic()
         {
         }
 
@@ -248,21 +173,6 @@ namespace UnityEngine
         internal int[][] RawSubMeshes
         {
             get { return m_SubMeshes; }
-        }
-
-        internal static Mesh CreateBox(Vector3 size)
-        {
-            Vector3 h = size * 0.5f;
-            Mesh m = new Mesh { name = "Cube" };
-            m.vertices = new[]
-            {
-                new Vector3(-h.x, -h.y, -h.z), new Vector3(h.x, -h.y, -h.z), new Vector3(h.x, h.y, -h.z), new Vector3(-h.x, h.y, -h.z),
-                new Vector3(-h.x, -h.y, h.z), new Vector3(h.x, -h.y, h.z), new Vector3(h.x, h.y, h.z), new Vector3(-h.x, h.y, h.z)
-            };
-            m.triangles = new[] { 0, 2, 1, 0, 3, 2, 4, 5, 6, 4, 6, 7, 0, 1, 5, 0, 5, 4, 3, 7, 6, 3, 6, 2, 0, 4, 7, 0, 7, 3, 1, 2, 6, 1, 6, 5 };
-            m.uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 1), new Vector2(0, 1), new Vector2(1, 0), new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1) };
-            m.RecalculateNormals();
-            return m;
         }
     }
 }

@@ -7,20 +7,6 @@ namespace UnityEngine
     using System;
     using System.Collections.Generic;
 
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
-    }
-
     public class Object
     {
         private static int nextInstanceId;
@@ -28,17 +14,11 @@ namespace UnityEngine
         [NonSerialized] internal int instanceId = ++nextInstanceId;
         [NonSerialized] internal bool destroyed;
         [NonSerialized] internal string objectName;
-        [NonSerialized] public HideFlags hideFlags;
 
         public virtual string name
         {
             get { return objectName ?? ""; }
             set { objectName = value; }
-        }
-
-        public int GetInstanceID()
-        {
-            return instanceId;
         }
 
         internal static bool IsAlive(Object o)
@@ -117,16 +97,6 @@ namespace UnityEngine
             EngineHost.DestroyNow(obj);
         }
 
-        public static void DestroyObject(Object obj)
-        {
-            Destroy(obj, 0f);
-        }
-
-        public static void DestroyObject(Object obj, float t)
-        {
-            Destroy(obj, t);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject;
@@ -160,11 +130,6 @@ namespace UnityEngine
             copy.destroyed = false;
             Clone.CopyContainers(copy);
             return copy;
-        }
-
-        internal void NewInstanceId()
-        {
-            instanceId = ++nextInstanceId;
         }
 
         // Finding.
@@ -204,11 +169,6 @@ namespace UnityEngine
                 list.Add((T)o);
             }
             return list.ToArray();
-        }
-
-        public static Object[] FindObjectsOfTypeAll(Type type)
-        {
-            return TypedArray(type, new List<Object>(EngineHost.FindAll(type, false)));
         }
     }
 }

@@ -7,14 +7,6 @@ namespace UnityEngine
     using System;
     using System.Collections.Generic;
 
-    public enum ForceMode
-    {
-        Force = 0,
-        Impulse = 1,
-        VelocityChange = 2,
-        Acceleration = 5
-    }
-
     public struct LayerMask
     {
         private static readonly string[] names = new string[32];
@@ -51,11 +43,6 @@ namespace UnityEngine
             return new LayerMask { m_Mask = intVal };
         }
 
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
-        }
-
         public static int NameToLayer(string layerName)
         {
             return Array.IndexOf(names, layerName);
@@ -78,61 +65,17 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers = true;
-
-        public static bool Raycast(Vector3 origin, Vector3 direction)
-        {
-            RaycastHit hit;
-            return Raycast(new Ray(origin, direction), out hit, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
-        {
-            RaycastHit hit;
-            return Raycast(new Ray(origin, direction), out hit, maxDistance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
-        {
-            RaycastHit hit;
-            return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask);
-        }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
         {
             return Raycast(new Ray(origin, direction), out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, DefaultRaycastLayers);
-        }
-
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        }
-
-        public static bool Raycast(Ray ray)
-        {
-            RaycastHit hit;
-            return Raycast(ray, out hit, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, float maxDistance)
-        {
-            RaycastHit hit;
-            return Raycast(ray, out hit, maxDistance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, float maxDistance, int layerMask)
-        {
-            RaycastHit hit;
-            return Raycast(ray, out hit, maxDistance, layerMask);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
@@ -160,69 +103,6 @@ namespace UnityEngine
             return found;
         }
 
-        public static RaycastHit[] RaycastAll(Ray ray)
-        {
-            return RaycastAll(ray, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
-        {
-            return RaycastAll(ray, maxDistance, DefaultRaycastLayers);
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
-        {
-            List<RaycastHit> hits = new List<RaycastHit>(Cast(ray, maxDistance, layerMask));
-            hits.Sort((a, b) => a.m_Distance.CompareTo(b.m_Distance));
-            return hits.ToArray();
-        }
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
-        {
-            return RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
-        }
-
-        public static bool Linecast(Vector3 start, Vector3 end)
-        {
-            RaycastHit hit;
-            return Linecast(start, end, out hit, DefaultRaycastLayers);
-        }
-
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask)
-        {
-            RaycastHit hit;
-            return Linecast(start, end, out hit, layerMask);
-        }
-
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo)
-        {
-            return Linecast(start, end, out hitInfo, DefaultRaycastLayers);
-        }
-
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask)
-        {
-            Vector3 d = end - start;
-            return Raycast(new Ray(start, d), out hitInfo, d.magnitude, layerMask);
-        }
-
-        public static Collider[] OverlapSphere(Vector3 position, float radius)
-        {
-            return OverlapSphere(position, radius, AllLayers);
-        }
-
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
-        {
-            List<Collider> list = new List<Collider>();
-            foreach (Collider c in EngineHost.Active(EngineHost.colliders))
-            {
-                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.bounds.SqrDistance(position) <= radius * radius)
-                {
-                    list.Add(c);
-                }
-            }
-            return list.ToArray();
-        }
-
         private static IEnumerable<RaycastHit> Cast(Ray ray, float maxDistance, int layerMask)
         {
             foreach (Collider c in EngineHost.Active(EngineHost.colliders))
@@ -237,18 +117,6 @@ namespace UnityEngine
                     yield return hit;
                 }
             }
-        }
-
-        public static void IgnoreCollision(Collider a, Collider b)
-        {
-        }
-
-        public static void IgnoreCollision(Collider a, Collider b, bool ignore)
-        {
-        }
-
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
-        {
         }
 
         // World-space AABB of a local box under a matrix.
@@ -268,8 +136,6 @@ namespace UnityEngine
     {
         [SerializeField] private bool m_Enabled = true;
         public bool isTrigger;
-        public PhysicMaterial material;
-        public PhysicMaterial sharedMaterial;
 
         public bool enabled
         {
@@ -277,19 +143,9 @@ namespace UnityEngine
             set { m_Enabled = value; }
         }
 
-        public Rigidbody attachedRigidbody
-        {
-            get { return GetComponentInParent<Rigidbody>(); }
-        }
-
         public virtual Bounds bounds
         {
             get { return new Bounds(transform.position, Vector3.zero); }
-        }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position)
-        {
-            return bounds.ClosestPoint(position);
         }
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -383,9 +239,6 @@ namespace UnityEngine
 
     public sealed class PhysicMaterial : Object
     {
-        public float dynamicFriction = 0.6f;
-        public float staticFriction = 0.6f;
-        public float bounciness;
     }
 
     public sealed class BoxCollider : Collider
@@ -442,36 +295,9 @@ namespace UnityEngine
         }
     }
 
-    public sealed class CapsuleCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-        public float height = 2f;
-        public int direction = 1;
-
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector3 size = new Vector3(radius * 2f, radius * 2f, radius * 2f);
-                size[direction] = Math.Max(height, radius * 2f);
-                return Physics.TransformBounds(new Bounds(center, size), transform.localToWorldMatrix);
-            }
-        }
-
-        internal override bool CastLocal(Ray ray, float maxDistance, ref RaycastHit hit, out float distance)
-        {
-            Vector3 size = new Vector3(radius * 2f, radius * 2f, radius * 2f);
-            size[direction] = Math.Max(height, radius * 2f);
-            return CastBox(ray, center, size, ref hit, out distance);
-        }
-    }
-
     public sealed class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
-        public bool smoothSphereCollisions;
 
         public override Bounds bounds
         {
@@ -582,71 +408,5 @@ namespace UnityEngine
     public sealed class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
-        public float mass = 1f;
-        public float drag;
-        public float angularDrag = 0.05f;
-        public Vector3 velocity;
-        public Vector3 angularVelocity;
-        public bool detectCollisions = true;
-        public bool freezeRotation;
-        [NonSerialized] private bool sleeping;
-
-        public Vector3 position
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
-
-        public Quaternion rotation
-        {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
-        }
-
-        public void MovePosition(Vector3 position)
-        {
-            transform.position = position;
-        }
-
-        public void MoveRotation(Quaternion rot)
-        {
-            transform.rotation = rot;
-        }
-
-        public void AddForce(Vector3 force)
-        {
-            AddForce(force, ForceMode.Force);
-        }
-
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            if (isKinematic)
-            {
-                return;
-            }
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force * (Time.deltaTime / Math.Max(mass, 1e-6f)); break;
-                case ForceMode.Acceleration: velocity += force * Time.deltaTime; break;
-                case ForceMode.Impulse: velocity += force / Math.Max(mass, 1e-6f); break;
-                default: velocity += force; break;
-            }
-        }
-
-        public void Sleep()
-        {
-            sleeping = true;
-        }
-
-        public void WakeUp()
-        {
-            sleeping = false;
-        }
-
-        public bool IsSleeping()
-        {
-            return sleeping;
-        }
     }
 }

@@ -9,13 +9,6 @@ namespace UnityEngine
     using System.IO;
     using System.Text;
 
-    public sealed class PlayerPrefsException : Exception
-    {
-        public PlayerPrefsException(string error) : base(error)
-        {
-        }
-    }
-
     public static class PlayerPrefs
     {
         private static Dictionary<string, object> values;
@@ -135,16 +128,6 @@ namespace UnityEngine
             Set(key, value ?? "");
         }
 
-        public static void SetInt(string key, int value)
-        {
-            Set(key, value);
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, value);
-        }
-
         public static string GetString(string key)
         {
             return GetString(key, "");
@@ -156,45 +139,12 @@ namespace UnityEngine
             return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue;
         }
 
-        public static int GetInt(string key)
-        {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
-            object v;
-            return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue;
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            object v;
-            return Values.TryGetValue(key, out v) && v is float f ? f : defaultValue;
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
         public static void DeleteKey(string key)
         {
             if (Values.Remove(key))
             {
                 Save();
             }
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's terrain: TerrainData keeps its height field (normalised heights, [y, x]), size, splat/tree
-// prototypes, tree instances and alphamaps; Terrain samples heights; TerrainCollider raycasts the height field.
+// prototypes, tree instances and alphamaps; Terrain holds its data; TerrainCollider raycasts the height field.
 
 namespace UnityEngine
 {
@@ -12,8 +12,6 @@ namespace UnityEngine
         public Texture2D normalMap;
         public Vector2 tileSize = new Vector2(15f, 15f);
         public Vector2 tileOffset = Vector2.zero;
-        public float metallic;
-        public float smoothness;
     }
 
     public sealed class TreePrototype
@@ -22,22 +20,11 @@ namespace UnityEngine
         public float bendFactor;
     }
 
-    public sealed class DetailPrototype
-    {
-        public GameObject prototype;
-        public Texture2D prototypeTexture;
-        public float minWidth = 1f;
-        public float maxWidth = 2f;
-        public float minHeight = 1f;
-        public float maxHeight = 2f;
-    }
-
     public struct TreeInstance
     {
         public Vector3 position;
         public float widthScale;
         public float heightScale;
-        public float rotation;
         public Color32 color;
         public Color32 lightmapColor;
         public int prototypeIndex;
@@ -55,8 +42,6 @@ namespace UnityEngine
         private SplatPrototype[] m_Splats = new SplatPrototype[0];
         private TreePrototype[] m_TreePrototypes = new TreePrototype[0];
         private TreeInstance[] m_Trees = new TreeInstance[0];
-        private DetailPrototype[] m_Details = new DetailPrototype[0];
-        public int baseMapResolution = 1024;
 
         public int heightmapResolution
         {
@@ -130,13 +115,6 @@ namespace UnityEngine
             }
         }
 
-        public float GetHeight(int x, int y)
-        {
-            x = Mathf.Clamp(x, 0, resolution - 1);
-            y = Mathf.Clamp(y, 0, resolution - 1);
-            return heights[y, x] * m_Size.y;
-        }
-
         // Bilinear height (world units, relative to the terrain) at normalised coordinates.
         public float GetInterpolatedHeight(float x, float y)
         {
@@ -157,22 +135,7 @@ namespace UnityEngine
             return n.normalized;
         }
 
-        public float GetSteepness(float x, float y)
-        {
-            return Vector3.Angle(GetInterpolatedNormal(x, y), Vector3.up);
-        }
-
         public int detailResolution
-        {
-            get { return m_DetailResolution; }
-        }
-
-        public int detailWidth
-        {
-            get { return m_DetailResolution; }
-        }
-
-        public int detailHeight
         {
             get { return m_DetailResolution; }
         }
@@ -181,12 +144,6 @@ namespace UnityEngine
         {
             m_DetailResolution = Mathf.Clamp(detailResolution, 0, 4048);
             m_DetailPerPatch = Mathf.Clamp(resolutionPerPatch, 8, 128);
-        }
-
-        public DetailPrototype[] detailPrototypes
-        {
-            get { return (DetailPrototype[])m_Details.Clone(); }
-            set { m_Details = value == null ? new DetailPrototype[0] : (DetailPrototype[])value.Clone(); }
         }
 
         public SplatPrototype[] splatPrototypes
@@ -211,11 +168,6 @@ namespace UnityEngine
             set { m_Trees = value == null ? new TreeInstance[0] : (TreeInstance[])value.Clone(); }
         }
 
-        public int treeInstanceCount
-        {
-            get { return m_Trees.Length; }
-        }
-
         internal void AddTree(TreeInstance tree)
         {
             Array.Resize(ref m_Trees, m_Trees.Length + 1);
@@ -225,12 +177,6 @@ namespace UnityEngine
         public int alphamapLayers
         {
             get { return Math.Max(1, m_Splats.Length); }
-        }
-
-        public int alphamapResolution
-        {
-            get { return m_AlphamapResolution; }
-            set { ResizeAlphamaps(Mathf.Clamp(value, 16, 2048)); }
         }
 
         public int alphamapWidth
@@ -256,23 +202,6 @@ namespace UnityEngine
             }
         }
 
-        public float[,,] GetAlphamaps(int x, int y, int width, int height)
-        {
-            int layers = alphamaps.GetLength(2);
-            float[,,] result = new float[height, width, layers];
-            for (int j = 0; j < height; j++)
-            {
-                for (int i = 0; i < width; i++)
-                {
-                    for (int l = 0; l < layers; l++)
-                    {
-                        result[j, i, l] = alphamaps[y + j, x + i, l];
-                    }
-                }
-            }
-            return result;
-        }
-
         public void SetAlphamaps(int x, int y, float[,,] map)
         {
             int layers = Math.Min(map.GetLength(2), alphamaps.GetLength(2));
@@ -288,10 +217,6 @@ namespace UnityEngine
             }
         }
 
-        public void RefreshPrototypes()
-        {
-        }
-
         internal override Object CloneAsset()
         {
             TerrainData copy = (TerrainData)base.CloneAsset();
@@ -304,13 +229,6 @@ namespace UnityEngine
     public sealed class Terrain : Behaviour
     {
         public TerrainData terrainData;
-        public float heightmapPixelError = 5f;
-        public float basemapDistance = 1000f;
-        public bool castShadows = true;
-        public float treeDistance = 5000f;
-        public float detailObjectDistance = 80f;
-        public bool drawTreesAndFoliage = true;
-        public Material materialTemplate;
 
         public static Terrain activeTerrain
         {
@@ -324,11 +242,6 @@ namespace UnityEngine
             }
         }
 
-        public static Terrain[] activeTerrains
-        {
-            get { return Array.ConvertAll(Object.FindObjectsOfType(typeof(Terrain)), o => (Terrain)o); }
-        }
-
         public static GameObject CreateTerrainGameObject(TerrainData assignTerrain)
         {
             GameObject go = new GameObject("Terrain");
@@ -337,17 +250,6 @@ namespace UnityEngine
             TerrainCollider c = go.AddComponent<TerrainCollider>();
             c.terrainData = assignTerrain;
             return go;
-        }
-
-        public float SampleHeight(Vector3 worldPosition)
-        {
-            if (!Object.IsAlive(terrainData))
-            {
-                return 0f;
-            }
-            Vector3 local = worldPosition - transform.position;
-            Vector3 s = terrainData.size;
-            return terrainData.GetInterpolatedHeight(s.x == 0f ? 0f : local.x / s.x, s.z == 0f ? 0f : local.z / s.z);
         }
 
         public void AddTreeInstance(TreeInstance instance)
@@ -359,10 +261,6 @@ namespace UnityEngine
         }
 
         public void Flush()
-        {
-        }
-
-        public void SetNeighbors(Terrain left, Terrain top, Terrain right, Terrain bottom)
         {
         }
     }

@@ -16,7 +16,6 @@ namespace UnityEngine
         private static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
         private readonly Task<Result> task;
         private Result result;
-        private Texture2D m_Texture;
         private MovieTexture m_Movie;
 
         private sealed class Result
@@ -27,14 +26,6 @@ namespace UnityEngine
         }
 
         public WWW(string url) : this(url, null, null)
-        {
-        }
-
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers)
-        {
-        }
-
-        public WWW(string url, byte[] postData) : this(url, postData, null)
         {
         }
 
@@ -141,21 +132,6 @@ namespace UnityEngine
             get { return Wait() != null; }
         }
 
-        public float progress
-        {
-            get { return isDone ? 1f : 0f; }
-        }
-
-        public float uploadProgress
-        {
-            get { return isDone ? 1f : 0f; }
-        }
-
-        public int bytesDownloaded
-        {
-            get { return Wait().bytes.Length; }
-        }
-
         public string error
         {
             get { return Wait().error; }
@@ -176,38 +152,6 @@ namespace UnityEngine
             }
         }
 
-        public Dictionary<string, string> responseHeaders
-        {
-            get { return Wait().headers; }
-        }
-
-        public Texture2D texture
-        {
-            get
-            {
-                if (ReferenceEquals(m_Texture, null))
-                {
-                    m_Texture = new Texture2D(2, 2);
-                    LoadImageIntoTexture(m_Texture);
-                }
-                return m_Texture;
-            }
-        }
-
-        public Texture2D textureNonReadable
-        {
-            get { return texture; }
-        }
-
-        public void LoadImageIntoTexture(Texture2D tex)
-        {
-            if (!tex.LoadImage(bytes))
-            {
-                // Unity shows a small red-question-mark texture; a blank 8x8 stands for it.
-                tex.Resize(8, 8);
-            }
-        }
-
         // The downloaded video; its duration comes from the Ogg Theora stream when there is one.
         public MovieTexture movie
         {
@@ -221,16 +165,6 @@ namespace UnityEngine
                 }
                 return m_Movie;
             }
-        }
-
-        public AudioClip audioClip
-        {
-            get { return AudioClip.Blank(Path.GetFileNameWithoutExtension(url ?? ""), 1f); }
-        }
-
-        public AudioClip GetAudioClip(bool threeD)
-        {
-            return audioClip;
         }
 
         public void Dispose()
@@ -303,55 +237,6 @@ namespace UnityEngine
 
     public sealed class WWWForm
     {
-        private readonly List<KeyValuePair<string, byte[]>> fields = new List<KeyValuePair<string, byte[]>>();
-        private readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
-
-        public void AddField(string fieldName, string value)
-        {
-            fields.Add(new KeyValuePair<string, byte[]>(fieldName, Encoding.UTF8.GetBytes(value ?? "")));
-        }
-
-        public void AddField(string fieldName, int i)
-        {
-            AddField(fieldName, i.ToString());
-        }
-
-        public void AddBinaryData(string fieldName, byte[] contents)
-        {
-            fields.Add(new KeyValuePair<string, byte[]>(fieldName, contents ?? new byte[0]));
-        }
-
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-        {
-            AddBinaryData(fieldName, contents);
-        }
-
-        public Dictionary<string, string> headers
-        {
-            get
-            {
-                Dictionary<string, string> h = new Dictionary<string, string>(m_Headers);
-                h["Content-Type"] = "application/x-www-form-urlencoded";
-                return h;
-            }
-        }
-
-        public byte[] data
-        {
-            get
-            {
-                StringBuilder sb = new StringBuilder();
-                foreach (KeyValuePair<string, byte[]> f in fields)
-                {
-                    if (sb.Length > 0)
-                    {
-                        sb.Append('&');
-                    }
-                    sb.Append(WWW.EscapeURL(f.Key)).Append('=').Append(WWW.EscapeURL(Encoding.UTF8.GetString(f.Value)));
-                }
-                return Encoding.UTF8.GetBytes(sb.ToString());
-            }
-        }
     }
 
     /// <summary>
