@@ -13,6 +13,7 @@ namespace Host
         public static int Main(string[] args)
         {
             string sessionFile = null;
+            bool eventGame = false;
             List<string> gameArgs = new List<string>();
             for (int i = 0; i < args.Length; i++)
             {
@@ -25,6 +26,10 @@ namespace Host
                 {
                     gameArgs.Add("--param");
                     gameArgs.Add(args[i].Substring("--param=".Length));
+                }
+                else if (args[i] == "--event")
+                {
+                    eventGame = true;
                 }
                 else if (args[i] == "--help" || args[i] == "-h")
                 {
@@ -61,7 +66,8 @@ namespace Host
                 input = new StreamReader(sessionFile);
             }
 
-            Application.LoadLevel(LevelNames.MainMenu.ToString());
+            // The drill event game is a program of its own: its scene instead of the main menu.
+            Application.LoadLevel(eventGame ? Scenes.RegisterDrillEvent() : LevelNames.MainMenu.ToString());
             EngineHost.Step();
 
             Commands commands = new Commands();
@@ -70,7 +76,7 @@ namespace Host
 
         private static void PrintUsage()
         {
-            Console.WriteLine("usage: Host [--param key=value]... [session.txt]");
+            Console.WriteLine("usage: Host [--event] [--param key=value]... [session.txt]");
             Console.WriteLine("Commands, one a line (from the file, else from standard input):");
             Console.WriteLine(Commands.Help);
         }

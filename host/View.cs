@@ -166,7 +166,8 @@ namespace Host
         public static string Render()
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append("--- screen (" + Application.loadedLevelName + ", t=" + Time.time.ToString("0.00") + ")\n");
+            sb.Append("--- screen (" + Application.loadedLevelName + ", t=" + Time.time.ToString("0.00")
+                + (AudioListener.volume == 0f ? ", sound muted" : string.Empty) + ")\n");
             foreach (GameObject root in Roots())
             {
                 Render(root, false, sb);

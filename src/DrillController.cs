@@ -501,8 +501,8 @@ public class DrillController : MonoBehaviour {
 		//Only drill if the game has been started
 		if(drillingStarted && !DrillGameController.isShowingKnowledgeBase) {	
 
-			//Check if fingers are used instead of keyboard
-			if(!fingerDown && drillIsReleased && DrillGameController.version == DrillGameController.GameVersion.MiniGame) {
+			//Check if fingers are used instead of keyboard; event players steer by their joysticks' axes
+			if(!fingerDown && drillIsReleased) {
 				rateOfPenetration = Input.GetAxis(verticalAxis);
 				// Moves the target halfway toward axis*90 each frame, a simple per-frame
 				// smoothing.

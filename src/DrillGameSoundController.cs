@@ -29,7 +29,9 @@ public class DrillGameSoundController : MonoBehaviour {
 	
 	void OnEnable() {
 		// Keeps the sound source at the tycoon player's position so it is heard at full level.
-		this.transform.position = TycoonMovementController.Instance.transform.position;
+		// The event game has no tycoon player; the sound then stays where the scene put it.
+		if (TycoonMovementController.Instance != null)
+			this.transform.position = TycoonMovementController.Instance.transform.position;
 	}
 	
 	// Update is called once per frame

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.Xml.Serialization;
 using System.Linq;
+using System.IO;
 
 /// <summary>
 /// Keeps real scores and sample scores in separate lists; the leaderboard is always their merged
@@ -86,8 +87,17 @@ public class EventHighscores : MonoBehaviour
 		fakeHighscores.Add(new Highscore(11, "Conky", "player@highscores.example"));
 	}
 	
+	/// <summary>
+	/// The stored entries (real players only) live in one XML file under persistentDataPath.
+	/// </summary>
+	string StorePath
+	{
+		get { return Path.Combine(Application.persistentDataPath, "EventHighscores.xml"); }
+	}
+	
 	public void DisplayHighscores()
 	{
+		scoreGUI.DisplayHighscore(CurrentHighscores);
 	}
 	
 	/// <summary>
@@ -122,22 +132,63 @@ public class EventHighscores : MonoBehaviour
 	
 	void LoadHighScore()
 	{
+		if(!File.Exists(StorePath))
+		{
+			return;
+		}
+		XmlSerializer serializer = new XmlSerializer(typeof(List<Highscore>));
+		using(StreamReader reader = new StreamReader(StorePath))
+		{
+			storedHighscores = (List<Highscore>)serializer.Deserialize(reader);
+		}
 	}
 	
 	public void SaveHighScore(int points, string playerName = "", string playerEmail = "")
 	{
+		storedHighscores.Add(new Highscore(points, playerName, playerEmail));
+		WriteHighscores();
 	}
 	
+	void WriteHighscores()
+	{
+		XmlSerializer serializer = new XmlSerializer(typeof(List<Highscore>));
+		using(StreamWriter writer = new StreamWriter(StorePath))
+		{
+			serializer.Serialize(writer, storedHighscores);
+		}
+	}
+	
+	/// <summary>
+	/// Writes the stored entries, best first, to a new semicolon-separated file for the operator.
+	/// </summary>
 	public void OutputHighscore()
 	{
+		List<string> lines = new List<string>();
+		lines.Add("Points;Name;Email;Time");
+		foreach(Highscore highscore in storedHighscores.OrderByDescending(h => h.points))
+		{
+			lines.Add(highscore.points + ";" + highscore.playerName + ";" + highscore.playerEmail + ";" + highscore.timeStamp);
+		}
+		exportedFilePath = Path.Combine(Application.persistentDataPath, "Highscores_" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + ".csv");
+		File.WriteAllLines(exportedFilePath, lines.ToArray());
+		Debug.Log("Highscores exported to " + exportedFilePath);
 	}
 	
 	public void ResetHighscores()
 	{
+		storedHighscores.Clear();
+		WriteHighscores();
+		DisplayHighscores();
 	}
 	
 	public void OpenExportedFile()
 	{
+		if(!File.Exists(exportedFilePath))
+		{
+			Debug.LogWarning("No exported highscore file to open");
+			return;
+		}
+		Application.OpenURL("file://" + exportedFilePath);
 	}
 	
 	

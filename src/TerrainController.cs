@@ -174,7 +174,8 @@ public class TerrainController : MonoBehaviour {
 		List<DrillController> drillLayerList = new List<DrillController>(drillLayers.Keys);
 		foreach (DrillController drill in drillLayerList) {
 
-			if (MainGame.Instance.canCheat && Application.isEditor && Input.GetKey(KeyCode.LeftShift) && Input.GetKeyUp(KeyCode.O)) {
+			// The event game runs without a MainGame, so it is read only when the cheat keys are pressed.
+			if (Application.isEditor && Input.GetKey(KeyCode.LeftShift) && Input.GetKeyUp(KeyCode.O) && MainGame.Instance != null && MainGame.Instance.canCheat) {
 				UpdateCurrentLayerIndex(5, drill);
 				// Editor cheat: Shift+O forces the oil layer for the first drill and ends this
 				// frame's scan.

@@ -1,0 +1,53 @@
+using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
+using static MainMenuTests;
+
+/// <summary>
+/// J46-J47: the drill event game as `Host --event` starts it (host/Scenes.Event.cs): the attract screen
+/// replays the shipped recording, and a top-15 score entered by name is stored and comes back after a restart.
+/// </summary>
+public class DrillEventTests
+{
+    private static void StartEventGame()
+    {
+        EngineHost.Reset();
+        EngineHost.PlayerPrefsFile = Path.Combine(Path.GetTempPath(), "prefs-event.txt");
+        EngineHost.ResourcesFolder = Path.Combine(World.RepoFolder(), "Resources");
+        // A program of its own: the static version keeps its default, which a minigame run in this process changed.
+        DrillGameController.version = DrillGameController.GameVersion.EventGame;
+        Prefabs.RegisterAll();
+        Application.LoadLevel(Scenes.RegisterDrillEvent());
+        EngineHost.Step();
+    }
+
+    [Fact]
+    public void TopFifteenScoreIsStoredAndLoadedAfterARestart()
+    {
+        File.Delete(Path.Combine(Application.persistentDataPath, "EventHighscores.xml"));
+        StartEventGame();
+        Do("wait 2");
+        // The replayed drill follows the recording down into the drill terrain.
+        Transform replay = Object.FindObjectOfType<DrillController>().transform;
+        TerrainController terrain = Object.FindObjectOfType<TerrainController>();
+        Assert.InRange(replay.position.y, terrain.terrainLowerLeft.position.y, -20001f);
+        Assert.InRange(replay.position.x, terrain.terrainLowerLeft.position.x, terrain.terrainUpperRight.position.x);
+
+        // The 15 sample scores set the bar (lowest 11).
+        EventHighscores highscores = Object.FindObjectOfType<EventHighscores>();
+        Assert.True(highscores.IsScoreTop15(12));
+        Assert.False(highscores.IsScoreTop15(10));
+
+        // A single player's 500 comes to the entry screen as EnterHighscore brings it; name, e-mail, save.
+        Object.FindObjectOfType<DrillGameGUI>().enterHighscoreGUI.ShowHighscores(highscores, 500, 0, false);
+        Do("type playerNameInput Carol", "type playerEmailInput carol@example.org", "click saveButton", "wait 4");
+        Assert.Equal("Carol", Text("highscoreGUI/playerScoreGrid/01_Score(Clone)/Name"));
+
+        StartEventGame();
+        Assert.Equal("Carol", Text("highscoreGUI/playerScoreGrid/01_Score(Clone)/Name"));
+        Assert.Equal("500", Text("highscoreGUI/playerScoreGrid/01_Score(Clone)/Points"));
+        // The stored entry counts: 12 now ranks 16th.
+        Assert.False(Object.FindObjectOfType<EventHighscores>().IsScoreTop15(12));
+    }
+}
