@@ -412,7 +412,7 @@ namespace Host
                 player.introTweens = new UITweener[0];
                 player.finalIntroTweens = new UITweener[0];
                 Build.Add<BoxCollider>(player.gameView.gameObject);
-                // Faded in while a worn bit is replaced.
+                // Played while a worn bit is replaced (DrillPlayerGUI.ReplaceDrillBit).
                 Build.Add<TweenAlpha>(player.drillBitReplace.gameObject).enabled = false;
             }
             foreach (UIButton button in new UIButton[] { gui.readyDrillCrewButton, gui.videoButton })
