@@ -135,7 +135,7 @@ public class GuiMainMenu : MonoBehaviour, IMainMenu
 
 
     // Multiplayer starts disabled until a caller reports a network connection via
-    // SetMultiplayerButtonState.
+    // SetMultiplayerButtonState (in LAN mode it is enabled: its menu finds the server).
     SetMultiplayerButtonState(false);
 
    
@@ -293,8 +293,8 @@ public class GuiMainMenu : MonoBehaviour, IMainMenu
   /// </summary>
   public void SetMultiplayerButtonState(bool buttonState)
   {
-    this.hasNetworkConnection = buttonState;
-    this.buttonMultiplayer.isEnabled = buttonState;
+    this.hasNetworkConnection = buttonState || LocalNetwork.IsLocalMode();
+    this.buttonMultiplayer.isEnabled = buttonState || LocalNetwork.IsLocalMode();
   }
 
   /// <summary>

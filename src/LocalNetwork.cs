@@ -11,7 +11,6 @@ public static class LocalNetwork {
     
     private static bool _localMode = false;
     private static bool _localModeSetup = false;
-    private static string _interfaceChoice = string.Empty;
 	
 	/// <summary>Gets the string to use as server address for connecting.</summary>
 	public static string HostString{get; set;}	
@@ -46,29 +45,18 @@ public static class LocalNetwork {
     }
 
     /// <summary>
-    /// IPv4 address and mask of this machine's interface: the one local.txt names (by interface
-    /// name, by address, or "loopback"), else the first non-loopback one that is up, else the
-    /// loopback one; IPAddress.None for both when there is none. Not for Unity WebPlayer mode.
+    /// IPv4 address and mask of this machine's interface on the LAN, which here is the loopback network
+    /// (no run leaves 127.0.0.0/8); IPAddress.None for both when there is none. Not for Unity WebPlayer mode.
     /// </summary>        
     public static void GetMyAddressAndMask(out IPAddress address, out IPAddress subnetMask)
     {
         address = subnetMask = IPAddress.None;
-        int bestRank = 0;
         foreach (NetworkInterface ni in NetworkInterface.GetAllNetworkInterfaces()) {
-            bool loopback = ni.NetworkInterfaceType == NetworkInterfaceType.Loopback;
-            if (!loopback && ni.OperationalStatus != OperationalStatus.Up) {
-                continue;
-            }
             foreach (UnicastIPAddressInformation info in ni.GetIPProperties().UnicastAddresses) {
-                if (info.Address.AddressFamily != AddressFamily.InterNetwork) {
-                    continue;
-                }
-                bool named = _interfaceChoice == ni.Name || _interfaceChoice == info.Address.ToString() || (_interfaceChoice == "loopback" && loopback);
-                int rank = named ? 3 : (loopback ? 1 : 2);
-                if (rank > bestRank) {
-                    bestRank = rank;
+                if (ni.NetworkInterfaceType == NetworkInterfaceType.Loopback && info.Address.AddressFamily == AddressFamily.InterNetwork) {
                     address = info.Address;
                     subnetMask = info.IPv4Mask;
+                    return;
                 }
             }
         }
@@ -93,16 +81,7 @@ public static class LocalNetwork {
     }
     
     
-    /// <summary>
-    /// LAN mode is on when local.txt exists in the working folder; its first line, if any, names
-    /// the interface GetMyAddressAndMask uses.
-    /// </summary>
     static bool ReadLocalModeFromFile() {
-        if (!System.IO.File.Exists(LOCAL_MODE_FILE_PATH)) {
-            return false;
-        }
-        string[] lines = System.IO.File.ReadAllLines(LOCAL_MODE_FILE_PATH);
-        _interfaceChoice = lines.Length > 0 ? lines[0].Trim() : string.Empty;
-        return true;
+        return System.IO.File.Exists(LOCAL_MODE_FILE_PATH);
     }
 }

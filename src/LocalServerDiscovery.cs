@@ -42,6 +42,7 @@ public class LocalServerDiscovery : SingletonInstantiatingMonoBehaviourSimple<Lo
         discoveredAddress = string.Empty;
 
         discovery = new Thread( DiscoveryThread );
+        discovery.IsBackground = true; // .NET can't Abort it; a blocked Receive must not keep the process alive
         discovery.Start();
 
         float time = 0;

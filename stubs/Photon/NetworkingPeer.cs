@@ -1,7 +1,8 @@
 // Stand-in for PUN classic's NetworkingPeer (the client's connection state and its transport to the local
 // server stand-in) and PhotonHandler (the "PhotonMono" object: handles incoming messages each frame and
-// notices the application quitting). While a connection is up, frames are paced to real time (the other
-// players and the server run in real time; a simulated second is then a real one).
+// notices the application quitting). While online (connected, or a connection sought: the game's retry timers
+// run on real time), frames are paced to real time (the other players and the server run in real time; a
+// simulated second is then a real one).
 using UnityEngine;
 
 public class NetworkingPeer
@@ -113,7 +114,7 @@ public class PhotonHandler : MonoBehaviour
     private void Update()
     {
         PhotonNetwork.DispatchIncoming();
-        if (PhotonNetwork.networkingPeer.Transport != null)
+        if (!PhotonNetwork.offlineMode)
         {
             double wait = lastFrame + EngineHost.FrameTime - clock.Elapsed.TotalSeconds;
             if (wait > 0)

@@ -54,6 +54,7 @@ public static partial class PhotonNetwork
         get { return isOfflineMode; }
         set
         {
+            PhotonHandler.Ensure();
             if (value == isOfflineMode)
             {
                 return;
@@ -636,12 +637,12 @@ public static partial class PhotonNetwork
             Debug.LogError("Destroy(targetPhotonView) failed, cause targetPhotonView is null.");
             return;
         }
-        RemoveInstantiated(targetView.gameObject, false);
+        RemoveInstantiated(targetView.gameObject, !inRoom);
     }
 
     public static void Destroy(GameObject targetGo)
     {
-        RemoveInstantiated(targetGo, false);
+        RemoveInstantiated(targetGo, !inRoom);
     }
 
     private static void RemoveInstantiated(GameObject go, bool localOnly)

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -114,6 +115,29 @@ public class MainMenuTests
         Assert.Equal("Bob", View.Find("inputPlayerName", false).GetComponent<UIInput>().value);
         Assert.Equal("Bob", PhotonNetwork.player.name);
         Assert.Equal(NetworkConnect.GetUid("Bob"), NetworkConnect.Instance.localUid);
+    }
+
+    // J9: with local.txt the game is in LAN mode, and the Multiplayer button opens the menu whose discovery
+    // finds the server (only that menu sets its address, so the button can't wait for a connection).
+    [Fact]
+    public void InLanModeTheMultiplayerButtonOpensTheMenuThatFindsTheServer()
+    {
+        File.WriteAllText(LocalNetwork.LOCAL_MODE_FILE_PATH, string.Empty);
+        FieldInfo localModeRead = typeof(LocalNetwork).GetField("_localModeSetup", BindingFlags.NonPublic | BindingFlags.Static);
+        try
+        {
+            localModeRead.SetValue(null, false);
+            StartGame();
+            Do("click buttonMultiplayer", "wait 0.5");
+            Assert.True(Shown("GuiMultiplayerMenu/localServerPanel/infoText"));
+            Assert.False(Shown("buttonSinglePlayerMenu"));
+        }
+        finally
+        {
+            File.Delete(LocalNetwork.LOCAL_MODE_FILE_PATH);
+            localModeRead.SetValue(null, false);
+            LocalNetwork.HostString = string.Empty;
+        }
     }
 
     // J2: the campaign start makes the offline room named after the local id, NetworkRoom's

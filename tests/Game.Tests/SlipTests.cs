@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -18,8 +16,8 @@ internal static class World
         {
             PhotonNetwork.Disconnect();
         }
-        EngineHost.Reset();
         PhotonNetwork.offlineMode = false;
+        EngineHost.Reset();
         PhotonNetwork.isMessageQueueRunning = true;
         EngineHost.PlayerPrefsFile = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".prefs");
         ReadyGame.progress = 0f;
@@ -126,42 +124,5 @@ public class SlipTests
         ReconnectController.hasReconnected = false;
         Assert.True(rejoined);
         Assert.Equal("match-7", PhotonNetwork.room.name);
-    }
-
-    [Fact]
-    public void LocalTxtNamingLoopbackGivesLanModeOnTheLoopbackAddress()
-    {
-        string file = Path.Combine(Directory.GetCurrentDirectory(), LocalNetwork.LOCAL_MODE_FILE_PATH);
-        string saved = File.Exists(file) ? File.ReadAllText(file) : null;
-        try
-        {
-            File.WriteAllText(file, "loopback\n");
-            ForgetLocalMode();
-            Assert.True(LocalNetwork.IsLocalMode());
-
-            IPAddress address, mask;
-            LocalNetwork.GetMyAddressAndMask(out address, out mask);
-            Assert.Equal(IPAddress.Loopback, address);
-            Assert.Equal(IPAddress.Parse("255.0.0.0"), mask);
-            Assert.Equal(IPAddress.Parse("127.255.255.255"), LocalNetwork.GetBroadcastAddress(address, mask));
-        }
-        finally
-        {
-            if (saved == null)
-            {
-                File.Delete(file);
-            }
-            else
-            {
-                File.WriteAllText(file, saved);
-            }
-            ForgetLocalMode();
-        }
-    }
-
-    // LocalNetwork reads local.txt once per run; the test makes it read the file again.
-    private static void ForgetLocalMode()
-    {
-        typeof(LocalNetwork).GetField("_localModeSetup", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
     }
 }
