@@ -221,6 +221,8 @@ public class MainGame : Photon.MonoBehaviour
     #region Cleanup
     private void OnDestroy()
     {
+        // The network object is kept across loads: a rejoin's MainGame adds a ReadyGame of its own.
+        Destroy(readyGame);
         if (EventManager.Present)
         {
             EventManager.Instance.UnSubscribeToNow(EventManager.Event.GameReady, OnGameReady);

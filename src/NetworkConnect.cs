@@ -99,7 +99,8 @@ public class NetworkConnect : Photon.MonoBehaviour {
 
     public static int GetUid(string playerName) {
         string temp = Application.platform + SystemInfo.deviceUniqueIdentifier + playerName;
-        int uid = temp.GetHashCode();
+        // Not string.GetHashCode: that differs in every .NET process, and the id must hold across runs (rejoin).
+        int uid = System.Linq.Enumerable.Aggregate(temp, 0, (hash, c) => hash * 31 + c);
         return uid;
     }
     

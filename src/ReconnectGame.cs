@@ -254,11 +254,12 @@ public class ReconnectGame : MonoBehaviour
             productionUpgradeSatelite.photonView.TransferOwnership(PhotonNetwork.player);
         }
 
-        // The component is removed before GameReady fires, so later connection callbacks no longer
-        // try to rejoin.
-        Kill();
+        // The master sends back the balance, cost and income it kept for this player.
+        foundPlayer.photonView.RPC(new Action(foundPlayer.MasterReconnectPlayer).Method.Name, PhotonTargets.MasterClient);
 
-        EventManager.Instance.TriggerEventNextFrame(EventManager.Event.GameReady);
+        // The component is removed before GameReady fires, so later connection callbacks no longer
+        // try to rejoin. GameReady comes from the master's AllReadyStartGame, buffered for later joiners.
+        Kill();
 
         yield break;
     }

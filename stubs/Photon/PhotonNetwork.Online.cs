@@ -197,8 +197,16 @@ public static partial class PhotonNetwork
     {
         PhotonTransport transport = peer.Transport;
         JsonObject message;
-        while (transport != null && transport == peer.Transport && messageQueueRunning && transport.TryReceive(out message))
+        while (transport != null && transport == peer.Transport && messageQueueRunning && transport.TryPeek(out message))
         {
+            // As PUN: the master's answer to a join or create sends the client on to the game server, where the
+            // room is entered in a later frame.
+            if ((string)message["op"] == "joined" && peer.State == ClientState.Joining)
+            {
+                peer.State = ClientState.ConnectingToGameserver;
+                break;
+            }
+            transport.TryReceive(out message);
             try
             {
                 Handle(message);

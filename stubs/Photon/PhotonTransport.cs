@@ -112,6 +112,11 @@ internal sealed class PhotonTransport
         return incoming.TryDequeue(out message);
     }
 
+    internal bool TryPeek(out JsonObject message)
+    {
+        return incoming.TryPeek(out message);
+    }
+
     internal void Send(JsonObject message)
     {
         if (closed)

@@ -61,7 +61,8 @@ namespace Services
                 try
                 {
                     server.Start(port);
-                    Console.WriteLine("Photon server at 127.0.0.1:" + server.Port + " (TCP; LAN discovery answered on UDP " + server.Port + ")");
+                    Console.WriteLine("Photon server at 127.0.0.1:" + server.Port + " (TCP; LAN discovery answered on UDP " + server.Port + "); type \"drop NAME\" to cut a player's connection");
+                    new Thread(() => server.ReadConsole(Console.In)) { IsBackground = true, Name = "PhotonConsole" }.Start();
                 }
                 catch (SocketException e)
                 {
@@ -118,6 +119,19 @@ namespace Services
                 }
             }
             return false;
+        }
+
+        /// <summary>The console's commands, one a line: "drop NAME" cuts that player's connection (a network failure).</summary>
+        public void ReadConsole(TextReader input)
+        {
+            string line;
+            while ((line = input.ReadLine()) != null)
+            {
+                if (line.StartsWith("drop "))
+                {
+                    Console.WriteLine("Photon server: " + (Drop(line.Substring(5).Trim()) ? "dropped " : "no player named ") + line.Substring(5).Trim());
+                }
+            }
         }
 
         /// <summary>The rooms as the lobby lists them (for checks): name → the listed entry.</summary>
