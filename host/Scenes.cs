@@ -306,7 +306,8 @@ namespace Host
             Build.Label(passwordRow, "Label", ELocalizeKey.Password);
             Build.InputRef(list, "inputGamePassword", passwordRow, null);
             Build.Set(list, "passwordGameObjects", new GameObject[] { passwordRow });
-            Build.ButtonRef(list, "buttonJoinGame", root, ELocalizeKey.Join);
+            UIButton join = Build.ButtonRef(list, "buttonJoinGame", root, ELocalizeKey.Join);
+            Build.OnClick(join, () => tween.PlayReverse());
             UIButton back = Build.Button(root, "buttonBack", ELocalizeKey.Back);
             Build.OnClick(back, () => { tween.PlayReverse(); list.MultiplayerMenuTweenAlphaPlayForward(); });
 

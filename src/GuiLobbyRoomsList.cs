@@ -238,13 +238,13 @@ public class GuiLobbyRoomsList : MonoBehaviour, ILobbyRoomsList {
 
 						lastSelectedRoomName = info.name;
 
-						if (gameModeLabel.text.Equals( MultiplayerGameMode.Timed.ToString()))
+						if (gameModeLabel.text.Equals( MultiplayerGameMode.Timed.LocalizedToString()))
 						{
 							targetOilLabel.transform.parent.gameObject.SetActive(false);
 							timeDurationLabel.transform.parent.gameObject.SetActive(true);
 						}
 							
-						else if(gameModeLabel.text.Equals(MultiplayerGameMode.TargetOil.ToString()))
+						else if(gameModeLabel.text.Equals(MultiplayerGameMode.TargetOil.LocalizedToString()))
 						{
 							targetOilLabel.transform.parent.gameObject.SetActive(true);
 							timeDurationLabel.transform.parent.gameObject.SetActive(false);
