@@ -241,12 +241,16 @@ namespace Host
             return go;
         }
 
-        // A reservoir found by the seismic survey; SetupReservoir fills its ranges from the data table.
+        // A reservoir found by the seismic survey; SetupReservoir fills its ranges from the data table. Its view
+        // observes it, so other clients get its state (OnPhotonSerializeView).
         private static UnityEngine.Object ReservoirAsset()
         {
             GameObject go = new GameObject("Reservoir");
-            go.AddComponent<PhotonView>();
-            Build.Unset(go.AddComponent<Reservoir>(), "license");
+            PhotonView view = go.AddComponent<PhotonView>();
+            Reservoir reservoir = go.AddComponent<Reservoir>();
+            Build.Unset(reservoir, "license");
+            view.observed = reservoir;
+            view.synchronization = ViewSynchronization.ReliableDeltaCompressed;
             return go;
         }
 
@@ -282,8 +286,8 @@ namespace Host
             EngineHost.RegisterPrefab("Atlas/DrillAtlasSD", DrillAtlasAsset);
         }
 
-        // The drill minigame's world, far below the map (out of the UI's and the map's rays): spawn points
-        // and camera points, the start pipes, the event game's backdrop maps, and the drill terrain
+        // The drill minigame's world, at the origin where the player GUI measures its bounds (its rays on a layer
+        // of its own): spawn points and camera points, the start pipes, the event game's backdrop maps, and the drill terrain
         // (TerrainController, beside the controller as its child): five rock layers, the splat plane
         // (40 x 40 units just behind the drill's path, on its own layer) and its corners. The drill,
         // its ghost and its camera are prefabs of their own; drillGUI is set when a round starts.
@@ -292,7 +296,6 @@ namespace Host
         private static UnityEngine.Object MiniGameDrillAsset()
         {
             GameObject go = new GameObject("MiniGameDrill");
-            go.transform.position = new Vector3(0f, -20000f, 0f);
             DrillGameController controller = go.AddComponent<DrillGameController>();
             Drop(controller, "drillGUI");
             controller.drill = Resources.Load<GameObject>("DrillGame/Drill").transform;
@@ -327,16 +330,17 @@ namespace Host
             {
                 TerrainLayer layer = ScriptableObject.CreateInstance<TerrainLayer>();
                 layer.name = rocks[i];
-                layer.hardness = 1f + i;
+                // The GUI's hardness bands: soft, hard, hard, very hard, extremely hard.
+                layer.hardness = new float[] { 0.1f, 0.3f, 0.4f, 0.7f, 1f }[i];
                 layer.maxROP = 1f - 0.12f * i;
                 layer.bitIntegrityLossOverROP = AnimationCurve.Linear(0f, 0f, 1f, 0.2f + 0.1f * i);
                 terrain.terrainLayers.Add(layer);
             }
             terrain.splatMapPlanePrefab = Resources.Load<GameObject>("DrillGame/SplatMap");
             terrain.terrainLowerLeft = Build.Child(terrainObject, "TerrainLowerLeft").transform;
-            terrain.terrainLowerLeft.position = new Vector3(-20f, -20040f, 1f);
+            terrain.terrainLowerLeft.position = new Vector3(-20f, -40f, 1f);
             terrain.terrainUpperRight = Build.Child(terrainObject, "TerrainUpperRight").transform;
-            terrain.terrainUpperRight.position = new Vector3(20f, -20000f, 1f);
+            terrain.terrainUpperRight.position = new Vector3(20f, 0f, 1f);
             terrain.rayCastMask = 1 << DrillTerrainLayer;
             return go;
         }
@@ -376,7 +380,7 @@ namespace Host
         {
             GameObject go = new GameObject("SplatMap");
             go.layer = DrillTerrainLayer;
-            go.transform.position = new Vector3(0f, -20020f, 1f);
+            go.transform.position = new Vector3(0f, -20f, 1f);
             Build.Add<MeshFilter>(go);
             Build.Add<MeshRenderer>(go).sharedMaterial = new Material(Shader.Find("Custom/DrillSplatMap"));
             go.AddComponent<BoxCollider>().size = new Vector3(40f, 40f, 0.01f);
@@ -439,6 +443,8 @@ namespace Host
                 player.gameObject.SetActive(false);
             }
             gui.miniGameSkipButton.SetActive(false);
+            // The minigame's end screen offers the paid retry beside Accept (bound below).
+            Build.Button(gui.minigamePlayerGUI.miniGameEndGUI.gameObject, "retryButton", ELocalizeKey.DrillGameRetry);
             gui.highscoreGUI.gameObject.SetActive(false);
             gui.enterHighscoreGUI.gameObject.SetActive(false);
             gui.eventStartGameGUI.gameObject.SetActive(false);
@@ -467,6 +473,7 @@ namespace Host
                 s.onClick.Add(new EventDelegate(g.minigamePlayerGUI.SkipTutorial));
                 s.onClick.Add(new EventDelegate(g.HideMiniGameSkipButton));
                 s.onClick.Add(new EventDelegate(g.StartGame));
+                g.minigamePlayerGUI.miniGameEndGUI.transform.Find("retryButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(g.RetryMiniGame));
             });
             return go;
         }
@@ -664,9 +671,11 @@ namespace Host
         }
 
         // A drill level as TerrainController reads it: rock bands in the splat map's colours (red, green,
-        // blue, yellow, white, from the top down; the boundaries wave a little), the oil as a black
-        // pocket near the bottom below the drill's start (the middle), gas pockets (alpha above 0) off
-        // to the sides; the pockets are then found as the level editor does (BuildPockets).
+        // blue, yellow, white, from the top down; the boundaries wave a little), the oil as a flat black
+        // lens (40 x 10 pixels) near the bottom below the drill's start (the middle): the hit % is its
+        // half height over the distance from where the drill meets it to its middle, so 100 % only from
+        // straight above; gas pockets (alpha above 0) off to the sides; the pockets are then found as the
+        // level editor does (BuildPockets).
         public static LevelTerrain DrillLevel(int n)
         {
             LevelTerrain level = ScriptableObject.CreateInstance<LevelTerrain>();
@@ -697,7 +706,7 @@ namespace Host
                             c.a = 1f;
                         }
                     }
-                    if ((x - 64) * (x - 64) + (y - 16) * (y - 16) <= 36)
+                    if ((x - 64) * (x - 64) / 400f + (y - 16) * (y - 16) / 25f <= 1f)
                     {
                         c = new Color(0f, 0f, 0f, 0f);
                     }

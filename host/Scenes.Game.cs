@@ -37,10 +37,11 @@ namespace Host
             return go;
         }
 
-        // Where each location sits on the globe (turn and tilt, degrees).
+        // The globe's turn and tilt (degrees) that bring each location to face the camera (a northern one tilts
+        // the globe's top towards it).
         private static readonly Vector2[] GlobeAngles =
         {
-            new Vector2(-5f, 58f), new Vector2(-51f, 25f), new Vector2(-3f, 4f), new Vector2(90f, 25f), new Vector2(-110f, 5f)
+            new Vector2(-5f, -58f), new Vector2(-51f, -25f), new Vector2(-3f, -4f), new Vector2(90f, -25f), new Vector2(-110f, -5f)
         };
 
         private const int TutorialSeed = 3106815;
@@ -76,8 +77,8 @@ namespace Host
             selector.level = new SelectableLevel[CampaignLocations.Length];
             for (int i = 0; i < CampaignLocations.Length; i++)
             {
-                GameObject pin = Build.Child(earth, CampaignLocations[i].ToString());
-                Quaternion at = Quaternion.Euler(GlobeAngles[i].y, GlobeAngles[i].x, 0f);
+                GameObject pin = Build.Child(earth, "Pin" + CampaignLocations[i]);
+                Quaternion at = Quaternion.Inverse(Quaternion.Euler(0f, GlobeAngles[i].x, 0f) * Quaternion.Euler(GlobeAngles[i].y, 0f, 0f));
                 pin.transform.localPosition = at * new Vector3(0f, 0f, -100f);
                 SelectableLevel level = pin.AddComponent<SelectableLevel>();
                 level.LevelName = LevelNames.MainGame;
@@ -110,9 +111,9 @@ namespace Host
             GuiLocationMarker marker = markerObject.AddComponent<GuiLocationMarker>();
             UIToggle toggle = Build.Toggle(Build.Ref<UIToggle>(marker, "toggle", markerObject), null);
             Build.Ref<UILabel>(marker, "locationLabel", toggle.gameObject);
+            // The info (objective, difficulty, Start) fades in when the toggle is on.
             GameObject info = Build.Child(markerObject, "Info");
-            Build.Ref<TweenAlpha>(marker, "tweenAlpha", info);
-            Build.Fader(Build.Get<TweenAlpha>(marker, "tweenAlpha").gameObject, false);
+            Build.Set(marker, "tweenAlpha", Build.Fader(info, false));
             Build.Ref<TweenScale>(marker, "tweenScale", info).enabled = false;
             Build.Ref<UILabel>(marker, "objectiveLabel", info);
             Build.Ref<UILabel>(marker, "difficultyLabel", info);
@@ -149,7 +150,9 @@ namespace Host
             cameraObject.tag = "MainCamera";
             cameraObject.AddComponent<Camera>();
             cameraObject.AddComponent<AudioListener>();
-            cameraObject.transform.localPosition = new Vector3(0f, 800f, -600f);
+            // At the rig's point, whose height the controller keeps between its bounds (200..1000; it starts half way),
+            // looking down at 50°.
+            rig.transform.position = new Vector3(0f, 600f, 0f);
             cameraObject.transform.localRotation = Quaternion.Euler(50f, 0f, 0f);
             // The camera's view is measured on the terrain and the sea.
             rig.AddComponent<TycoonMovementController>().colliderLayer = LayerMask.GetMask("Terrain", "Water");
@@ -310,6 +313,8 @@ namespace Host
 
             // The tycoon GUI: the HUD, and GuiTycoon with its panels (found in its children by interface).
             GameObject ui = UiRoot();
+            // The tycoon HUD's markers find their UI camera by its tag.
+            ui.transform.Find("Camera").gameObject.tag = "MainGameUiCamera";
             GameObject templates = Build.Child(ui, "Templates", false);
             GameObject hudObject = Build.Child(ui, "GuiTycoonHud", false);
             // The in-game menu popup wakes before the HUD, whose Start then clears its choice.
@@ -371,6 +376,20 @@ namespace Host
             Build.Add<TweenScale>(marker.gameObject).enabled = false;
             // A tap on the minimap finds its point on the terrain or the sea.
             miniMap.colliderLayer = LayerMask.GetMask("Terrain", "Water");
+            // Tap, drag and long press reach it through its picture's collider: MiniMap measures a touch from the
+            // screen's lower-left corner past its border (11, 10 pixels) over the texture's drawn size (half of
+            // its 256 here, the widget's pivot being its centre), so the collider covers screen pixels 11..139
+            // across and 10..138 up (72 pixels a UI camera unit on a 1280 x 720 screen).
+            UITexture mapTexture = Build.Ref<UITexture>(miniMap, "minimapTexture", miniMap.gameObject);
+            mapTexture.gameObject.name = "MapTexture";
+            mapTexture.width = mapTexture.height = 256;
+            mapTexture.transform.localPosition = new Vector3((11f - 640f) / 72f, (10f - 360f) / 72f, 1f);
+            BoxCollider mapBox = Build.Add<BoxCollider>(mapTexture.gameObject);
+            mapBox.size = new Vector3(128f / 72f, 128f / 72f, 0.01f);
+            mapBox.center = mapBox.size * 0.5f;
+            Build.Add<TapRecognizer>(miniMap.gameObject);
+            Build.Add<DragRecognizer>(miniMap.gameObject);
+            Build.Add<LongPressRecognizer>(miniMap.gameObject);
 
             GameObject tycoonObject = Build.Child(ui, "GuiTycoon", false);
             Type[] panels =
@@ -410,6 +429,9 @@ namespace Host
                     // The close button quits the round (DrillingMiniGameGui.CloseButtonPushed).
                     GameObject close = Build.RefObject(c, "closeGameButton", panelObject);
                     Build.OnClick(Build.Add<UIButton>(close), ((DrillingMiniGameGui)c).CloseButtonPushed);
+                    // The knowledge-base button opens the Drilling subject (the third).
+                    UIButton knowledge = Build.ButtonRef(c, "knowledgeBaseButton", panelObject, ELocalizeKey.KnowledgeBase);
+                    Build.Set(knowledge.gameObject.AddComponent<GuiOpenKnowledgeBase>(), "knowledgeBaseIndex", 2);
                 }
                 else if (c is ProductionMiniGameGui)
                 {
@@ -422,6 +444,15 @@ namespace Host
                     Build.Label(Build.Get<UIButton>(c, "buttonStart").gameObject, "Label", string.Empty);
                     UISlider moving = Build.Ref<UISlider>(c, "gameSliderMovingValue", panelObject);
                     moving.thumb = Build.Child(moving.gameObject, "Thumb").transform;
+                    // The pump-rate slider, set by a press or drag along it: 400 x 40 UI units at 1/72 scale,
+                    // screen pixels 440..840 across at 160 up (1280 x 720).
+                    UISlider rate = Build.Ref<UISlider>(c, "gameSlider", panelObject);
+                    UIWidget rateWidget = Build.Add<UIWidget>(rate.gameObject);
+                    rateWidget.width = 400;
+                    rateWidget.height = 40;
+                    rate.transform.localPosition = new Vector3(0f, -200f / 72f, 1f);
+                    rate.transform.localScale = Vector3.one / 72f;
+                    Build.Add<BoxCollider>(rate.gameObject).size = new Vector3(400f, 40f, 1f);
                 }
                 else if (c is SeismicMiniGameGui)
                 {

@@ -44,6 +44,8 @@ namespace Host
             GameObject cameraObject = Build.Child(root, "Camera");
             Camera camera = cameraObject.AddComponent<Camera>();
             camera.orthographic = true;
+            // It sees (and NGUI hovers) the UI's own layer only, as in a scene.
+            camera.cullingMask = 1 << root.layer;
             cameraObject.AddComponent<UICamera>();
             return root;
         }
@@ -783,12 +785,16 @@ namespace Host
         {
             foreach (GameObject go in View.Roots())
             {
-                if (go == gameObject || go.GetComponent<Camera>() != null || go.GetComponent<TournamentController>() != null)
+                if (go == gameObject || go.GetComponent<Camera>() != null || go.GetComponent<TournamentController>() != null
+                    || go.GetComponent<PhotonHandler>() != null)
                 {
                     continue;
                 }
                 Destroy(go);
             }
+            // What the connection made while leaving the match reports reaches the menu once it is built, as after the
+            // first start: the network queue is held until the game's loader has loaded it.
+            PhotonNetwork.isMessageQueueRunning = false;
             StartCoroutine(LoadMenu());
         }
 
@@ -796,7 +802,7 @@ namespace Host
         {
             // One frame for the destroys to take effect, then the main menu as a fresh start.
             yield return null;
-            Application.LoadLevel(LevelNames.MainMenu.ToString());
+            LoadingController.Instance.LoadLevel(LevelNames.MainMenu);
         }
     }
 }

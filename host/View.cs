@@ -1,6 +1,7 @@
 // The screen as text: `show` prints each visible widget (active, and not faded out by its own or a
-// parent's NGUI alpha) in hierarchy order; Find resolves the names the commands use (an object name
-// or a path suffix a/b/c, else the caption of a visible button or toggle).
+// parent's NGUI alpha) in hierarchy order, then the units the main camera sees with their screen position;
+// Find resolves the names the commands use (an object name or a path suffix a/b/c, else the caption of a
+// visible button or toggle).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -170,6 +171,17 @@ namespace Host
             foreach (GameObject root in Roots())
             {
                 Render(root, false, sb);
+            }
+            // The units in the main camera's picture, with their owner and screen position (where a tap aims).
+            Camera cam = Camera.main;
+            foreach (BaseUnit unit in UnityEngine.Object.FindObjectsOfType<BaseUnit>())
+            {
+                Vector3 p = cam != null ? cam.WorldToScreenPoint(unit.transform.position) : Vector3.back;
+                if (p.z > 0f && p.x >= 0f && p.x < Screen.width && p.y >= 0f && p.y < Screen.height)
+                {
+                    sb.Append("[unit] " + unit.name + " (" + unit.type + ", " + (unit.Owner != null ? unit.Owner.GetPrettyName() : "no owner")
+                        + ") at " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y) + "\n");
+                }
             }
             sb.Append("---\n");
             return sb.ToString();

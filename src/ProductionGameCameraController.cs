@@ -94,9 +94,8 @@ public class ProductionGameCameraController : MonoBehaviour
 		vignetting.blur = blurDistanceMin + blurDistanceChange * cameraPositionRelative * extraShittyEffects * 2f;
 		vignetting.blurSpread = 1f;
 
-		// Removing from the list inside ForEach makes List throw InvalidOperationException, so a
-		// delegate that finishes while iterating is not removed cleanly.
-		animationDelegates.ForEach((Func<bool> animationDelegate) =>
+		// Runs over a copy, so a delegate that finishes is removed from the list while iterating.
+		new List<Func<bool>>(animationDelegates).ForEach((Func<bool> animationDelegate) =>
 		{ 
 			bool done = animationDelegate();
 			if (done) animationDelegates.Remove(animationDelegate);

@@ -60,7 +60,7 @@ public class ProductionMiniGameGui : MonoBehaviour, IProductionGameGui
 		labelStartText.text = GUIString.ProdStartingText;
 		labelButtonStart.text = GUIString.StimulateReservoir;
 
-		// Handlers are added once in Start; ShowGame and SetGameCompleted add more on every call.
+		// Handlers are added once in Start; ShowGame and SetGameCompleted set the game's own on every call.
 		buttonStart.onClick.Add(new EventDelegate(OnMiniGameStartedStopped));
 		buttonStartGame.onClick.Add(new EventDelegate(OnBeginGame));
 
@@ -125,11 +125,12 @@ public class ProductionMiniGameGui : MonoBehaviour, IProductionGameGui
 	}
 
 	/// <summary>
-	/// Adds handlers without clearing, so each call stacks another completion callback. Proceed
-	/// then disables itself to prevent a second submission.
+	/// Replaces the completion callback of an earlier game. Proceed then disables itself to prevent
+	/// a second submission.
 	/// </summary>
 	public void SetGameCompleted(ButtonClickedDelegate value)
 	{
+		buttonProceed.onClick.Clear();
 		buttonProceed.onClick.Add(new EventDelegate(new EventDelegate.Callback(value)));
         buttonProceed.onClick.Add(new EventDelegate(DisableProceedButton));
 	}
@@ -258,13 +259,12 @@ public class ProductionMiniGameGui : MonoBehaviour, IProductionGameGui
 	}
 
     /// <summary>
-    /// Adds to the delegates with += on each call, so calling ShowGame again invokes earlier
-    /// callbacks as well.
+    /// Sets the delegates for this game, replacing an earlier game's.
     /// </summary>
     public void ShowGame(Action<double, IProductionGameGui> oilBarrelsCalculator, Action sliderUpCallback, Action<float> sliderMovedCallback, Action<double> gameDidCompleteCallback, Action aPopupClosedCallback, Action gameStarted)
     {
 		gameSliderMovingValue.thumb.gameObject.SetActive(false);
-        OnSliderMoved += val =>
+        OnSliderMoved = val =>
         {
             sliderMovedCallback((float)val);
             oilBarrelsCalculator(val, this);
@@ -279,8 +279,8 @@ public class ProductionMiniGameGui : MonoBehaviour, IProductionGameGui
         // moves the slider.
         oilBarrelsCalculator(0.5, this);
 
-        OnSliderUp += () => sliderUpCallback();
-        GameStarted += () => gameStarted();
+        OnSliderUp = () => sliderUpCallback();
+        GameStarted = () => gameStarted();
 
         popupClosedCallback = aPopupClosedCallback;
         Show();

@@ -170,10 +170,11 @@ public class UnitController : MonoBehaviour
 
     public void SelectUnit(BaseUnit unit)
     {
-        if (unit == null || unit == selected)
+        if (unit == null)
         {
             return;
         }
+        // Selecting the selected unit again shows its selection anew (an action subscribed since shows too).
         if (selected != null)
         {
             DeSelectUnit();

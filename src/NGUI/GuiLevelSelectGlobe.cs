@@ -139,6 +139,7 @@ namespace NGUI
         public void OnMainMenuClicked()
         {
             // Loads the main menu through the loading controller.
+            PhotonNetwork.Disconnect();
             SingletonInstantiatingMonoBehaviour<LoadingController>.Instance.LoadLevel(LevelNames.MainMenu, false, true, 1);
         }
 

@@ -1,6 +1,6 @@
 // Stand-in for the Internet Reachability Verifier asset: a singleton (created on demand, kept across
-// scene loads) that checks the connection with a WWW request to verifyUrl (a setting, default a local
-// address) and sets status to NetVerified when an answer comes, Mismatch when the answer lacks
+// scene loads) that checks the connection with a WWW request to verifyUrl (the front page of the request
+// parameters' domain) and sets status to NetVerified when an answer comes, Mismatch when the answer lacks
 // expectedData, Error otherwise (retried every retryInterval seconds).
 using System.Collections;
 using UnityEngine;
@@ -16,8 +16,11 @@ public class InternetReachabilityVerifier : SingletonInstantiatingMonoBehaviourS
         NetVerified,
     }
 
-    /// <summary>Address asked to verify the connection; the start may point it elsewhere.</summary>
-    public static string verifyUrl = "http://127.0.0.1:8080/";
+    /// <summary>Address asked to verify the connection: the front page at the request parameters' domain.</summary>
+    public static string verifyUrl
+    {
+        get { return "http://" + RequestParameters.GetHostname() + "/"; }
+    }
     /// <summary>Text the answer must contain; null accepts any answer.</summary>
     public static string expectedData;
     public static float retryInterval = 10f;

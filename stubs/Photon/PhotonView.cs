@@ -13,7 +13,7 @@ public class PhotonView : Photon.MonoBehaviour
     public ViewSynchronization synchronization;
     public OwnershipOption ownershipTransfer = OwnershipOption.Fixed;
 
-    private Component observedComponent;
+    [SerializeField] private Component observedComponent;
     private bool awake;
     private List<KeyValuePair<string, object[]>> bufferedRpcs;
 

@@ -22,6 +22,8 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> sceneObjects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        // Behaviours waiting for their Start, in the order they were first enabled (Unity's order).
+        private static readonly List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
         internal static int assetDepth;
         private static int deferDepth;
         private static List<Component> deferred = new List<Component>();
@@ -140,6 +142,7 @@ namespace UnityEngine
             }
             sceneObjects.Clear();
             behaviours.Clear();
+            startQueue.Clear();
             colliders.Clear();
             cameras.Clear();
             deferred.Clear();
@@ -470,7 +473,16 @@ namespace UnityEngine
             if (mb.enabled && !mb.enableSent)
             {
                 mb.enableSent = true;
+                QueueStart(mb);
                 Send(mb, "OnEnable");
+            }
+        }
+
+        private static void QueueStart(MonoBehaviour mb)
+        {
+            if (!mb.started && !startQueue.Contains(mb))
+            {
+                startQueue.Add(mb);
             }
         }
 
@@ -529,6 +541,7 @@ namespace UnityEngine
             if (mb.enabled && !mb.enableSent)
             {
                 mb.enableSent = true;
+                QueueStart(mb);
                 Send(mb, "OnEnable");
             }
             else if (!mb.enabled && mb.enableSent)
@@ -739,6 +752,7 @@ namespace UnityEngine
             needCompact = false;
             sceneObjects.RemoveAll(g => g.destroyed);
             behaviours.RemoveAll(b => b.destroyed);
+            startQueue.RemoveAll(b => b.destroyed);
             colliders.RemoveAll(b => b.destroyed);
             cameras.RemoveAll(b => b.destroyed);
         }
@@ -883,10 +897,11 @@ namespace UnityEngine
             for (int pass = 0; pass < 10; pass++)
             {
                 bool any = false;
-                foreach (MonoBehaviour mb in behaviours.ToArray())
+                foreach (MonoBehaviour mb in startQueue.ToArray())
                 {
                     if (!mb.destroyed && mb.enableSent && !mb.started)
                     {
+                        startQueue.Remove(mb);
                         any = true;
                         mb.started = true;
                         Send(mb, "Start");

@@ -1,3 +1,5 @@
+using Console = System.Console;
+using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -11,14 +13,15 @@ using static MainMenuTests;
 public class CampaignTests
 {
     // J29: main menu -> campaign -> the globe's first level (North Sea) -> the match.
-    private static void StartMatch()
+    private static void StartMatch(string location = "North Sea")
     {
         StartGame();
         StartCampaign();
-        // The globe follows the trailer.
-        for (int i = 0; i < 30 && !Shown("start"); i++)
+        // The globe follows the trailer; a location's marker stays chosen once its place on the spinning
+        // globe faces the camera.
+        for (int i = 0; i < 80 && !Shown("start"); i++)
         {
-            Do("wait 1");
+            Do("wait 1", "click " + location, "wait 1");
         }
         Do("click start", "wait 20");
     }
@@ -58,11 +61,29 @@ public class CampaignTests
             "wait 15");
     }
 
-    // J39: the production minigame: start it, start the pump, stop it, proceed.
+    // J39: the production minigame: start it, drag the pump rate up to 0.9, start the pump, stop it, proceed.
     private static void PlayProduction()
     {
         Do("click buttonCycleRigs", "wait 1", "click btn_water_injection", "wait 1", "click buttonOk", "wait 1", "click buttonStartGame",
-            "wait 1", "click buttonStart", "wait 1.3", "click buttonStart", "wait 0.5", "click buttonProceed", "wait 3");
+            "wait 1", "drag 640 160 800 160", "wait 0.5", "click buttonStart", "wait 1.3", "click buttonStart", "wait 0.5", "click buttonProceed", "wait 3");
+    }
+
+    // Where `show` puts the local player's unit of that kind on the screen ("X Y").
+    private static string ShownAt(UnitType type)
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            new Commands().Run(new StringReader("show"));
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        string line = output.ToString().Split('\n').First(l => l.StartsWith("[unit]") && l.Contains("(" + type + ", " + LocalPlayer.Instance.GetPrettyName() + ")"));
+        return line.Substring(line.LastIndexOf(" at ") + 4);
     }
 
     private static License OwnLicence()
@@ -84,6 +105,15 @@ public class CampaignTests
         Assert.True(Shown("buttonCycleExplore"));
         Assert.NotNull(LocalPlayer.Instance);
         Assert.True(Time.timeScale > 0f);
+    }
+
+    // J3: the location chosen on the globe is the match's.
+    [Fact]
+    public void LocationChosenOnTheGlobeIsPlayed()
+    {
+        StartMatch("Qatar");
+        Assert.Equal(LevelNames.MainGame.ToString(), Application.loadedLevelName);
+        Assert.Equal(Location.Qatar, RoomSettingsComponent.currentSettings.location);
     }
 
     [Fact]
@@ -139,7 +169,8 @@ public class CampaignTests
         BuyLicence();
         PlaySeismic();
         BuyRig();
-        Drill();
+        // The drilling GUI starts after the drill it reads (the oil angle).
+        Assert.Empty(ExceptionsDuring(Drill));
         Assert.True(Shown("miniGameEndGUI/acceptResultButton"));
         Assert.True(DrillMiniGameController.get.DrillGameResult > 0f);
         int before = LocalPlayer.Instance.Balance;
@@ -149,6 +180,28 @@ public class CampaignTests
         Assert.Equal(License.State.DrillingPlayed, OwnLicence().state);
         Assert.True(before - LocalPlayer.Instance.Balance >= Mathf.FloorToInt(spent) - Income);
         Assert.True(Time.timeScale > 0f);
+    }
+
+    // J37: the drilling GUI's knowledge-base button opens the Drilling subject; after the oil is hit a paid
+    // retry drills again, and a path that meets the oil off its middle scores less than the straight one.
+    [Fact]
+    public void DrillingRetryScoresTheHitOfTheNewPath()
+    {
+        StartMatch();
+        BuyLicence();
+        PlaySeismic();
+        BuyRig();
+        Drill();
+        float straight = DrillMiniGameController.get.DrillGameResult;
+        Do("click DrillingMiniGameGui/knowledgeBaseButton", "wait 1");
+        Assert.Equal(Local.STR["SubjectHeadline2"], Text("templateContentVideo/labelHeadline"));
+        Do("click GuiKnowledgeBase/buttonClose", "wait 1");
+        int before = LocalPlayer.Instance.Balance;
+        Do("click miniGameEndGUI/retryButton", "wait 1", "click miniGameSkipButton", "wait 1", "axis Horizontal1 0.5", "axis Vertical1 1", "wait 2",
+            "axis Horizontal1 0", "wait 13", "axis Vertical1 0", "wait 8");
+        Assert.True(LocalPlayer.Instance.Balance < before);
+        Assert.True(Shown("miniGameEndGUI/acceptResultButton"));
+        Assert.True(DrillMiniGameController.get.DrillGameResult < straight - 0.1f, straight + " then " + DrillMiniGameController.get.DrillGameResult);
     }
 
     [Fact]
@@ -176,6 +229,8 @@ public class CampaignTests
         BuyProduction();
         PlayProduction();
         Assert.Contains(OwnLicence().state, new[] { License.State.ProductionPlayed, License.State.Producing });
+        // The result is reckoned with the dragged rate.
+        Assert.InRange(Build.Get<double>(Object.FindObjectOfType<ProductionGameController>(), "currentSliderValue"), 0.85, 0.95);
         Assert.True(Time.timeScale > 0f);
         Assert.True(Shown("leftGridPanelHolder/btn_oiltanker"));
     }
@@ -199,6 +254,32 @@ public class CampaignTests
         Assert.True(LocalPlayer.Instance.Oil > 0);
     }
 
+    // J41: the tanker, loaded and on its way home, is tapped where `show` puts it and sent back to the
+    // platform by a tap on the platform.
+    [Fact]
+    public void TankerIsReRoutedByTappingThePlatform()
+    {
+        StartMatch();
+        BuyLicence();
+        PlaySeismic();
+        BuyRig();
+        Drill();
+        BuyProduction();
+        PlayProduction();
+        Do("click btn_oiltanker", "wait 1", "click buttonOk", "wait 20");
+        TaxiOil tanker = Object.FindObjectOfType<TaxiOil>();
+        for (int i = 0; i < 60 && Build.Get<object>(tanker, "state").ToString() != "GoHome"; i++)
+        {
+            Do("wait 1");
+        }
+        Do("tap " + ShownAt(UnitType.OilTanker), "wait 0.5");
+        Do("click btn_reroute_tanker", "wait 0.5", "click GuiMessageButtonValue(TaxiOil)/buttonOk", "wait 0.5");
+        // The platform lies just south of the view that follows the tanker: a drag brings it in.
+        Do("drag 640 300 640 500", "wait 0.5");
+        Do("tap " + ShownAt(UnitType.ProductionRig), "wait 0.5");
+        Assert.Equal("GoingToOil", Build.Get<object>(tanker, "state").ToString());
+    }
+
     private static ProductionUpgradeSatelite OwnPlatform()
     {
         return Object.FindObjectsOfType<ProductionUpgradeSatelite>().Single(p => p.GetComponentInParent<BaseUnit>().Owner == LocalPlayer.Instance);
@@ -214,6 +295,9 @@ public class CampaignTests
         Assert.True(before - LocalPlayer.Instance.Balance >= 2000000 - Income);
         Do("wait 12");
         Assert.Contains(Object.FindObjectsOfType<BaseUnit>(), u => u.Owner == LocalPlayer.Instance && u.type == UnitType.Helicopter);
+        // Built, it is selected with its licence panel open.
+        Assert.Equal(UnitType.Helicopter, LocalPlayer.Instance.GetComponent<UnitController>().selectedUnit.type);
+        Assert.True(Shown("btn_license_marker"));
     }
 
     [Fact]
@@ -261,13 +345,47 @@ public class CampaignTests
     [Fact]
     public void InGameMenuOpensTheKnowledgeBaseAndExitsToTheMainMenu()
     {
+        // With the Photon server stand-in up, as after the first start Multiplayer is enabled again back at the menu.
+        Services.PhotonServer server = new Services.PhotonServer();
+        server.Start(0, false);
+        PhotonNetwork.PhotonServerSettings = new ServerSettings { ServerAddress = "127.0.0.1", ServerPort = server.Port };
+        try
+        {
+            StartMatch();
+            Do("select buttonMenu InGameMenuKnowledgeBase", "wait 1");
+            Assert.True(Shown("GuiKnowledgeBase/buttonClose"));
+            Do("click GuiKnowledgeBase/buttonClose", "wait 1", "select buttonMenu InGameMenuExitToMainMenu", "wait 1");
+            Assert.Equal(LevelNames.MainGame.ToString(), Application.loadedLevelName);
+            Do("click buttonConfirm", "wait 5");
+            Assert.Equal(LevelNames.MainMenu.ToString(), Application.loadedLevelName);
+            Assert.True(Shown("buttonSinglePlayerMenu"));
+            OnlineTests.StepUntil(() => PhotonNetwork.insideLobby);
+            Do("wait 0.5");
+            Assert.True(View.Find("buttonMultiplayer", false).GetComponent<UIButton>().isEnabled);
+        }
+        finally
+        {
+            PhotonNetwork.Disconnect();
+            PhotonNetwork.PhotonServerSettings = null;
+            server.Stop();
+        }
+    }
+
+    // J30: a drag on the sea, a pinch and a tap on the minimap each move the tycoon camera.
+    [Fact]
+    public void DragPinchAndMinimapTapMoveTheCamera()
+    {
         StartMatch();
-        Do("select buttonMenu InGameMenuKnowledgeBase", "wait 1");
-        Assert.True(Shown("GuiKnowledgeBase/buttonClose"));
-        Do("click GuiKnowledgeBase/buttonClose", "wait 1", "select buttonMenu InGameMenuExitToMainMenu", "wait 1");
-        Assert.Equal(LevelNames.MainGame.ToString(), Application.loadedLevelName);
-        Do("click buttonConfirm", "wait 5");
-        Assert.Equal(LevelNames.MainMenu.ToString(), Application.loadedLevelName);
-        Assert.True(Shown("buttonSinglePlayerMenu"));
+        Transform rig = TycoonMovementController.Instance.transform;
+        Vector3 before = rig.position;
+        Do("drag 800 400 600 400");
+        Assert.True(rig.position.x > before.x + 10f, before + " -> " + rig.position);
+        before = rig.position;
+        Do("pinch 100");
+        Assert.True(rig.position.y < before.y - 10f, before + " -> " + rig.position);
+        // The minimap's lower edge is the map's southern one.
+        before = rig.position;
+        Do("tap 75 20", "wait 3");
+        Assert.True(rig.position.z < before.z - 1000f, before + " -> " + rig.position);
     }
 }

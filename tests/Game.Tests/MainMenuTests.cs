@@ -50,6 +50,29 @@ public class MainMenuTests
         }
     }
 
+    // The exceptions the game logs while the action runs.
+    internal static System.Collections.Generic.List<string> ExceptionsDuring(Action action)
+    {
+        System.Collections.Generic.List<string> logged = new System.Collections.Generic.List<string>();
+        Action<LogType, string> hook = (type, text) =>
+        {
+            if (type == LogType.Exception)
+            {
+                logged.Add(text);
+            }
+        };
+        EngineHost.LogWritten += hook;
+        try
+        {
+            action();
+        }
+        finally
+        {
+            EngineHost.LogWritten -= hook;
+        }
+        return logged;
+    }
+
     internal static bool Shown(string name)
     {
         return View.Find(name, false) != null;
@@ -144,7 +167,7 @@ public class MainMenuTests
     {
         StartGame();
         StartCampaign();
-        Do("wait 5", "click buttonMainMenu", "wait 3");
+        Assert.Empty(ExceptionsDuring(() => Do("wait 5", "click buttonMainMenu", "wait 3")));
 
         Assert.Equal(LevelNames.MainMenu.ToString(), Application.loadedLevelName);
         Assert.True(Shown("buttonSinglePlayerMenu"));

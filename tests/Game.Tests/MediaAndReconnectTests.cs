@@ -30,7 +30,6 @@ public class MediaAndReconnectTests
         int port = FreePort();
         Services.WebFiles web = new Services.WebFiles(Path.Combine(AppContext.BaseDirectory, "web"), port);
         web.Start();
-        InternetReachabilityVerifier.verifyUrl = "http://127.0.0.1:" + port + "/";
         StartGame(null, "--param", "domain=127.0.0.1:" + port);
         Do("wait 0.5");
         Assert.Equal(InternetReachabilityVerifier.Status.NetVerified, InternetReachabilityVerifier.Instance.status);
@@ -41,7 +40,6 @@ public class MediaAndReconnectTests
     private static void Stop(Services.WebFiles web)
     {
         web.Stop();
-        InternetReachabilityVerifier.verifyUrl = "http://127.0.0.1:8080/";
     }
 
     // The video shown on the video player's screen, or null.

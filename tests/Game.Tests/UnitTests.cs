@@ -124,7 +124,8 @@ public class UnitTests
         Assert.Null(units.selectedUnit);
         units.DeSelectUnit();
 
-        Assert.Equal(new[] { "a+", "a-", "b+", "b-" }, log);
+        // Selecting the selected unit again shows its selection anew.
+        Assert.Equal(new[] { "a+", "a-", "a+", "a-", "b+", "b-" }, log);
     }
 
     [Fact]
