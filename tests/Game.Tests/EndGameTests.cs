@@ -76,7 +76,8 @@ public class EndGameTests
         Vector3 towards = new Vector3(-Mathf.Sign(start.x), 0f, -Mathf.Sign(start.z)) * 141f;
         Vector3 target = new Vector3(start.x + towards.x, 0f, start.z + towards.z);
         Vector3 screen = Camera.main.WorldToScreenPoint(target);
-        Do("tap " + Mathf.RoundToInt(screen.x) + " " + Mathf.RoundToInt(screen.y), "wait 30");
+        // The move marker finds the HUD's UI camera.
+        Assert.Empty(ExceptionsDuring(() => Do("tap " + Mathf.RoundToInt(screen.x) + " " + Mathf.RoundToInt(screen.y), "wait 30")));
         Vector3 end = ship.transform.position;
         Assert.True(new Vector2(end.x - target.x, end.z - target.z).magnitude < 50f, "from " + start + " to " + target + ", at " + end);
     }
