@@ -74,6 +74,7 @@ namespace UnityEngine
     public static class GUI
     {
         public delegate void WindowFunction(int id);
+
         public static void Box(Rect position, string text, GUIStyle style) { }
         public static bool Button(Rect position, GUIContent content, GUIStyle style) { return false; }
         public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount, GUIStyle style) { return selected; }

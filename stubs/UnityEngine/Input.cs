@@ -9,16 +9,13 @@ namespace UnityEngine
     {
         Began = 0,
         Moved = 1,
-        Stationary = 2,
-        Ended = 3,
-        Canceled = 4
+        Ended = 3
     }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
         public int tapCount { get; set; }
@@ -42,11 +39,6 @@ namespace UnityEngine
         private static Vector3 mousePos;
         private static Touch[] touchList = new Touch[0];
 
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
-        public static bool touchSupported { get { return false; } }
-        public static bool mousePresent { get { return true; } }
-        public static Vector3 acceleration { get { return Vector3.zero; } }
         public static string inputString { get; private set; } = "";
 
         internal static void Press(KeyCode key)
@@ -186,34 +178,6 @@ namespace UnityEngine
             return up.Contains(key) || (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2 && mouseUp[key - KeyCode.Mouse0]);
         }
 
-        public static bool GetKey(string name)
-        {
-            KeyCode k;
-            return TryKey(name, out k) && GetKey(k);
-        }
-
-        public static bool GetKeyDown(string name)
-        {
-            KeyCode k;
-            return TryKey(name, out k) && GetKeyDown(k);
-        }
-
-        public static bool GetKeyUp(string name)
-        {
-            KeyCode k;
-            return TryKey(name, out k) && GetKeyUp(k);
-        }
-
-        private static bool TryKey(string name, out KeyCode key)
-        {
-            return System.Enum.TryParse(name.Replace(" ", ""), true, out key);
-        }
-
-        public static bool anyKey
-        {
-            get { return held.Count > 0 || mouseHeld[0] || mouseHeld[1] || mouseHeld[2]; }
-        }
-
         public static bool anyKeyDown
         {
             get { return down.Count > 0 || mouseDown[0] || mouseDown[1] || mouseDown[2]; }
@@ -225,28 +189,10 @@ namespace UnityEngine
             return frameAxes.TryGetValue(axisName, out v) ? v : 0f;
         }
 
-        public static float GetAxisRaw(string axisName)
-        {
-            float v = GetAxis(axisName);
-            return v > 0f ? 1f : (v < 0f ? -1f : 0f);
-        }
-
         // A button is held while its axis value (set with EngineHost.SetAxis) is not zero.
         public static bool GetButton(string buttonName)
         {
             return GetAxis(buttonName) != 0f;
-        }
-
-        public static bool GetButtonDown(string buttonName)
-        {
-            float last;
-            return GetButton(buttonName) && (!lastAxes.TryGetValue(buttonName, out last) || last == 0f);
-        }
-
-        public static bool GetButtonUp(string buttonName)
-        {
-            float last;
-            return !GetButton(buttonName) && lastAxes.TryGetValue(buttonName, out last) && last != 0f;
         }
 
         public static bool GetMouseButton(int button)
@@ -274,21 +220,9 @@ namespace UnityEngine
             get { return touchList.Length; }
         }
 
-        public static Touch[] touches
-        {
-            get { return (Touch[])touchList.Clone(); }
-        }
-
         public static Touch GetTouch(int index)
         {
             return touchList[index];
-        }
-
-        public static void ResetInputAxes()
-        {
-            axes.Clear();
-            frameAxes.Clear();
-            held.Clear();
         }
     }
 }
