@@ -31,7 +31,7 @@ public class DrillEventTests
         // The replayed drill follows the recording down into the drill terrain.
         Transform replay = Object.FindObjectOfType<DrillController>().transform;
         TerrainController terrain = Object.FindObjectOfType<TerrainController>();
-        Assert.InRange(replay.position.y, terrain.terrainLowerLeft.position.y, -20001f);
+        Assert.InRange(replay.position.y, terrain.terrainLowerLeft.position.y, terrain.terrainUpperRight.position.y - 1f);
         Assert.InRange(replay.position.x, terrain.terrainLowerLeft.position.x, terrain.terrainUpperRight.position.x);
 
         // The 15 sample scores set the bar (lowest 11).
