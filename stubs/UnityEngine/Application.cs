@@ -33,7 +33,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        internal string levelName;
         private bool done;
 
         public float progress { get; internal set; }

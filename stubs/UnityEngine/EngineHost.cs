@@ -34,7 +34,6 @@ namespace UnityEngine
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         private static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
-        private static readonly List<AsyncOperation> asyncOps = new List<AsyncOperation>();
         private static readonly List<Type> fillChain = new List<Type>();
         private static bool inFrame;
         private static string pendingLevel;
@@ -102,7 +101,6 @@ namespace UnityEngine
                 CallAll("Update");
                 RunInvokes();
                 RunCoroutines(false);
-                UpdateAsyncOps();
                 CallAll("LateUpdate");
                 RunCoroutines(true);
                 ProcessDestroys();
@@ -160,7 +158,6 @@ namespace UnityEngine
             coroutines.Clear();
             invokes.Clear();
             destroyQueue.Clear();
-            asyncOps.Clear();
             pendingLevel = null;
             time = deltaTime = unscaledTime = unscaledDeltaTime = smoothDeltaTime = levelLoadTime = 0f;
             timeScale = 1f;
@@ -1198,17 +1195,6 @@ namespace UnityEngine
             }
         }
 
-        private static void UpdateAsyncOps()
-        {
-            foreach (AsyncOperation op in asyncOps)
-            {
-                if (!op.isDone)
-                {
-                    op.progress = Math.Min(0.9f, op.progress + 0.45f);
-                }
-            }
-        }
-
         private static void CompleteLevelLoads()
         {
             if (pendingLevel != null)
@@ -1216,15 +1202,6 @@ namespace UnityEngine
                 string name = pendingLevel;
                 pendingLevel = null;
                 DoLoadLevel(name);
-            }
-            foreach (AsyncOperation op in asyncOps.ToArray())
-            {
-                if (!op.isDone && op.progress >= 0.9f && op.allowSceneActivation)
-                {
-                    asyncOps.Remove(op);
-                    DoLoadLevel(op.levelName);
-                    op.Finish();
-                }
             }
         }
 
