@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -54,14 +52,9 @@ public class EduTests
     [Fact]
     public void AnsweredQuestionsShowAsProgressOnTheTaskButton()
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
         string mailDir = Path.Combine(Path.GetTempPath(), "mail-" + Guid.NewGuid().ToString("N"));
         Services.ServiceRoutes.Mail = new Services.MailService(mailDir);
-        Services.WebFiles web = new Services.WebFiles(Path.Combine(AppContext.BaseDirectory, "web"), port);
-        web.Start();
+        Services.WebFiles web = MainMenuTests.ServeWebFiles(out int port);
         string prefs;
         try
         {

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -13,23 +11,12 @@ using static MainMenuTests;
 /// </summary>
 public class EndGameTests
 {
-    private static int FreePort()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
-
     // The shortest timed game ends after 10 minutes: the debrief shows the result, Next shows the
     // statistics (a label and a graph series per player), and Main menu goes back to the main menu.
     [Fact]
     public void TimedGameEndsWithTheDebriefAndItsMainMenuButton()
     {
-        int port = FreePort();
-        Services.WebFiles web = new Services.WebFiles(Path.Combine(AppContext.BaseDirectory, "web"), port);
-        web.Start();
+        Services.WebFiles web = ServeWebFiles(out int port);
         try
         {
             StartGame(null, "--param", "domain=127.0.0.1:" + port);

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using Host;
 using UnityEngine;
@@ -31,6 +33,19 @@ public class MainMenuTests
         Application.LoadLevel(LevelNames.MainMenu.ToString());
         EngineHost.Step();
         return EngineHost.PlayerPrefsFile;
+    }
+
+    // The web-files stand-in (stubs/Services: web files, tournament API, mail) started in this process on a free
+    // port, which the game's domain then points at.
+    internal static Services.WebFiles ServeWebFiles(out int port)
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Services.WebFiles web = new Services.WebFiles(Path.Combine(AppContext.BaseDirectory, "web"), port);
+        web.Start();
+        return web;
     }
 
     // Command lines through the host's Commands; one it reports as failed ("! ...") fails the test.

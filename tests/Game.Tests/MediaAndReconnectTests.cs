@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using Host;
 using Services;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 using static MainMenuTests;
@@ -15,31 +13,15 @@ using static MainMenuTests;
 /// </summary>
 public class MediaAndReconnectTests
 {
-    private static int FreePort()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
-
     // Serves the video list and the placeholder videos, and starts the game pointed at them.
     private static Services.WebFiles StartWithVideos()
     {
-        int port = FreePort();
-        Services.WebFiles web = new Services.WebFiles(Path.Combine(AppContext.BaseDirectory, "web"), port);
-        web.Start();
+        Services.WebFiles web = ServeWebFiles(out int port);
         StartGame(null, "--param", "domain=127.0.0.1:" + port);
         Do("wait 0.5");
         Assert.Equal(InternetReachabilityVerifier.Status.NetVerified, InternetReachabilityVerifier.Instance.status);
         Assert.NotNull(Local.GetVideo("Tordatra_MeldaTia In-game Trailer"));
         return web;
-    }
-
-    private static void Stop(Services.WebFiles web)
-    {
-        web.Stop();
     }
 
     // The video shown on the video player's screen, or null.
@@ -73,7 +55,7 @@ public class MediaAndReconnectTests
         }
         finally
         {
-            Stop(web);
+            web.Stop();
         }
     }
 
@@ -92,7 +74,7 @@ public class MediaAndReconnectTests
         }
         finally
         {
-            Stop(web);
+            web.Stop();
         }
     }
 

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -16,13 +14,8 @@ public class TournamentTests : IDisposable
 
     public TournamentTests()
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
         Services.ServiceRoutes.Tournament = new Services.TournamentApi(Path.Combine(AppContext.BaseDirectory, "tournaments.json"));
-        server = new Services.WebFiles(Path.Combine(AppContext.BaseDirectory, "web"), port);
-        server.Start();
+        server = MainMenuTests.ServeWebFiles(out int port);
         WWWHostRedirects.Table[ApiHost] = "127.0.0.1:" + port;
         World.Fresh();
     }
