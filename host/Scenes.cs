@@ -523,21 +523,18 @@ namespace Host
             GameObject experiments = Build.Child(studentsMenuPages, "ScrollViewEduExperiments", false);
             GameObject tasks = Build.Child(studentsMenuPages, "ScrollViewEduTasks", false);
 
-            // Themes and experiments: book buttons, each opening its page. The labels of theme 2/3 and
-            // experiment 5/6 are swapped by GuiEducationCenter.Start; each button opens the page its label names.
+            // Themes and experiments: book buttons, each opening its page.
             GameObject themeMenu = Build.Child(themes, "MenuButtons");
-            int[] themePages = { 1, 3, 2, 4, 5 };
             for (int i = 1; i <= 5; i++)
             {
                 UIButton b = LabelledButton(themeMenu, "theme" + i + "Button", edu, "theme" + i + "Button");
-                BookButton(b, themeMenu, scrollView, page, "ContentTheme" + themePages[i - 1]);
+                BookButton(b, themeMenu, scrollView, page, "ContentTheme" + i);
             }
             GameObject experimentMenu = Build.Child(experiments, "MenuButtons");
-            int[] experimentPages = { 1, 2, 3, 4, 6, 5 };
             for (int i = 1; i <= 6; i++)
             {
                 UIButton b = LabelledButton(experimentMenu, "experiment" + i + "Button", edu, "experiment" + i + "Button");
-                BookButton(b, experimentMenu, scrollView, page, "ContentExperiment" + experimentPages[i - 1]);
+                BookButton(b, experimentMenu, scrollView, page, "ContentExperiment" + i);
             }
 
             // Tasks: the task-set buttons, and the task view (question number, previous/next, the themed

@@ -81,10 +81,8 @@ public class GuiEducationCenter : SingletonMonoBehaviour<GuiEducationCenter>
         welcomeText.text = GUIString.EduCenterWelcomeText;
 
         theme1Button.text = GUIString.EduCenterTheme1Button;
-        // Theme 2 and 3 buttons take each other's strings, so the second button reads the third
-        // theme text and vice versa.
-        theme2Button.text = GUIString.EduCenterTheme3Button;
-        theme3Button.text = GUIString.EduCenterTheme2Button;
+        theme2Button.text = GUIString.EduCenterTheme2Button;
+        theme3Button.text = GUIString.EduCenterTheme3Button;
         theme4Button.text = GUIString.EduCenterTheme4Button;
         theme5Button.text = GUIString.EduCenterTheme5Button;
 
@@ -92,9 +90,8 @@ public class GuiEducationCenter : SingletonMonoBehaviour<GuiEducationCenter>
         experiment2Button.text = GUIString.EduCenterExperiment2Button;
         experiment3Button.text = GUIString.EduCenterExperiment3Button;
         experiment4Button.text = GUIString.EduCenterExperiment4Button;
-        // Experiment 5 and 6 buttons likewise take swapped strings.
-        experiment5Button.text = GUIString.EduCenterExperiment6Button;
-        experiment6Button.text = GUIString.EduCenterExperiment5Button;
+        experiment5Button.text = GUIString.EduCenterExperiment5Button;
+        experiment6Button.text = GUIString.EduCenterExperiment6Button;
 
         themedTasks1Tab.text = GUIString.EduCenterThemedTasks1Tab;
         themedTasks2Tab.text = GUIString.EduCenterThemedTasks2Tab;

@@ -38,9 +38,10 @@ public class EduTests
 
         MainMenuTests.Do("click ButtonThemes");
         Assert.False(MainMenuTests.Shown("Page/Table/HeaderLabel(Clone)"));
-        MainMenuTests.Do("click theme1Button", "wait 0.5");
-        Assert.Equal("Theme 1: How oil is formed", PageHeader());
-        Assert.False(MainMenuTests.Shown("theme2Button"));
+        Assert.Equal("Theme 2", MainMenuTests.Text("theme2Button/Label"));
+        MainMenuTests.Do("click theme2Button", "wait 0.5");
+        Assert.Equal("Theme 2: Finding oil", PageHeader());
+        Assert.False(MainMenuTests.Shown("theme1Button"));
 
         MainMenuTests.Do("click ButtonGlossary", "wait 0.5");
         Assert.Equal("Glossary", PageHeader());
