@@ -329,8 +329,7 @@ public class TaxiOil : BaseAction
 
 		yield return new WaitForSeconds(SingletonMonoBehaviour<GameBalance>.Instance.taxiOilLoadTime);
 
-		// This assignment replaces any oil already aboard instead of adding the load to it.
-		oilAmount = oilLoad;
+		oilAmount += oilLoad;
 		unit.MoveTo(transform.position);
 		rvoController.locked = false;
 		GoToBase();

@@ -272,12 +272,36 @@ public class CampaignTests
         {
             Do("wait 1");
         }
+        int cargo = Build.Get<int>(tanker, "oilAmount");
         Do("tap " + ShownAt(UnitType.OilTanker), "wait 0.5");
         Do("click btn_reroute_tanker", "wait 0.5", "click GuiMessageButtonValue(TaxiOil)/buttonOk", "wait 0.5");
         // The platform lies just south of the view that follows the tanker: a drag brings it in.
         Do("drag 640 300 640 500", "wait 0.5");
         Do("tap " + ShownAt(UnitType.ProductionRig), "wait 0.5");
         Assert.Equal("GoingToOil", Build.Get<object>(tanker, "state").ToString());
+        // The new load (what the platform's cache loses as loading starts) is added to the oil aboard,
+        // and both reach the base.
+        ProductionUpgradeSatelite platform = Build.Get<ProductionUpgradeSatelite>(tanker, "production");
+        int cache = Build.Get<int>(platform, "rigCacheBbl");
+        for (int i = 0; i < 600 && Build.Get<object>(tanker, "state").ToString() == "GoingToOil"; i++)
+        {
+            cache = Build.Get<int>(platform, "rigCacheBbl");
+            Do("wait 0.1");
+        }
+        int load = cache - Build.Get<int>(platform, "rigCacheBbl");
+        for (int i = 0; i < 60 && Build.Get<object>(tanker, "state").ToString() != "GoHome"; i++)
+        {
+            Do("wait 1");
+        }
+        int aboard = Build.Get<int>(tanker, "oilAmount");
+        Assert.True(cargo > 0);
+        Assert.Equal(cargo + load, aboard);
+        int oil = LocalPlayer.Instance.Oil;
+        for (int i = 0; i < 120 && Build.Get<int>(tanker, "oilAmount") > 0; i++)
+        {
+            Do("wait 1");
+        }
+        Assert.Equal(oil + aboard, LocalPlayer.Instance.Oil);
     }
 
     private static ProductionUpgradeSatelite OwnPlatform()
