@@ -143,11 +143,18 @@ namespace Host
             window.SetActive(false);
         }
 
-        // The operator's panel (Escape on the attract screen): the highscore handlers nothing else calls.
+        // The operator's panel (Escape on the attract screen): the highscore handlers nothing else calls, and
+        // the event's name, stored for both screens' titles and shown at once in the attract table's.
         private static void AdminPanel(DrillGameController game, EventHighscores highscores, GameObject guiObject)
         {
             GameObject panel = Build.RefObject(game, "adminPanel", guiObject);
             Build.Add<UIPanel>(panel);
+            UIInput eventName = Build.Input(Build.Add<UIInput>(Build.Child(panel, "inputEventName")), "EVENT NAME");
+            eventName.onSubmit.Add(new EventDelegate(() =>
+            {
+                PlayerPrefs.SetString("DrillEventName", eventName.value);
+                highscores.scoreGUI.UpdateTitle(eventName.value);
+            }));
             Build.OnClick(Build.Button(panel, "buttonExportHighscores", "EXPORT HIGHSCORES"), highscores.OutputHighscore);
             Build.OnClick(Build.Button(panel, "buttonOpenExportedFile", "OPEN EXPORTED FILE"), highscores.OpenExportedFile);
             Build.OnClick(Build.Button(panel, "buttonResetHighscores", "RESET HIGHSCORES"), highscores.ResetHighscores);

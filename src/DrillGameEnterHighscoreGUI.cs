@@ -398,9 +398,9 @@ public class DrillGameEnterHighscoreGUI : MonoBehaviour, IDrillGameGUIFadeInOut
 			break;
 			
 			// Player 2 reaches this state first only when player 1 did not win, so this hands over
-			// to player 1.
+			// to player 1 when player 1 qualifies too.
 			case PlayerState.Player2:
-				if(!player1Won)
+				if(!player1Won && player1IsTop15)
 				{
 					playerNameInput.isSelected = true;
 					state = PlayerState.Player1;

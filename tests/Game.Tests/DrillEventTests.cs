@@ -6,7 +6,8 @@ using static MainMenuTests;
 
 /// <summary>
 /// J46-J47: the drill event game as `Host --event` starts it (host/Scenes.Event.cs): the attract screen
-/// replays the shipped recording, and a top-15 score entered by name is stored and comes back after a restart.
+/// replays the shipped recording, and a top-15 score entered by name is stored and comes back after a restart;
+/// when only player 2 of two qualifies, player 2's entry ends it.
 /// </summary>
 public class DrillEventTests
 {
@@ -48,6 +49,14 @@ public class DrillEventTests
         Assert.Equal("Carol", Text("highscoreGUI/playerScoreGrid/01_Score(Clone)/Name"));
         Assert.Equal("500", Text("highscoreGUI/playerScoreGrid/01_Score(Clone)/Points"));
         // The stored entry counts: 12 now ranks 16th.
-        Assert.False(Object.FindObjectOfType<EventHighscores>().IsScoreTop15(12));
+        highscores = Object.FindObjectOfType<EventHighscores>();
+        Assert.False(highscores.IsScoreTop15(12));
+
+        // Two players, only player 2 qualifies: player 2's SAVE ends the entry (back to the attract table),
+        // player 1's 5 is stored without a name.
+        Object.FindObjectOfType<DrillGameGUI>().enterHighscoreGUI.ShowHighscores(highscores, 5, 600, true);
+        Do("type playerNameInput Dave", "click saveButton", "wait 4");
+        Assert.Equal("Dave", Text("highscoreGUI/playerScoreGrid/01_Score(Clone)/Name"));
+        Assert.Contains(highscores.CurrentHighscores, h => h.points == 5 && h.playerName == "");
     }
 }
