@@ -100,7 +100,10 @@ public class NetworkConnect : Photon.MonoBehaviour {
     public static int GetUid(string playerName) {
         string temp = Application.platform + SystemInfo.deviceUniqueIdentifier + playerName;
         // Not string.GetHashCode: that differs in every .NET process, and the id must hold across runs (rejoin).
-        int uid = System.Linq.Enumerable.Aggregate(temp, 0, (hash, c) => hash * 31 + c);
+        int uid = 0;
+        foreach (char c in temp) {
+            uid = uid * 31 + c;
+        }
         return uid;
     }
     

@@ -3,6 +3,7 @@ using System.Collections;
 using UnityEngine;
 using System;
 using System.Net;
+using System.Security;
 using System.Security.Cryptography;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
@@ -18,7 +19,7 @@ public class SoapSendMail : MonoBehaviour {
 	private string SoapUrl = "https://edit.mailservice.example/services/questforoilservice.asmx";
 	
 	public void SendMail(EmailContainer mail) {
-		string content = "<content>" + System.Security.SecurityElement.Escape(JsonWriter.Serialize(mail)) + "</content>";
+		string content = "<content>" + SecurityElement.Escape(JsonWriter.Serialize(mail)) + "</content>";
 		StartCoroutine(DoSendMail(content));
 	}
 	

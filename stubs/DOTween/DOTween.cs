@@ -26,24 +26,18 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad,
-        InCubic, OutCubic, InOutCubic, InBack, OutBack, InOutBack
+        Linear, OutQuad, InOutBack
     }
 
     public enum RotateMode
     {
-        Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd
+        Fast, LocalAxisAdd
     }
 
     [System.Flags]
     public enum AxisConstraint
     {
-        None = 0, X = 2, Y = 4, Z = 8, W = 16
-    }
-
-    public interface IDOTweenInit
-    {
-        IDOTweenInit SetCapacity(int tweenersCapacity, int sequencesCapacity);
+        None = 0, Y = 4
     }
 
     public static class DOTween
@@ -56,16 +50,7 @@ namespace DG.Tweening
         private static DOTweenComponent driver;
         private static bool initialized;
 
-        private sealed class Initializer : IDOTweenInit
-        {
-            public IDOTweenInit SetCapacity(int tweenersCapacity, int sequencesCapacity)
-            {
-                SetTweensCapacity(tweenersCapacity, sequencesCapacity);
-                return this;
-            }
-        }
-
-        public static IDOTweenInit Init(bool? recycleAllByDefault = null, bool? useSafeMode = null)
+        public static void Init(bool? recycleAllByDefault = null, bool? useSafeMode = null)
         {
             if (useSafeMode.HasValue)
             {
@@ -73,7 +58,6 @@ namespace DG.Tweening
             }
             initialized = true;
             EnsureDriver();
-            return new Initializer();
         }
 
         public static void SetTweensCapacity(int tweenersCapacity, int sequencesCapacity)
@@ -85,15 +69,11 @@ namespace DG.Tweening
         }
 
         /// <summary>Kills every active tween and returns how many were killed.</summary>
-        public static int Kill(bool complete = false)
+        public static int Kill()
         {
             var all = new List<Tween>(tweens);
             foreach (Tween t in all)
             {
-                if (complete)
-                {
-                    t.Complete();
-                }
                 t.active = false;
             }
             tweens.Clear();
@@ -176,21 +156,10 @@ namespace DG.Tweening
 
         internal static float Evaluate(Ease ease, float t)
         {
-            const float s = 1.70158f;
-            const float s2 = s * 1.525f;
+            const float s2 = 1.70158f * 1.525f;
             switch (ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InSine: return 1f - Mathf.Cos(t * Mathf.PI * 0.5f);
-                case Ease.OutSine: return Mathf.Sin(t * Mathf.PI * 0.5f);
-                case Ease.InOutSine: return -0.5f * (Mathf.Cos(Mathf.PI * t) - 1f);
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: return 1f - (1f - t) * (1f - t) * (1f - t);
-                case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - 4f * (1f - t) * (1f - t) * (1f - t);
-                case Ease.InBack: return t * t * ((s + 1f) * t - s);
-                case Ease.OutBack: { float u = t - 1f; return u * u * ((s + 1f) * u + s) + 1f; }
                 case Ease.InOutBack:
                     {
                         float u = t * 2f;
@@ -222,11 +191,6 @@ namespace DG.Tweening
         internal float elapsedDelay;
         internal float elapsed;
         internal float speed;
-
-        public bool IsComplete()
-        {
-            return completed;
-        }
 
         internal void Step(float dt)
         {

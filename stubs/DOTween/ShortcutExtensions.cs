@@ -6,9 +6,9 @@ namespace DG.Tweening
 {
     public static class ShortcutExtensions
     {
-        public static Tweener DOLookAt(this Transform target, Vector3 towards, float duration, AxisConstraint axisConstraint = AxisConstraint.None, Vector3? up = null)
+        public static Tweener DOLookAt(this Transform target, Vector3 towards, float duration, AxisConstraint axisConstraint = AxisConstraint.None)
         {
-            return DOTween.Add(new LookAtTweener(target, towards, axisConstraint, up ?? Vector3.up), duration);
+            return DOTween.Add(new LookAtTweener(target, towards, axisConstraint), duration);
         }
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
@@ -26,17 +26,15 @@ namespace DG.Tweening
     {
         private readonly Transform target;
         private readonly AxisConstraint constraint;
-        private readonly Vector3 up;
         private Vector3 towards;
         private Quaternion from;
         private Quaternion to;
 
-        public LookAtTweener(Transform target, Vector3 towards, AxisConstraint constraint, Vector3 up)
+        public LookAtTweener(Transform target, Vector3 towards, AxisConstraint constraint)
         {
             this.target = target;
             this.towards = towards;
             this.constraint = constraint;
-            this.up = up;
         }
 
         protected override void Startup()
@@ -52,12 +50,10 @@ namespace DG.Tweening
                 to = from;
                 return;
             }
-            Vector3 end = Quaternion.LookRotation(dir, up).eulerAngles;
+            Vector3 end = Quaternion.LookRotation(dir, Vector3.up).eulerAngles;
             Vector3 cur = from.eulerAngles;
-            // A constraint keeps only the rotation around that axis; the others stay as they are.
-            if (constraint == AxisConstraint.X) end = new Vector3(end.x, cur.y, cur.z);
-            else if (constraint == AxisConstraint.Y) end = new Vector3(cur.x, end.y, cur.z);
-            else if (constraint == AxisConstraint.Z) end = new Vector3(cur.x, cur.y, end.z);
+            // The Y constraint keeps only the rotation around Y; the others stay as they are.
+            if (constraint == AxisConstraint.Y) end = new Vector3(cur.x, end.y, cur.z);
             to = Quaternion.Euler(end);
         }
 
@@ -92,7 +88,6 @@ namespace DG.Tweening
         private readonly RotateMode mode;
         private Vector3 end;
         private Quaternion from;
-        private Vector3 fromEuler;
 
         public RotateTweener(Transform target, Vector3 end, RotateMode mode)
         {
@@ -108,7 +103,6 @@ namespace DG.Tweening
                 return;
             }
             from = target.rotation;
-            fromEuler = target.eulerAngles;
         }
 
         protected override void Apply(float t)
@@ -117,12 +111,13 @@ namespace DG.Tweening
             {
                 return;
             }
-            switch (mode)
+            if (mode == RotateMode.LocalAxisAdd)
             {
-                case RotateMode.LocalAxisAdd: target.rotation = from * Quaternion.Euler(end * t); break;
-                case RotateMode.WorldAxisAdd: target.rotation = Quaternion.Euler(end * t) * from; break;
-                case RotateMode.FastBeyond360: target.eulerAngles = fromEuler + (end - fromEuler) * t; break;
-                default: target.rotation = Quaternion.SlerpUnclamped(from, Quaternion.Euler(end), t); break;
+                target.rotation = from * Quaternion.Euler(end * t);
+            }
+            else
+            {
+                target.rotation = Quaternion.SlerpUnclamped(from, Quaternion.Euler(end), t);
             }
         }
 

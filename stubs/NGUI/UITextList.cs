@@ -10,11 +10,6 @@ public class UITextList : MonoBehaviour
 
     [System.NonSerialized] protected List<string> mParagraphs = new List<string>();
 
-    public int paragraphCount
-    {
-        get { return mParagraphs.Count; }
-    }
-
     public void Clear()
     {
         mParagraphs.Clear();

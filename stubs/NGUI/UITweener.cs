@@ -34,12 +34,6 @@ public class UITweener : MonoBehaviour
         get { return (duration > 0f ? 1f / duration : 1000f) * mSign; }
     }
 
-    public float tweenFactor
-    {
-        get { return mFactor; }
-        set { mFactor = Mathf.Clamp01(value); }
-    }
-
     protected virtual void Update()
     {
         float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;

@@ -128,13 +128,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject go in sceneObjects.ToArray())
-            {
-                if (!go.destroyed && ReferenceEquals(go.transformComponent.parentTransform, null))
-                {
-                    DestroyGameObject(go);
-                }
-            }
+            UnloadAll();
             foreach (Object o in prefabs.Values)
             {
                 if (o is GameObject go)

@@ -29,7 +29,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        private static readonly Dictionary<string, float> lastAxes = new Dictionary<string, float>();
         private static readonly Dictionary<string, float> frameAxes = new Dictionary<string, float>();
         private static readonly bool[] mouseHeld = new bool[3];
         private static readonly bool[] mouseDown = new bool[3];
@@ -80,7 +79,6 @@ namespace UnityEngine
             down.Clear();
             up.Clear();
             axes.Clear();
-            lastAxes.Clear();
             frameAxes.Clear();
             for (int i = 0; i < 3; i++)
             {
@@ -150,11 +148,6 @@ namespace UnityEngine
                         mouseUp[b] = true;
                     }
                 }
-            }
-            lastAxes.Clear();
-            foreach (KeyValuePair<string, float> p in frameAxes)
-            {
-                lastAxes[p.Key] = p.Value;
             }
             frameAxes.Clear();
             foreach (KeyValuePair<string, float> p in axes)

@@ -1,5 +1,3 @@
-using Console = System.Console;
-using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -71,18 +69,7 @@ public class CampaignTests
     // Where `show` puts the local player's unit of that kind on the screen ("X Y").
     private static string ShownAt(UnitType type)
     {
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            new Commands().Run(new StringReader("show"));
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        string line = output.ToString().Split('\n').First(l => l.StartsWith("[unit]") && l.Contains("(" + type + ", " + LocalPlayer.Instance.GetPrettyName() + ")"));
+        string line = Do("show").Split('\n').First(l => l.StartsWith("[unit]") && l.Contains("(" + type + ", " + LocalPlayer.Instance.GetPrettyName() + ")"));
         return line.Substring(line.LastIndexOf(" at ") + 4);
     }
 

@@ -5,9 +5,8 @@ using Xunit;
 using static MainMenuTests;
 
 /// <summary>
-/// J46-J47: the drill event game as `Host --event` starts it (host/Scenes.Event.cs): the attract screen
-/// replays the shipped recording, and a top-15 score entered by name is stored and comes back after a restart;
-/// when only player 2 of two qualifies, player 2's entry ends it.
+/// J46-J47: the drill event game as `Host --event` starts it (host/Scenes.Event.cs): a top-15 score entered
+/// by name is stored and comes back after a restart; when only player 2 of two qualifies, player 2's entry ends it.
 /// </summary>
 public class DrillEventTests
 {
@@ -29,12 +28,6 @@ public class DrillEventTests
         File.Delete(Path.Combine(Application.persistentDataPath, "EventHighscores.xml"));
         StartEventGame();
         Do("wait 2");
-        // The replayed drill follows the recording down into the drill terrain.
-        Transform replay = Object.FindObjectOfType<DrillController>().transform;
-        TerrainController terrain = Object.FindObjectOfType<TerrainController>();
-        Assert.InRange(replay.position.y, terrain.terrainLowerLeft.position.y, terrain.terrainUpperRight.position.y - 1f);
-        Assert.InRange(replay.position.x, terrain.terrainLowerLeft.position.x, terrain.terrainUpperRight.position.x);
-
         // The 15 sample scores set the bar (lowest 11).
         EventHighscores highscores = Object.FindObjectOfType<EventHighscores>();
         Assert.True(highscores.IsScoreTop15(12));

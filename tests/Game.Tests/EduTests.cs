@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -105,18 +104,7 @@ public class EduTests
     {
         MainMenuTests.StartGame();
         MainMenuTests.Do("click buttonEducationCenter", "click teacherButton", "click buttonBackToStart");
-        List<string> exceptions = new List<string>();
-        Action<LogType, string> onLog = (type, text) => { if (type == LogType.Exception) exceptions.Add(text); };
-        EngineHost.LogWritten += onLog;
-        try
-        {
-            MainMenuTests.Do("click teacherButton", "wait 0.5");
-        }
-        finally
-        {
-            EngineHost.LogWritten -= onLog;
-        }
-        Assert.Empty(exceptions);
+        Assert.Empty(MainMenuTests.ExceptionsDuring(() => MainMenuTests.Do("click teacherButton", "wait 0.5")));
         Assert.True(MainMenuTests.Shown("ButtonLessons"));
         Assert.False(MainMenuTests.Shown("Page/Table/HeaderLabel(Clone)"));
     }

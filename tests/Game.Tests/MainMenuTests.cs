@@ -49,7 +49,8 @@ public class MainMenuTests
     }
 
     // Command lines through the host's Commands; one it reports as failed ("! ...") fails the test.
-    internal static void Do(params string[] lines)
+    // Runs the commands as typed; returns what they printed.
+    internal static string Do(params string[] lines)
     {
         TextWriter console = Console.Out;
         StringWriter output = new StringWriter();
@@ -66,6 +67,7 @@ public class MainMenuTests
         {
             Assert.False(line.StartsWith("! "), line);
         }
+        return output.ToString();
     }
 
     // The exceptions the game logs while the action runs.
