@@ -55,6 +55,16 @@ public class UnitController : MonoBehaviour
 
     #region Units
 
+    private void Start()
+    {
+        // Units made before the player's first frame (the room's replay when rejoining a match) sit under the
+        // player (BaseUnit.Awake) but no creator added them: they are the player's too, hidden ones as well.
+        foreach (BaseUnit unit in GetComponentsInChildren<BaseUnit>(true))
+        {
+            Add(unit);
+        }
+    }
+
     public void Add(BaseUnit unit)
     {
         if (unit == null || allUnits.Contains(unit))

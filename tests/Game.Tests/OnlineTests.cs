@@ -120,6 +120,17 @@ public class OnlineTests
         }
     }
 
+    // J17: the room's replay makes a rejoining player's units right after his player, before its first frame, and
+    // no creator adds them to his UnitController: it holds them as his again (the HUD's cycle buttons read it).
+    [Fact]
+    public void UnitsTheReplayMakesAreTheRejoinedPlayersAgain()
+    {
+        UnitController units = UnitTests.NewOwner();
+        Building marker = UnitTests.NewUnit<Building>(UnitType.LicenseMarker, Vector3.zero);
+        EngineHost.Step();
+        Assert.Same(marker, units.GetFirstBuilding(UnitType.LicenseMarker));
+    }
+
     // J17: the local id (NetworkConnect.GetUid) that seats a rejoining player is the same in another run of the
     // program: the start program, as another process, names the custom game's room after it.
     [Fact]

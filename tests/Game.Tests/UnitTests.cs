@@ -25,7 +25,7 @@ public class UnitTests
     }
 
     // Made as PhotonNetwork.Instantiate makes them from their prefabs: references left unset stay unset.
-    private static UnitController NewOwner()
+    internal static UnitController NewOwner()
     {
         World.Fresh();
         EngineHost.AutoFill = false;
@@ -48,7 +48,7 @@ public class UnitTests
         }
     }
 
-    private static T NewUnit<T>(UnitType type, Vector3 position) where T : BaseUnit
+    internal static T NewUnit<T>(UnitType type, Vector3 position) where T : BaseUnit
     {
         EngineHost.AutoFill = false;
         try
