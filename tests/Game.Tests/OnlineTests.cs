@@ -1,9 +1,8 @@
 using System;
-using System.Collections;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Text.Json.Nodes;
 using Services;
@@ -58,64 +57,62 @@ public class OnlineTests
         }
     }
 
-    // J17: a player back in a running match takes its player back (ReconnectGame.TakeOwnership, as the rejoin's
-    // ReadyGame runs it) and asks the master, which kept the player's balance, cost and income; the master's
-    // answer (BasePlayer.MasterReconnectPlayer: GetReconnectValues to all) restores them.
+    // J17: a player back in a running match asks the master (ReconnectGame.TakeOwnership's RPC, sent here by a
+    // second client on the wire) for what it kept of his player: the master's BasePlayer.MasterReconnectPlayer
+    // sends back that player's balance, cost and income.
     [Fact]
-    public void TheMasterRestoresAReconnectedPlayer()
+    public void TheMasterSendsBackWhatItKeptOfARejoinedPlayer()
     {
         PhotonServer server = new PhotonServer();
         server.Start(0, false);
         try
         {
-            using (Wire master = new Wire(server.Port))
+            World.Fresh();
+            PhotonNetwork.PhotonServerSettings = new ServerSettings { ServerAddress = "127.0.0.1", ServerPort = server.Port };
+            PhotonNetwork.ConnectUsingSettings(NetworkConnect.Version);
+            StepUntil(() => PhotonNetwork.insideLobby);
+            PhotonNetwork.CreateRoom("Rig Race");
+            StepUntil(() => PhotonNetwork.inRoom);
+            using (Wire bob = new Wire(server.Port))
             {
-                master.Send("{\"op\":\"connect\",\"version\":\"" + NetworkConnect.Version + "\",\"name\":\"Alice\"}");
-                master.Receive();
-                master.Send("{\"op\":\"createRoom\",\"name\":\"Rig Race\",\"maxPlayers\":4,\"props\":{}}");
-                master.Receive();
-
-                World.Fresh();
-                PhotonNetwork.PhotonServerSettings = new ServerSettings { ServerAddress = "127.0.0.1", ServerPort = server.Port };
-                PhotonNetwork.ConnectUsingSettings(NetworkConnect.Version);
-                StepUntil(() => PhotonNetwork.insideLobby);
-                PhotonNetwork.JoinRoom("Rig Race");
-                StepUntil(() => PhotonNetwork.inRoom);
-
-                // The rejoining client's player as the room's replay makes it: made by its old actor (5); its
-                // match-scene part (Start) is not here.
-                ReconnectController.hasReconnected = true;
-                NetworkConnect network = new GameObject("Network", typeof(PhotonView), typeof(NetworkConnect)).GetComponent<NetworkConnect>();
-                GameObject go = new GameObject("Bob", typeof(PhotonView));
-                go.GetComponent<PhotonView>().viewID = 5001;
-                go.GetComponent<PhotonView>().ownerId = 5;
-                BasePlayer bob = go.AddComponent<BasePlayer>();
-                bob.enabled = false;
-                bob.uid = network.localUid;
-                GameObject rejoin = new GameObject("Rejoin");
-                rejoin.SetActive(false);
-                ReconnectGame reconnect = rejoin.AddComponent<ReconnectGame>();
-                network.StartCoroutine((IEnumerator)typeof(ReconnectGame).GetMethod("TakeOwnership", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(reconnect, null));
-                StepUntil(() => reconnect == null);
-                Assert.True(bob.photonView.isMine);
-
-                JsonObject request;
+                bob.Send("{\"op\":\"connect\",\"version\":\"" + NetworkConnect.Version + "\",\"name\":\"Bob\"}");
+                bob.Receive();
+                bob.Send("{\"op\":\"joinRoom\",\"name\":\"Rig Race\"}");
+                JsonObject joined;
                 do
                 {
-                    request = master.Receive();
+                    joined = bob.Receive();
                 }
-                while ((string)request["op"] != "rpc");
-                Assert.Equal("MasterReconnectPlayer", (string)request["method"]);
-                Assert.Equal(5001, (int)request["view"]);
-                master.Send("{\"op\":\"rpc\",\"view\":5001,\"method\":\"GetReconnectValues\",\"args\":[12500000,300000,0],\"target\":\"All\"}");
-                StepUntil(() => bob.Balance == 12500000, 10);
+                while ((string)joined["op"] != "joined");
+
+                // Bob's player as the master kept it: made by Bob's actor, 300,000 spent.
+                GameObject go = new GameObject("Bob", typeof(PhotonView));
+                go.GetComponent<PhotonView>().viewID = 5001;
+                go.GetComponent<PhotonView>().ownerId = (int)joined["actor"];
+                BasePlayer kept = go.AddComponent<BasePlayer>();
+                kept.enabled = false;
+                kept.ForcePurchase(300000);
+
+                bob.Send("{\"op\":\"rpc\",\"view\":5001,\"method\":\"MasterReconnectPlayer\",\"args\":[],\"target\":\"MasterClient\"}");
+                System.Threading.Tasks.Task<JsonObject> answer = System.Threading.Tasks.Task.Run(() =>
+                {
+                    JsonObject message;
+                    do
+                    {
+                        message = bob.Receive();
+                    }
+                    while ((string)message["op"] != "rpc");
+                    return message;
+                });
+                StepUntil(() => answer.IsCompleted, 10);
+                Assert.Equal("GetReconnectValues", (string)answer.Result["method"]);
+                Assert.Equal(new[] { kept.Balance, 300000, 0 }, answer.Result["args"].AsArray().Select(a => (int)a));
             }
         }
         finally
         {
             PhotonNetwork.Disconnect();
             PhotonNetwork.PhotonServerSettings = null;
-            ReconnectController.hasReconnected = false;
             server.Stop();
         }
     }
