@@ -268,7 +268,7 @@ namespace DG.Tweening
 
     public abstract class Tweener : Tween
     {
-        /// <summary>Same as the SetEase extension; also reachable from files that don't import DG.Tweening.</summary>
+        /// <summary>DOTween's SetEase extension, a method here so that files that don't import DG.Tweening reach it too.</summary>
         public Tweener SetEase(Ease ease)
         {
             this.ease = ease;
@@ -345,12 +345,6 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
-        {
-            t.ease = ease;
-            return t;
-        }
-
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {
             t.delay = delay;

@@ -5,8 +5,6 @@ using UnityEngine;
 
 public class FingerEvent
 {
-    public int Finger;
-    public Vector2 Position;
 }
 
 public class FingerDownEvent : FingerEvent
@@ -15,12 +13,10 @@ public class FingerDownEvent : FingerEvent
 
 public class FingerUpEvent : FingerEvent
 {
-    public float TimeHeldDown;
 }
 
 public class FingerMotionEvent : FingerEvent
 {
-    public bool Moving;
 }
 
 public abstract class FingerDetector : MonoBehaviour
@@ -30,7 +26,6 @@ public abstract class FingerDetector : MonoBehaviour
 
     protected readonly bool[] down = new bool[MaxFingers];
     protected readonly Vector2[] positions = new Vector2[MaxFingers];
-    protected readonly float[] downTimes = new float[MaxFingers];
 
     protected void Send(string message, FingerEvent e)
     {
@@ -64,10 +59,6 @@ public abstract class FingerDetector : MonoBehaviour
         for (int i = 0; i < MaxFingers; i++)
         {
             Detect(i, now[i], pos[i]);
-            if (now[i] && !down[i])
-            {
-                downTimes[i] = Time.realtimeSinceStartup;
-            }
             down[i] = now[i];
             if (now[i])
             {
@@ -86,7 +77,7 @@ public class FingerDownDetector : FingerDetector
     {
         if (isDown && !down[finger])
         {
-            Send("OnFingerDown", new FingerDownEvent { Finger = finger, Position = position });
+            Send("OnFingerDown", new FingerDownEvent());
         }
     }
 }
@@ -97,7 +88,7 @@ public class FingerUpDetector : FingerDetector
     {
         if (!isDown && down[finger])
         {
-            Send("OnFingerUp", new FingerUpEvent { Finger = finger, Position = positions[finger], TimeHeldDown = Time.realtimeSinceStartup - downTimes[finger] });
+            Send("OnFingerUp", new FingerUpEvent());
         }
     }
 }
@@ -109,7 +100,7 @@ public class FingerMotionDetector : FingerDetector
         if (isDown && down[finger])
         {
             bool moving = position != positions[finger];
-            Send(moving ? "OnFingerMove" : "OnFingerStationary", new FingerMotionEvent { Finger = finger, Position = position, Moving = moving });
+            Send(moving ? "OnFingerMove" : "OnFingerStationary", new FingerMotionEvent());
         }
     }
 }

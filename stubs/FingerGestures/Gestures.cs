@@ -26,7 +26,6 @@ public abstract class Gesture
     public Vector2 Position;
     public Vector2 StartPosition;
     public GestureRecognitionState State = GestureRecognitionState.Ready;
-    public float StartTime;
 }
 
 public abstract class DiscreteGesture : Gesture
@@ -59,7 +58,6 @@ public class PinchGesture : ContinuousGesture
 {
     /// <summary>Change of the gap between the two fingers since the last event (positive = apart).</summary>
     public float Delta;
-    public float Gap;
 
     public float SetDelta
     {

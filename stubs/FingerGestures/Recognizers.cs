@@ -61,7 +61,6 @@ public abstract class GestureRecognizer<T> : MonoBehaviour where T : Gesture, ne
         g.State = state;
         g.StartPosition = start;
         g.Position = position;
-        g.StartTime = Time.realtimeSinceStartup;
         return g;
     }
 }
@@ -179,7 +178,6 @@ public class PinchRecognizer : GestureRecognizer<PinchGesture>
             }
             gesture.Position = at;
             gesture.Delta = axis * WheelScale;
-            gesture.Gap += gesture.Delta;
             Raise(gesture);
             return;
         }
@@ -195,7 +193,6 @@ public class PinchRecognizer : GestureRecognizer<PinchGesture>
     private void Emit(float gap, Vector2 mid)
     {
         gesture.Delta = gap - lastGap;
-        gesture.Gap = gap;
         gesture.Position = mid;
         lastGap = gap;
         Raise(gesture);

@@ -11,7 +11,6 @@ public static class GA
 public class GA_Settings
 {
     public bool DelayQuitToSendData = true;
-    public bool DebugMode = true;
 }
 
 public class GA_API

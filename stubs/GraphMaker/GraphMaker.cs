@@ -9,7 +9,7 @@ public class WMG_GUI_Functions : MonoBehaviour
 {
     public enum WMGpivotTypes
     {
-        Bottom, BottomLeft, BottomRight, Center, Left, Right, Top, TopLeft, TopRight
+        Center, Top
     }
 }
 
@@ -34,14 +34,6 @@ public class WMG_Series : MonoBehaviour
     /// <summary>Current scale of each line segment (between consecutive points) and of each point.</summary>
     public List<Vector3> lineScales = new List<Vector3>();
     public List<Vector3> pointScales = new List<Vector3>();
-
-    private WMG_Axis_Graph graph;
-
-    internal WMG_Axis_Graph Graph
-    {
-        get { return graph; }
-        set { graph = value; }
-    }
 
     internal int LineCount
     {
@@ -85,7 +77,6 @@ public class WMG_Axis_Graph : WMG_GUI_Functions
         var go = new GameObject("Series" + (lineSeries.Count + 1));
         go.transform.parent = transform;
         var series = go.AddComponent<WMG_Series>();
-        series.Graph = this;
         series.seriesName = "Series" + (lineSeries.Count + 1);
         lineSeries.Add(go);
         return series;

@@ -26,7 +26,6 @@ public class InternetReachabilityVerifier : SingletonInstantiatingMonoBehaviourS
     public static float retryInterval = 10f;
 
     public Status status = Status.Offline;
-    public string lastError;
 
     private void Awake()
     {
@@ -56,17 +55,14 @@ public class InternetReachabilityVerifier : SingletonInstantiatingMonoBehaviourS
             yield return www;
             if (!string.IsNullOrEmpty(www.error))
             {
-                lastError = www.error;
                 status = Status.Error;
             }
             else if (expectedData != null && (www.text == null || !www.text.Contains(expectedData)))
             {
-                lastError = "Unexpected answer from " + verifyUrl;
                 status = Status.Mismatch;
             }
             else
             {
-                lastError = null;
                 status = Status.NetVerified;
             }
             if (status != Status.NetVerified)

@@ -7,12 +7,6 @@ public class BetterList<T> : IEnumerable<T>
     public T[] buffer;
     public int size = 0;
 
-    public T this[int i]
-    {
-        get { return buffer[i]; }
-        set { buffer[i] = value; }
-    }
-
     public void Add(T item)
     {
         if (buffer == null) buffer = new T[8];
@@ -52,22 +46,11 @@ public class BetterList<T> : IEnumerable<T>
         buffer[size] = default(T);
     }
 
-    public void Clear()
-    {
-        if (buffer != null) System.Array.Clear(buffer, 0, buffer.Length);
-        size = 0;
-    }
-
     public T[] ToArray()
     {
         T[] arr = new T[size];
         if (size > 0) System.Array.Copy(buffer, arr, size);
         return arr;
-    }
-
-    public void Sort(System.Comparison<T> comparer)
-    {
-        if (size > 1) System.Array.Sort(buffer, 0, size, Comparer<T>.Create(comparer));
     }
 
     public IEnumerator<T> GetEnumerator()

@@ -38,11 +38,6 @@ public static class NGUITools
         return go != null && go.activeInHierarchy;
     }
 
-    public static void SetActive(GameObject go, bool state)
-    {
-        if (go != null) go.SetActive(state);
-    }
-
     // The component on the object or on the nearest parent that has one.
     public static T FindInParents<T>(GameObject go) where T : Component
     {

@@ -27,12 +27,6 @@ public class UIButtonColor : UIWidgetContainer
         set { mTweenTarget = value; }
     }
 
-    public State state
-    {
-        get { return mState; }
-        set { SetState(value, false); }
-    }
-
     public virtual bool isEnabled
     {
         get { return enabled; }

@@ -13,7 +13,6 @@ public class UICamera : MonoBehaviour
         public Vector2 delta;
         public Vector2 totalDelta;
         public GameObject last;
-        public GameObject current;
         public GameObject pressed;
         public GameObject dragged;
         public bool dragStarted;
@@ -21,11 +20,8 @@ public class UICamera : MonoBehaviour
 
     // The enabled UI cameras; the first one handles the input.
     public static BetterList<UICamera> list = new BetterList<UICamera>();
-    // The camera handling the current event.
-    public static UICamera current;
     // The mouse's state (never null here, so handlers may use it outside of an event too).
     public static MouseOrTouch currentTouch = new MouseOrTouch();
-    public static int currentTouchID = -1;
     // Gets the events that hit no collider.
     public static GameObject fallThrough;
     public static GameObject hoveredObject;
@@ -113,21 +109,12 @@ public class UICamera : MonoBehaviour
     protected virtual void Update()
     {
         if (!useMouse || list.size == 0 || list.buffer[0] != this) return;
-        current = this;
-        try
-        {
-            ProcessMouse();
-        }
-        finally
-        {
-            current = null;
-        }
+        ProcessMouse();
     }
 
     private void ProcessMouse()
     {
         MouseOrTouch m = currentTouch;
-        currentTouchID = -1;
         Vector3 mp = Input.mousePosition;
         Vector2 pos = new Vector2(mp.x, mp.y);
         m.lastPos = m.pos;
@@ -137,7 +124,6 @@ public class UICamera : MonoBehaviour
 
         GameObject hit = Raycast(pos) ? hoveredObject : fallThrough;
         hoveredObject = hit;
-        m.current = hit;
 
         bool down = Input.GetMouseButtonDown(0);
         bool up = Input.GetMouseButtonUp(0);

@@ -83,7 +83,6 @@ public class UIRoot : MonoBehaviour
     {
         PixelPerfect,
         FixedSize,
-        FixedSizeOnMobiles, // this build is not mobile: acts as PixelPerfect
     }
 
     public static List<UIRoot> list = new List<UIRoot>();
@@ -148,7 +147,6 @@ public class UIScrollView : MonoBehaviour
         Horizontal,
         Vertical,
         Unrestricted,
-        Custom,
     }
 
     public Movement movement = Movement.Horizontal;

@@ -10,7 +10,6 @@ public class UIRect : MonoBehaviour
         public Transform target;
         public float relative = 0f;
         public int absolute = 0;
-        [System.NonSerialized] public UIRect rect;
 
         public AnchorPoint()
         {
@@ -73,11 +72,6 @@ public class UIRect : MonoBehaviour
         }
     }
 
-    public void SetAnchor(GameObject go)
-    {
-        SetAnchor(go != null ? go.transform : null);
-    }
-
     // Stretches the rectangle over the target, keeping each anchor's relative and absolute offsets.
     public void SetAnchor(Transform t)
     {
@@ -98,17 +92,8 @@ public class UIRect : MonoBehaviour
         ResetAndUpdateAnchors();
     }
 
-    public void ResetAnchors()
-    {
-        leftAnchor.rect = leftAnchor.target ? leftAnchor.target.GetComponent<UIRect>() : null;
-        rightAnchor.rect = rightAnchor.target ? rightAnchor.target.GetComponent<UIRect>() : null;
-        bottomAnchor.rect = bottomAnchor.target ? bottomAnchor.target.GetComponent<UIRect>() : null;
-        topAnchor.rect = topAnchor.target ? topAnchor.target.GetComponent<UIRect>() : null;
-    }
-
     public void ResetAndUpdateAnchors()
     {
-        ResetAnchors();
         UpdateAnchors();
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's sprite widgets: UIBasicSprite (fill amount), UISprite (sprite name and atlas),
+// Stand-in for NGUI's sprite widgets: UIBasicSprite (fill amount), UISprite (sprite name),
 // UITexture (texture), and UIAtlas (the material holding the sprites, with replacement). Draws nothing.
 using UnityEngine;
 
@@ -17,18 +17,11 @@ public class UIBasicSprite : UIWidget
 public class UISprite : UIBasicSprite
 {
     [SerializeField] protected string mSpriteName;
-    [System.NonSerialized] protected UIAtlas mAtlas;
 
     public string spriteName
     {
         get { return mSpriteName; }
         set { mSpriteName = value; }
-    }
-
-    public UIAtlas atlas
-    {
-        get { return mAtlas; }
-        set { mAtlas = value; }
     }
 }
 

@@ -1,5 +1,5 @@
-// Stand-in for NGUI's UIWidget: a rectangle (centre pivot) with colour, alpha, size, depth and aspect
-// ratio, which follows its anchors. Draws nothing.
+// Stand-in for NGUI's UIWidget: a rectangle (centre pivot) with colour, alpha, size and aspect ratio,
+// which follows its anchors. Draws nothing.
 using UnityEngine;
 
 public class UIWidget : UIRect
@@ -14,7 +14,6 @@ public class UIWidget : UIRect
     [SerializeField] protected Color mColor = Color.white;
     [SerializeField] protected int mWidth = 100;
     [SerializeField] protected int mHeight = 100;
-    [SerializeField] protected int mDepth = 0;
     [SerializeField] protected AspectRatioSource mKeepAspect = AspectRatioSource.Free;
     [SerializeField] protected float mAspectRatio = 1f;
 
@@ -31,12 +30,6 @@ public class UIWidget : UIRect
     {
         get { return mColor.a; }
         set { mColor.a = Mathf.Clamp01(value); }
-    }
-
-    public int depth
-    {
-        get { return mDepth; }
-        set { mDepth = value; }
     }
 
     public int width
