@@ -253,7 +253,6 @@ namespace UnityEngine
         public float value;
         public float inTangent;
         public float outTangent;
-        public int tangentMode;
 
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
@@ -261,7 +260,6 @@ namespace UnityEngine
             this.value = value;
             this.inTangent = inTangent;
             this.outTangent = outTangent;
-            tangentMode = 0;
         }
     }
 

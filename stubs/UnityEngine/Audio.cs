@@ -10,8 +10,6 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         [SerializeField] internal float m_Length;
-        public int frequency = 44100;
-        public int channels = 2;
 
         public float length
         {
@@ -20,7 +18,7 @@ namespace UnityEngine
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, m_Length = frequency > 0 ? (float)lengthSamples / frequency : 0f, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, m_Length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
         }
 
         internal static AudioClip Blank(string name, float length)

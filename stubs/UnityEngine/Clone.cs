@@ -156,7 +156,6 @@ namespace UnityEngine
             dst.selfActive = src.selfActive;
             dst.tagName = src.tagName;
             dst.layerIndex = src.layerIndex;
-            dst.isStatic = src.isStatic;
             map[src] = dst;
             Transform st = src.transformComponent;
             Transform dt = dst.transformComponent;

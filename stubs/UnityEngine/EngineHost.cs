@@ -806,7 +806,7 @@ namespace UnityEngine
                 object r = m.Invoke(mb, args);
                 if (r is IEnumerator e)
                 {
-                    StartCoroutine(mb, e, m.Name);
+                    StartCoroutine(mb, e);
                 }
             }
             catch (TargetInvocationException e)
@@ -950,7 +950,7 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- coroutines
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
@@ -961,7 +961,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return new Coroutine { done = true, owner = owner, routine = routine };
             }
-            Coroutine co = new Coroutine { routine = routine, owner = owner, methodName = methodName };
+            Coroutine co = new Coroutine { routine = routine, owner = owner };
             coroutines.Add(co);
             Advance(co);
             return co;
@@ -1003,7 +1003,7 @@ namespace UnityEngine
             }
             else if (y is IEnumerator nested)
             {
-                co.waitingOn = StartCoroutine(co.owner, nested, null);
+                co.waitingOn = StartCoroutine(co.owner, nested);
             }
         }
 

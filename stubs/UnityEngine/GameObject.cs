@@ -76,8 +76,6 @@ namespace UnityEngine
             set { layerIndex = value; }
         }
 
-        public bool isStatic { get; set; }
-
         public bool activeSelf
         {
             get { return selfActive; }

@@ -179,11 +179,8 @@ namespace UnityEngine
     public struct RaycastHit
     {
         internal Vector3 m_Point;
-        internal Vector3 m_Normal;
         internal float m_Distance;
         internal Vector2 m_UV;
-        internal Vector3 m_Barycentric;
-        internal int m_Triangle;
         internal Collider m_Collider;
 
         public Vector3 point { get { return m_Point; } set { m_Point = value; } }

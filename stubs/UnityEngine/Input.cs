@@ -38,8 +38,6 @@ namespace UnityEngine
         private static Vector3 mousePos;
         private static Touch[] touchList = new Touch[0];
 
-        public static string inputString { get; private set; } = "";
-
         internal static void Press(KeyCode key)
         {
             pendingKeys.Add(key);
@@ -86,7 +84,6 @@ namespace UnityEngine
             }
             mousePos = Vector3.zero;
             touchList = new Touch[0];
-            inputString = "";
         }
 
         // Called at the start of each frame: last frame's presses are released, pending presses go down.
@@ -105,27 +102,6 @@ namespace UnityEngine
                 held.Add(k);
             }
             pendingKeys.Clear();
-            string typed = "";
-            foreach (KeyCode k in down)
-            {
-                if (k >= KeyCode.A && k <= KeyCode.Z)
-                {
-                    typed += (char)('a' + (k - KeyCode.A));
-                }
-                else if (k >= KeyCode.Alpha0 && k <= KeyCode.Alpha9)
-                {
-                    typed += (char)('0' + (k - KeyCode.Alpha0));
-                }
-                else if (k == KeyCode.Space)
-                {
-                    typed += " ";
-                }
-                else if (k == KeyCode.Return)
-                {
-                    typed += "\n";
-                }
-            }
-            inputString = typed;
             for (int b = 0; b < 3; b++)
             {
                 mouseDown[b] = false;

@@ -9,9 +9,7 @@ namespace UnityEngine
     {
         private Vector3[] m_Vertices = new Vector3[0];
         private Vector3[] m_Normals = new Vector3[0];
-        private Vector4[] m_Tangents = new Vector4[0];
         private Vector2[] m_UV = new Vector2[0];
-        private Vector2[] m_UV2 = new Vector2[0];
         private Color[] m_Colors = new Color[0];
         private int[][] m_SubMeshes = { new int[0] };
         private Bounds m_Bounds;
@@ -144,9 +142,7 @@ namespace UnityEngine
         {
             m_Vertices = new Vector3[0];
             m_Normals = new Vector3[0];
-            m_Tangents = new Vector4[0];
             m_UV = new Vector2[0];
-            m_UV2 = new Vector2[0];
             m_Colors = new Color[0];
             m_SubMeshes = new[] { new int[0] };
             m_Bounds = new Bounds();

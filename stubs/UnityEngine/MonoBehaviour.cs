@@ -30,7 +30,6 @@ namespace UnityEngine
     {
         internal IEnumerator routine;
         internal MonoBehaviour owner;
-        internal string methodName;
         internal bool done;
         internal object waitingOn;
         internal float resumeTime;
@@ -46,7 +45,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            return EngineHost.StartCoroutine(this, routine, null);
+            return EngineHost.StartCoroutine(this, routine);
         }
 
         public Coroutine StartCoroutine(string methodName)
@@ -72,7 +71,7 @@ namespace UnityEngine
                 Debug.LogException(e.InnerException ?? e, this);
                 return null;
             }
-            return EngineHost.StartCoroutine(this, routine, methodName);
+            return EngineHost.StartCoroutine(this, routine);
         }
 
         public void StopCoroutine(IEnumerator routine)

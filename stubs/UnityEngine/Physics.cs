@@ -33,11 +33,6 @@ namespace UnityEngine
             set { m_Mask = value; }
         }
 
-        public static implicit operator int(LayerMask mask)
-        {
-            return mask.m_Mask;
-        }
-
         public static implicit operator LayerMask(int intVal)
         {
             return new LayerMask { m_Mask = intVal };
@@ -169,12 +164,7 @@ namespace UnityEngine
         internal virtual bool CastLocal(Ray ray, float maxDistance, ref RaycastHit hit, out float distance)
         {
             Bounds b = bounds;
-            if (b.IntersectRay(ray, out distance) && !b.Contains(ray.origin))
-            {
-                hit.m_Normal = -ray.direction;
-                return true;
-            }
-            return false;
+            return b.IntersectRay(ray, out distance) && !b.Contains(ray.origin);
         }
 
         // Casts a box (center/size in local space) with the ray taken into local space; the ray parameter
@@ -188,7 +178,6 @@ namespace UnityEngine
             Vector3 lo = center - size * 0.5f, hi = center + size * 0.5f;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
             int axis = -1;
-            float sign = 0f;
             for (int i = 0; i < 3; i++)
             {
                 if (Math.Abs(d[i]) < 1e-12f)
@@ -200,19 +189,16 @@ namespace UnityEngine
                     continue;
                 }
                 float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
-                float s = -1f;
                 if (t1 > t2)
                 {
                     float tmp = t1;
                     t1 = t2;
                     t2 = tmp;
-                    s = 1f;
                 }
                 if (t1 > tmin)
                 {
                     tmin = t1;
                     axis = i;
-                    sign = s;
                 }
                 tmax = Math.Min(tmax, t2);
                 if (tmin > tmax)
@@ -225,9 +211,6 @@ namespace UnityEngine
                 return false;
             }
             distance = tmin;
-            Vector3 n = Vector3.zero;
-            n[axis] = sign;
-            hit.m_Normal = transform.TransformDirection(n).normalized;
             Vector3 p = o + d * tmin;
             int u = axis == 0 ? 2 : 0, v = axis == 1 ? 2 : 1;
             hit.m_UV = new Vector2(
@@ -286,12 +269,7 @@ namespace UnityEngine
                 return false;
             }
             distance = -bq - (float)Math.Sqrt(disc);
-            if (distance < 0f)
-            {
-                return false;
-            }
-            hit.m_Normal = (ray.GetPoint(distance) - b.center).normalized;
-            return true;
+            return distance >= 0f;
         }
     }
 
@@ -391,12 +369,6 @@ namespace UnityEngine
                 return false;
             }
             distance = best;
-            hit.m_Triangle = bestTri;
-            hit.m_Barycentric = new Vector3(1f - bu - bv, bu, bv);
-            Vector3 va = verts[bestIdx[0]], vb = verts[bestIdx[1]], vc = verts[bestIdx[2]];
-            Vector3 n = Vector3.Cross(vb - va, vc - va);
-            n = transform.TransformDirection(n).normalized;
-            hit.m_Normal = Vector3.Dot(n, ray.direction) > 0f ? -n : n;
             if (uvs.Length == verts.Length)
             {
                 hit.m_UV = uvs[bestIdx[0]] * (1f - bu - bv) + uvs[bestIdx[1]] * bu + uvs[bestIdx[2]] * bv;

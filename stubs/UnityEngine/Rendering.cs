@@ -251,19 +251,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public virtual Bounds bounds
-        {
-            get
-            {
-                MeshFilter filter = ReferenceEquals(go, null) ? null : go.GetComponent<MeshFilter>();
-                if (ReferenceEquals(filter, null) || ReferenceEquals(filter.sharedMesh, null))
-                {
-                    return new Bounds(transform.position, Vector3.zero);
-                }
-                return Physics.TransformBounds(filter.sharedMesh.bounds, transform.localToWorldMatrix);
-            }
-        }
     }
 
     public class MeshRenderer : Renderer
@@ -272,15 +259,6 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh;
-
-        public override Bounds bounds
-        {
-            get
-            {
-                return ReferenceEquals(sharedMesh, null) ? new Bounds(transform.position, Vector3.zero) : Physics.TransformBounds(sharedMesh.bounds, transform.localToWorldMatrix);
-            }
-        }
     }
 
     public class LineRenderer : Renderer
@@ -349,53 +327,19 @@ namespace UnityEngine
 
     public struct LOD
     {
-        public float screenRelativeTransitionHeight;
-        public Renderer[] renderers;
-
         public LOD(float screenRelativeTransitionHeight, Renderer[] renderers)
         {
-            this.screenRelativeTransitionHeight = screenRelativeTransitionHeight;
-            this.renderers = renderers;
         }
     }
 
     public class LODGroup : Component
     {
-        [SerializeField] private LOD[] m_LODs = new LOD[0];
-        public Vector3 localReferencePoint;
-        public float size = 1f;
-
         public void SetLODS(LOD[] lods)
         {
-            m_LODs = lods == null ? new LOD[0] : (LOD[])lods.Clone();
         }
 
         public void RecalculateBounds()
         {
-            Bounds b = new Bounds(transform.position, Vector3.zero);
-            bool any = false;
-            foreach (LOD lod in m_LODs)
-            {
-                foreach (Renderer r in lod.renderers ?? new Renderer[0])
-                {
-                    if (!Object.IsAlive(r))
-                    {
-                        continue;
-                    }
-                    if (any)
-                    {
-                        b.Encapsulate(r.bounds);
-                    }
-                    else
-                    {
-                        b = r.bounds;
-                        any = true;
-                    }
-                }
-            }
-            localReferencePoint = transform.InverseTransformPoint(b.center);
-            Vector3 s = b.size;
-            size = Math.Max(s.x, Math.Max(s.y, s.z));
         }
     }
 
@@ -429,7 +373,6 @@ namespace UnityEngine
         private Dictionary<string, Matrix4x4> matrices = new Dictionary<string, Matrix4x4>();
         private Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
         private Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
-        public int renderQueue = 2000;
 
         public Material(Shader shader)
         {
@@ -442,7 +385,6 @@ namespace UnityEngine
             CopyPropertiesFromMaterial(source);
             m_Shader = source.m_Shader;
             name = source.name;
-            renderQueue = source.renderQueue;
         }
 
         public Shader shader
@@ -555,9 +497,6 @@ namespace UnityEngine
     {
         public float emissionRate = 10f;
         public float startLifetime = 5f;
-        public int maxParticles = 1000;
-        [SerializeField] private int m_Emitted;
-        [NonSerialized] private bool paused;
 
         public void Pause()
         {
@@ -566,12 +505,10 @@ namespace UnityEngine
 
         public void Pause(bool withChildren)
         {
-            paused = true;
         }
 
         public void Emit(int count)
         {
-            m_Emitted = Math.Min(maxParticles, m_Emitted + Math.Max(0, count));
         }
     }
 }

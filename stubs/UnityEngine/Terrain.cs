@@ -36,7 +36,6 @@ namespace UnityEngine
         private float[,] heights = new float[33, 33];
         private Vector3 m_Size = new Vector3(1000f, 600f, 1000f);
         private int m_DetailResolution = 1024;
-        private int m_DetailPerPatch = 8;
         private int m_AlphamapResolution = 512;
         private float[,,] alphamaps = new float[512, 512, 1];
         private SplatPrototype[] m_Splats = new SplatPrototype[0];
@@ -126,15 +125,6 @@ namespace UnityEngine
             return Mathf.LerpUnclamped(a, b, ty) * m_Size.y;
         }
 
-        public Vector3 GetInterpolatedNormal(float x, float y)
-        {
-            float dx = 1f / (resolution - 1), dy = dx;
-            float hl = GetInterpolatedHeight(x - dx, y), hr = GetInterpolatedHeight(x + dx, y);
-            float hd = GetInterpolatedHeight(x, y - dy), hu = GetInterpolatedHeight(x, y + dy);
-            Vector3 n = new Vector3((hl - hr) / (2f * dx * m_Size.x), 1f, (hd - hu) / (2f * dy * m_Size.z));
-            return n.normalized;
-        }
-
         public int detailResolution
         {
             get { return m_DetailResolution; }
@@ -143,7 +133,6 @@ namespace UnityEngine
         public void SetDetailResolution(int detailResolution, int resolutionPerPatch)
         {
             m_DetailResolution = Mathf.Clamp(detailResolution, 0, 4048);
-            m_DetailPerPatch = Mathf.Clamp(resolutionPerPatch, 8, 128);
         }
 
         public SplatPrototype[] splatPrototypes
@@ -366,7 +355,6 @@ namespace UnityEngine
             Vector3 p = ray.GetPoint(t);
             float u = (p.x - origin.x) / size.x, v = (p.z - origin.z) / size.z;
             hit.m_UV = new Vector2(u, v);
-            hit.m_Normal = d.GetInterpolatedNormal(u, v);
             return true;
         }
     }

@@ -55,8 +55,6 @@ namespace UnityEngine
     public sealed class Texture2D : Texture
     {
         private Color[] pixels;
-        private TextureFormat m_Format;
-        private bool m_Mipmap;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
         {
@@ -66,8 +64,6 @@ namespace UnityEngine
         {
             m_Width = Math.Max(0, width);
             m_Height = Math.Max(0, height);
-            m_Format = format;
-            m_Mipmap = mipmap;
             pixels = new Color[m_Width * m_Height];
             for (int i = 0; i < pixels.Length; i++)
             {
@@ -197,8 +193,6 @@ namespace UnityEngine
     {
         private Color[] contents;
         private bool created;
-        public int depth;
-        public RenderTextureFormat format;
 
         public static RenderTexture active { get; set; }
 
@@ -210,8 +204,6 @@ namespace UnityEngine
         {
             m_Width = width;
             m_Height = height;
-            this.depth = depth;
-            this.format = format;
         }
 
         public bool Create()

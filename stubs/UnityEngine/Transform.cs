@@ -269,11 +269,6 @@ namespace UnityEngine
             return worldToLocalMatrix.MultiplyPoint3x4(p);
         }
 
-        public Vector3 TransformDirection(Vector3 d)
-        {
-            return rotation * d;
-        }
-
         // Movement.
 
         public void Rotate(Vector3 eulerAngles)
