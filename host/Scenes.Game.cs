@@ -407,6 +407,8 @@ namespace Host
                 if (c is GuiUnitPanel)
                 {
                     Build.Set(c, "backgroundCollider", Build.Add<BoxCollider>(Build.Child(panelObject, "backgroundCollider")));
+                    // The popup fades in and out as a whole (its X too).
+                    Build.Set(c, "tweenAlpha", Build.Fader(panelObject, false));
                 }
                 else if (c is GuiMessageButtonValue)
                 {

@@ -113,6 +113,7 @@ public class LocalPlayer : BasePlayer
         guiHud = SingletonInstantiatingMonoBehaviour<GuiLocator>.Instance.GuiTycoonHud;
 
         guiHud.SetCycleButton(SelectExplore, SelectNextMarker, SelectNextRig);
+        SingletonInstantiatingMonoBehaviour<GuiLocator>.Instance.GuiTycoon.UnitPanel.SetCloseButton(unitController.DeSelectUnit);
 
         UpdateGui();
 

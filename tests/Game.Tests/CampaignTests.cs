@@ -97,7 +97,7 @@ public class CampaignTests
     }
 
     [Fact]
-    public void MatchStartsWithTheHud()
+    public void MatchStartsWithTheHudAndAUnitsPopupClosesWithItsX()
     {
         StartMatch();
         Assert.Equal(LevelNames.MainGame.ToString(), Application.loadedLevelName);
@@ -105,6 +105,11 @@ public class CampaignTests
         Assert.True(Shown("buttonCycleExplore"));
         Assert.NotNull(LocalPlayer.Instance);
         Assert.True(Time.timeScale > 0f);
+
+        // J31: the X deselects the unit, which closes its popup.
+        Do("click buttonLogo", "wait 1", "click GuiUnitPanel/buttonClose", "wait 1");
+        Assert.Null(LocalPlayer.Instance.GetComponent<UnitController>().selectedUnit);
+        Assert.False(Shown("btn_license_marker"));
     }
 
     // J3: the location chosen on the globe is the match's.

@@ -53,8 +53,7 @@ public class EndGameTests
     {
         StartGame();
         Do("click buttonSinglePlayerMenu", "wait 0.5", "click buttonCustomGame", "wait 2", "click Player0/readyToggle", "wait 0.5",
-            "click Player1/button", "wait 0.5", "click buttonStartGame", "wait 20", "click buttonLogo", "wait 1",
-            "click GuiUnitPanel/buttonClose", "wait 1");
+            "click Player1/button", "wait 0.5", "click buttonStartGame", "wait 20", "click buttonLogo", "wait 1");
         BaseUnit ship = LocalPlayer.Instance.GetComponent<UnitController>().selectedUnit;
         Assert.NotNull(ship);
         Assert.Equal(UnitType.ResearchShip, ship.type);
