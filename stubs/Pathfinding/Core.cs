@@ -188,6 +188,8 @@ namespace Pathfinding
             NNInfo e = astar.GetNearest(endPoint);
             startNode = s.node;
             endNode = e.node;
+            // As A*'s ABPath, the path ends at the closest point on the graph, not at the point asked for.
+            endPoint = e.clampedPosition;
             if (startNode == null || endNode == null)
             {
                 Error("Couldn't find a close walkable node to the " + (startNode == null ? "start" : "end") + " point");

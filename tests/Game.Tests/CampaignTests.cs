@@ -279,8 +279,9 @@ public class CampaignTests
         }
         Do("tap " + ShownAt(UnitType.OilTanker), "wait 0.5");
         Do("click btn_reroute_tanker", "wait 0.5", "click GuiMessageButtonValue(TaxiOil)/buttonOk", "wait 0.5");
-        // The platform lies just south of the view that follows the tanker: a drag brings it in.
-        Do("drag 640 300 640 500", "wait 0.5");
+        // The platform lies just south of the view that follows the tanker: a drag brings it in, and the
+        // view glides on until it rests.
+        Do("drag 640 300 640 500", "wait 2");
         Do("tap " + ShownAt(UnitType.ProductionRig), "wait 0.5");
         Assert.Equal("GoingToOil", Build.Get<object>(tanker, "state").ToString());
     }

@@ -65,7 +65,7 @@ public class UnitTests
     }
 
     [Fact]
-    public void UnitFindsItsWayAroundAWallAndReportsTheEndOfItsPath()
+    public void UnitFindsItsWayAroundAWallStopsInsideTheMapsEdgeAndReportsTheEndOfItsPath()
     {
         NewOwner();
         // The navigation graph as ReadyGame makes it: 20-unit cells, 60-unit ship radius, masked colliders.
@@ -99,6 +99,12 @@ public class UnitTests
         Assert.True(widest > 500f);
         Assert.True(Vector3.Distance(ship.transform.position, new Vector3(0, 0, 600)) <= ship.endReachedDistance);
         Assert.False(ship.IsMoving());
+
+        // Sent past the map's edge, it stops its radius inside the graph's bounds.
+        ship.MoveTo(new Vector3(0, 0, 3000));
+        EngineHost.Run(10f);
+        Assert.Equal(2, ends);
+        Assert.InRange(ship.transform.position.z, 1900f, 1940f);
     }
 
     [Fact]
