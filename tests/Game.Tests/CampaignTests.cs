@@ -84,7 +84,7 @@ public class CampaignTests
     }
 
     [Fact]
-    public void MatchStartsWithTheHud()
+    public void MatchStartsWithTheHudAndAUnitsPopupClosesWithItsX()
     {
         StartMatch();
         Assert.Equal(LevelNames.MainGame.ToString(), Application.loadedLevelName);
@@ -92,6 +92,11 @@ public class CampaignTests
         Assert.True(Shown("buttonCycleExplore"));
         Assert.NotNull(LocalPlayer.Instance);
         Assert.True(Time.timeScale > 0f);
+
+        // J31: the X deselects the unit, which closes its popup.
+        Do("click buttonLogo", "wait 1", "click GuiUnitPanel/buttonClose", "wait 1");
+        Assert.Null(LocalPlayer.Instance.GetComponent<UnitController>().selectedUnit);
+        Assert.False(Shown("btn_license_marker"));
     }
 
     // J3: the location chosen on the globe is the match's.
@@ -262,8 +267,9 @@ public class CampaignTests
         int cargo = Build.Get<int>(tanker, "oilAmount");
         Do("tap " + ShownAt(UnitType.OilTanker), "wait 0.5");
         Do("click btn_reroute_tanker", "wait 0.5", "click GuiMessageButtonValue(TaxiOil)/buttonOk", "wait 0.5");
-        // The platform lies just south of the view that follows the tanker: a drag brings it in.
-        Do("drag 640 300 640 500", "wait 0.5");
+        // The platform lies just south of the view that follows the tanker: a drag brings it in, and the
+        // view glides on until it rests.
+        Do("drag 640 300 640 500", "wait 2");
         Do("tap " + ShownAt(UnitType.ProductionRig), "wait 0.5");
         Assert.Equal("GoingToOil", Build.Get<object>(tanker, "state").ToString());
         // The new load (what the platform's cache loses as loading starts) is added to the oil aboard,
