@@ -11,10 +11,6 @@ namespace ExitGames.Client.Photon
         {
         }
 
-        public Hashtable(int capacity) : base(capacity)
-        {
-        }
-
         public new object this[object key]
         {
             get
@@ -27,16 +23,6 @@ namespace ExitGames.Client.Photon
                 return null;
             }
             set { base[key] = value; }
-        }
-
-        public object Clone()
-        {
-            Hashtable copy = new Hashtable(Count);
-            foreach (KeyValuePair<object, object> entry in this)
-            {
-                copy.Add(entry.Key, entry.Value);
-            }
-            return copy;
         }
 
         public override string ToString()

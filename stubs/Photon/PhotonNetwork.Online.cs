@@ -13,7 +13,6 @@ public static partial class PhotonNetwork
     private const float SerializeInterval = 0.1f;
 
     private static RoomInfo[] roomList = new RoomInfo[0];
-    private static bool autoJoinLobbyField = true;
     private static ServerSettings serverSettings;
     private static float nextSerializeTime;
     private static readonly Dictionary<int, string> lastSerialized = new Dictionary<int, string>();
@@ -30,13 +29,6 @@ public static partial class PhotonNetwork
             return serverSettings;
         }
         set { serverSettings = value; }
-    }
-
-    /// <summary>When true (PUN's default), connecting and leaving a room go on into the lobby (OnJoinedLobby) instead of OnConnectedToMaster.</summary>
-    public static bool autoJoinLobby
-    {
-        get { return autoJoinLobbyField; }
-        set { autoJoinLobbyField = value; }
     }
 
     internal static bool IsOnlineInRoom
@@ -314,20 +306,12 @@ public static partial class PhotonNetwork
         }
     }
 
-    // Connected to the master (first time or after leaving a room): on into the lobby, or OnConnectedToMaster.
+    // Connected to the master (first time or after leaving a room): on into the lobby, as PUN's autoJoinLobby does.
     private static void OnMaster()
     {
         peer.Server = ServerConnection.MasterServer;
-        if (autoJoinLobbyField)
-        {
-            peer.State = ClientState.Authenticated;
-            peer.Send(new JsonObject { ["op"] = "joinLobby" });
-        }
-        else
-        {
-            peer.State = ClientState.ConnectedToMaster;
-            SendMonoMessage("OnConnectedToMaster");
-        }
+        peer.State = ClientState.Authenticated;
+        peer.Send(new JsonObject { ["op"] = "joinLobby" });
     }
 
     /// <summary>The connection dropped: the room is gone locally; OnConnectionFail(cause), then OnDisconnectedFromPhoton.</summary>
@@ -560,7 +544,7 @@ public static partial class PhotonNetwork
             {
                 try
                 {
-                    method.Invoke(view.observed, new object[] { stream, new PhotonMessageInfo(sender, time, view) });
+                    method.Invoke(view.observed, new object[] { stream, new PhotonMessageInfo(sender, time) });
                 }
                 catch (TargetInvocationException e)
                 {

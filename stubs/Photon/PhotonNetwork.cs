@@ -94,11 +94,6 @@ public static partial class PhotonNetwork
         get { return isOfflineMode ? ConnectionState.Connected : peer.Connection; }
     }
 
-    public static ClientState connectionStateDetailed
-    {
-        get { return peer.State; }
-    }
-
     public static ServerConnection Server
     {
         get { return peer.Server; }
@@ -128,11 +123,6 @@ public static partial class PhotonNetwork
     public static PhotonPlayer player
     {
         get { return localPlayer; }
-    }
-
-    public static PhotonPlayer masterClient
-    {
-        get { return currentRoom != null ? FindPlayer(masterClientId) : null; }
     }
 
     internal static int MasterClientId
@@ -618,8 +608,7 @@ public static partial class PhotonNetwork
         }
         instantiatedObjects[ids[0]] = go;
 
-        PhotonView firstView = newViews.Length > 0 ? newViews[0] : null;
-        go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo(sender, time, firstView), SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo(sender, time), SendMessageOptions.DontRequireReceiver);
         return go;
     }
 
@@ -716,7 +705,6 @@ public static partial class PhotonNetwork
         switch (target)
         {
             case PhotonTargets.Others:
-            case PhotonTargets.OthersBuffered:
                 local = false;
                 break;
             case PhotonTargets.MasterClient:
@@ -731,7 +719,7 @@ public static partial class PhotonNetwork
                 local = true;
                 break;
         }
-        if (target == PhotonTargets.AllBuffered || target == PhotonTargets.OthersBuffered || target == PhotonTargets.AllBufferedViaServer)
+        if (target == PhotonTargets.AllBuffered || target == PhotonTargets.AllBufferedViaServer)
         {
             view.BufferedRpcs.Add(new KeyValuePair<string, object[]>(methodName, parameters));
         }
@@ -893,7 +881,7 @@ public static partial class PhotonNetwork
         }
         if (withInfo)
         {
-            callArgs[args.Length] = new PhotonMessageInfo(call.Sender, call.Timestamp, view);
+            callArgs[args.Length] = new PhotonMessageInfo(call.Sender, call.Timestamp);
         }
         return callArgs;
     }

@@ -1,5 +1,5 @@
 // Stand-in for PUN classic's PhotonPlayer and PhotonMessageInfo: a player of the room (actor number, name,
-// properties) and the sender/view/time that come with an RPC or OnPhotonInstantiate.
+// properties) and the sender/time that come with an RPC or OnPhotonInstantiate.
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class PhotonPlayer
@@ -76,30 +76,16 @@ public class PhotonPlayer
     }
 }
 
-/// <summary>Who sent an RPC or instantiated an object, when (PhotonNetwork.time), and through which view.</summary>
+/// <summary>Who sent an RPC or instantiated an object, and when (PhotonNetwork.time).</summary>
 public class PhotonMessageInfo
 {
     public readonly PhotonPlayer sender;
-    public readonly PhotonView photonView;
     private readonly double time;
 
-    public PhotonMessageInfo()
-    {
-        sender = PhotonNetwork.player;
-        time = PhotonNetwork.time;
-        photonView = null;
-    }
-
-    public PhotonMessageInfo(PhotonPlayer player, double timestamp, PhotonView view)
+    public PhotonMessageInfo(PhotonPlayer player, double timestamp)
     {
         sender = player;
         time = timestamp;
-        photonView = view;
-    }
-
-    public double timestamp
-    {
-        get { return time; }
     }
 
     public override string ToString()

@@ -1,5 +1,5 @@
 // Stand-in for PUN classic's PhotonStream: the ordered list of values that OnPhotonSerializeView writes
-// (isWriting) or reads back (isReading). Values are kept as written; nothing is sent anywhere.
+// (isWriting) or reads back. Values are kept as written; nothing is sent anywhere.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,11 +18,6 @@ public class PhotonStream
     public bool isWriting
     {
         get { return write; }
-    }
-
-    public bool isReading
-    {
-        get { return !write; }
     }
 
     public int Count
@@ -55,15 +50,6 @@ public class PhotonStream
         return data[readIndex++];
     }
 
-    public object PeekNext()
-    {
-        if (write || readIndex >= data.Count)
-        {
-            return null;
-        }
-        return data[readIndex];
-    }
-
     public object[] ToArray()
     {
         return data.ToArray();
@@ -90,16 +76,6 @@ public class PhotonStream
     }
 
     public void Serialize(ref Vector2 value)
-    {
-        SerializeValue(ref value);
-    }
-
-    public void Serialize(ref Vector3 value)
-    {
-        SerializeValue(ref value);
-    }
-
-    public void Serialize(ref Quaternion value)
     {
         SerializeValue(ref value);
     }

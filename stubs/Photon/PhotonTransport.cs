@@ -21,12 +21,8 @@ public class ServerSettings
 {
     public const string FileName = "PhotonServerSettings.txt";
 
-    public enum HostingOption { NotSet, PhotonCloud, SelfHosted, OfflineMode }
-
-    public HostingOption HostType = HostingOption.SelfHosted;
     public string ServerAddress = "127.0.0.1";
     public int ServerPort = 5055;
-    public string AppID = string.Empty;
 
     /// <summary>The settings file in the base directory, then the working folder, then "--param photon=host:port".</summary>
     internal static ServerSettings Load()

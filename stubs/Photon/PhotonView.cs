@@ -11,7 +11,6 @@ public class PhotonView : Photon.MonoBehaviour
     private object[] instantiationDataField;
 
     public ViewSynchronization synchronization;
-    public OwnershipOption ownershipTransfer = OwnershipOption.Fixed;
 
     [SerializeField] private Component observedComponent;
     private bool awake;
@@ -49,11 +48,6 @@ public class PhotonView : Photon.MonoBehaviour
     public bool isSceneView
     {
         get { return CreatorActorNr == 0; }
-    }
-
-    public PhotonPlayer owner
-    {
-        get { return PhotonPlayer.Find(ownerIdField); }
     }
 
     public bool isOwnerActive
@@ -139,11 +133,6 @@ public class PhotonView : Photon.MonoBehaviour
     public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters)
     {
         PhotonNetwork.RPC(this, methodName, targetPlayer, parameters);
-    }
-
-    public static PhotonView Find(int viewID)
-    {
-        return PhotonNetwork.GetPhotonView(viewID);
     }
 
     private void Awake()

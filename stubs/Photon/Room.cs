@@ -35,16 +35,6 @@ public class RoomInfo
         get { return maxPlayersField; }
     }
 
-    public bool open
-    {
-        get { return openField; }
-    }
-
-    public bool visible
-    {
-        get { return visibleField; }
-    }
-
     /// <summary>The room we are in counts its players; a listed room keeps the count it was listed with.</summary>
     public int playerCount
     {
@@ -104,8 +94,6 @@ public class RoomInfo
 /// <summary>The room this client is in (PhotonNetwork.room).</summary>
 public class Room : RoomInfo
 {
-    private readonly string[] propertiesListedInLobbyField;
-
     internal Room(string roomName, RoomOptions options) : base(roomName, options != null ? options.customRoomProperties : null)
     {
         if (options != null)
@@ -113,9 +101,7 @@ public class Room : RoomInfo
             maxPlayersField = options.maxPlayers;
             openField = options.isOpen;
             visibleField = options.isVisible;
-            propertiesListedInLobbyField = options.customRoomPropertiesForLobby;
         }
-        propertiesListedInLobbyField = propertiesListedInLobbyField ?? new string[0];
     }
 
     public new int maxPlayers
@@ -128,7 +114,7 @@ public class Room : RoomInfo
         }
     }
 
-    public new bool open
+    public bool open
     {
         get { return openField; }
         set
@@ -138,7 +124,7 @@ public class Room : RoomInfo
         }
     }
 
-    public new bool visible
+    public bool visible
     {
         get { return visibleField; }
         set
@@ -146,11 +132,6 @@ public class Room : RoomInfo
             visibleField = value;
             PhotonNetwork.SendRoomFlag(this, "visible", value);
         }
-    }
-
-    public string[] propertiesListedInLobby
-    {
-        get { return propertiesListedInLobbyField; }
     }
 
     /// <summary>
@@ -179,7 +160,6 @@ public class RoomOptions
     public bool isVisible = true;
     public bool isOpen = true;
     public byte maxPlayers;
-    public bool cleanupCacheOnLeave = true;
     public Hashtable customRoomProperties;
     public string[] customRoomPropertiesForLobby = new string[0];
 }
@@ -196,17 +176,6 @@ public class TypedLobby
     {
         Name = string.Empty;
         Type = LobbyType.Default;
-    }
-
-    public TypedLobby(string name, LobbyType type)
-    {
-        Name = name;
-        Type = type;
-    }
-
-    public bool IsDefault
-    {
-        get { return Type == LobbyType.Default && string.IsNullOrEmpty(Name); }
     }
 
     public override string ToString()
