@@ -22,7 +22,6 @@ public class AstarPath : MonoBehaviour
     private void Awake()
     {
         active = this;
-        astarData.active = this;
     }
 
     private void OnDestroy()
@@ -41,12 +40,10 @@ public class AstarPath : MonoBehaviour
     /// <summary>Scans every graph now, calling statusCallback with the overall progress.</summary>
     public void ScanLoop(OnScanStatus statusCallback)
     {
-        astarData.active = this;
         NavGraph[] gs = graphs;
         for (int i = 0; i < gs.Length; i++)
         {
             int index = i;
-            gs[i].active = this;
             gs[i].ScanInternal(p =>
             {
                 if (statusCallback != null)
@@ -93,17 +90,6 @@ public class AstarPath : MonoBehaviour
     public void UpdateGraphs(GraphUpdateObject ob, float t)
     {
         pendingUpdates.Add(new KeyValuePair<float, GraphUpdateObject>(Time.time + t, ob));
-    }
-
-    /// <summary>Applies the queued graph updates now.</summary>
-    public void FlushGraphUpdates()
-    {
-        var list = new List<KeyValuePair<float, GraphUpdateObject>>(pendingUpdates);
-        pendingUpdates.Clear();
-        foreach (var u in list)
-        {
-            ApplyUpdate(u.Value);
-        }
     }
 
     private void ApplyUpdate(GraphUpdateObject ob)

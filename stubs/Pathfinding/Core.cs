@@ -51,9 +51,6 @@ namespace Pathfinding
 
     public struct GraphHitInfo
     {
-        public Vector3 origin;
-        public Vector3 point;
-        public GraphNode node;
     }
 
     /// <summary>Scan progress: a fraction 0..1 and what is being done.</summary>
@@ -85,21 +82,6 @@ namespace Pathfinding
         public NavGraph graph;
         internal int index;
         internal bool walkable = true;
-
-        public bool Walkable
-        {
-            get { return walkable; }
-            set { walkable = value; }
-        }
-
-        /// <summary>Calls del for every walkable neighbour.</summary>
-        public void GetConnections(GraphNodeDelegate del)
-        {
-            foreach (GraphNode n in graph.Neighbours(this))
-            {
-                del(n);
-            }
-        }
     }
 
     /// <summary>Describes an area of the graphs to update; updatePhysics re-checks the scene there.</summary>
@@ -121,7 +103,6 @@ namespace Pathfinding
     public class Path
     {
         public List<Vector3> vectorPath = new List<Vector3>();
-        public List<GraphNode> path = new List<GraphNode>();
         public OnPathDelegate callback;
         public PathCompleteState CompleteState;
         public PathState state;
@@ -162,7 +143,6 @@ namespace Pathfinding
     {
         public Vector3 startPoint;
         public Vector3 endPoint;
-        public Vector3 originalStartPoint;
         public Vector3 originalEndPoint;
         public GraphNode startNode;
         public GraphNode endNode;
@@ -170,7 +150,7 @@ namespace Pathfinding
         public static ABPath Construct(Vector3 start, Vector3 end, OnPathDelegate callback = null)
         {
             var p = new ABPath();
-            p.startPoint = p.originalStartPoint = start;
+            p.startPoint = start;
             p.endPoint = p.originalEndPoint = end;
             p.callback = callback;
             return p;
@@ -206,7 +186,6 @@ namespace Pathfinding
                 Error("Searched whole area but could not find target");
                 return;
             }
-            path = nodes;
             vectorPath = startNode.graph.Simplify(startPoint, nodes, endPoint);
             CompleteState = PathCompleteState.Complete;
         }
@@ -215,14 +194,11 @@ namespace Pathfinding
     public class AstarData
     {
         public NavGraph[] graphs = new NavGraph[0];
-        public AstarPath active;
 
         /// <summary>Creates a graph of the given type and adds it to the graphs that get scanned.</summary>
         public NavGraph CreateGraph(System.Type type)
         {
             var g = (NavGraph)System.Activator.CreateInstance(type);
-            g.active = active;
-            g.graphIndex = (uint)graphs.Length;
             var list = new List<NavGraph>(graphs);
             list.Add(g);
             graphs = list.ToArray();
@@ -233,8 +209,6 @@ namespace Pathfinding
     /// <summary>Base of the graphs: a set of nodes with neighbours, searched with A* (Euclidean heuristic).</summary>
     public abstract class NavGraph
     {
-        public AstarPath active;
-        public uint graphIndex;
         public string name;
 
         public abstract void ScanInternal(OnScanStatus statusCallback);

@@ -7,8 +7,6 @@ namespace Pathfinding.RVO
     public class RVOController : MonoBehaviour
     {
         public float radius = 5f;
-        public float height = 1f;
-        public float maxSpeed = 10f;
         public float agentTimeHorizon = 2f;
         public float obstacleTimeHorizon = 2f;
         public bool locked;

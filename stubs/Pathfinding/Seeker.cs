@@ -9,12 +9,6 @@ public class Seeker : MonoBehaviour
     public OnPathDelegate pathCallback;
 
     private Path pending;
-    private Path last;
-
-    public Path StartPath(Vector3 start, Vector3 end)
-    {
-        return StartPath(start, end, null);
-    }
 
     public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback)
     {
@@ -28,16 +22,6 @@ public class Seeker : MonoBehaviour
         return p;
     }
 
-    public bool IsDone()
-    {
-        return pending == null;
-    }
-
-    public Path GetCurrentPath()
-    {
-        return pending ?? last;
-    }
-
     private void Update()
     {
         if (pending == null)
@@ -46,7 +30,6 @@ public class Seeker : MonoBehaviour
         }
         Path p = pending;
         pending = null;
-        last = p;
         if (AstarPath.active == null)
         {
             p.Error("No AstarPath object in the scene");
