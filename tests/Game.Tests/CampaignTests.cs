@@ -66,6 +66,18 @@ public class CampaignTests
             "wait 1", "drag 640 160 800 160", "wait 0.5", "click buttonStart", "wait 1.3", "click buttonStart", "wait 0.5", "click buttonProceed", "wait 3");
     }
 
+    // From the start to a producing platform: the steps above, each job in turn.
+    private static void PlayToProduction()
+    {
+        StartMatch();
+        BuyLicence();
+        PlaySeismic();
+        BuyRig();
+        Drill();
+        BuyProduction();
+        PlayProduction();
+    }
+
     // Where `show` puts the local player's unit of that kind on the screen ("X Y").
     private static string ShownAt(UnitType type)
     {
@@ -213,13 +225,7 @@ public class CampaignTests
     [Fact]
     public void ProductionMinigameSetsTheProductionAndResumesTheGame()
     {
-        StartMatch();
-        BuyLicence();
-        PlaySeismic();
-        BuyRig();
-        Drill();
-        BuyProduction();
-        PlayProduction();
+        PlayToProduction();
         Assert.Contains(OwnLicence().state, new[] { License.State.ProductionPlayed, License.State.Producing });
         // The result is reckoned with the dragged rate.
         Assert.InRange(Build.Get<double>(Object.FindObjectOfType<ProductionGameController>(), "currentSliderValue"), 0.85, 0.95);
@@ -227,38 +233,16 @@ public class CampaignTests
         Assert.True(Shown("leftGridPanelHolder/btn_oiltanker"));
     }
 
-    [Fact]
-    public void TankerCarriesTheOilToTheBase()
-    {
-        StartMatch();
-        BuyLicence();
-        PlaySeismic();
-        BuyRig();
-        Drill();
-        BuyProduction();
-        PlayProduction();
-        int before = LocalPlayer.Instance.Balance;
-        Do("click btn_oiltanker", "wait 1", "click buttonOk");
-        Assert.True(before - LocalPlayer.Instance.Balance >= 1000000 - Income);
-        Do("wait 30");
-        Assert.Equal(License.State.Producing, OwnLicence().state);
-        Assert.Contains(Object.FindObjectsOfType<BaseUnit>(), u => u.Owner == LocalPlayer.Instance && u.type == UnitType.OilTanker);
-        Assert.True(LocalPlayer.Instance.Oil > 0);
-    }
-
-    // J41: the tanker, loaded and on its way home, is tapped where `show` puts it and sent back to the
-    // platform by a tap on the platform.
+    // J40/J41: the tanker is bought; loaded and on its way home, it is tapped where `show` puts it and sent
+    // back to the platform by a tap on the platform.
     [Fact]
     public void TankerIsReRoutedByTappingThePlatform()
     {
-        StartMatch();
-        BuyLicence();
-        PlaySeismic();
-        BuyRig();
-        Drill();
-        BuyProduction();
-        PlayProduction();
-        Do("click btn_oiltanker", "wait 1", "click buttonOk", "wait 20");
+        PlayToProduction();
+        int before = LocalPlayer.Instance.Balance;
+        Do("click btn_oiltanker", "wait 1", "click buttonOk");
+        Assert.True(before - LocalPlayer.Instance.Balance >= 1000000 - Income);
+        Do("wait 20");
         TaxiOil tanker = Object.FindObjectOfType<TaxiOil>();
         for (int i = 0; i < 60 && Build.Get<object>(tanker, "state").ToString() != "GoHome"; i++)
         {
@@ -295,6 +279,7 @@ public class CampaignTests
             Do("wait 1");
         }
         Assert.Equal(oil + aboard, LocalPlayer.Instance.Oil);
+        Assert.Equal(License.State.Producing, OwnLicence().state);
     }
 
     private static ProductionUpgradeSatelite OwnPlatform()
@@ -320,13 +305,7 @@ public class CampaignTests
     [Fact]
     public void SatelliteAndTechnologyUpgradesRaiseThePlatformsOutput()
     {
-        StartMatch();
-        BuyLicence();
-        PlaySeismic();
-        BuyRig();
-        Drill();
-        BuyProduction();
-        PlayProduction();
+        PlayToProduction();
         ProductionUpgradeSatelite platform = OwnPlatform();
         int rate = Build.Get<int>(platform, "barrelsPumpPrMinute");
         int before = LocalPlayer.Instance.Balance;
@@ -341,13 +320,7 @@ public class CampaignTests
     [Fact]
     public void SafetyMaintenanceRaisesThePlatformsSafety()
     {
-        StartMatch();
-        BuyLicence();
-        PlaySeismic();
-        BuyRig();
-        Drill();
-        BuyProduction();
-        PlayProduction();
+        PlayToProduction();
         BaseUnit platform = OwnPlatform().GetComponentInParent<BaseUnit>();
         Assert.True(platform.SafetyMaintenanceValue < 0.99f);
         // The safety tab (the popup's right grid) is named by the safety level's icon.
