@@ -94,6 +94,7 @@ public class LicenseMap : Photon.MonoBehaviour
                 newLicenses[i] = license;
 
                 license.centerGameObject.transform.localPosition = licenseMapMeshes[i].center;
+                license.centerPosition = license.centerGameObject.transform.position;
                 license.deepWater = licenseMapMeshes[i].deepWater;
 
                 newSeismicData[i] = licenseGO.GetComponent<SeismicLevelData>();

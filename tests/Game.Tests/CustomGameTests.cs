@@ -48,7 +48,9 @@ public class CustomGameTests
         Assert.NotEqual(0, settings.seed);
         Assert.Equal(PhotonNetwork.room.playerCount, PhotonNetwork.room.maxPlayers);
 
-        Do("wait 1");
-        Assert.Equal(LevelNames.MainGame.ToString(), Application.loadedLevelName);
+        // The match holds the network queue until its licence map is built; by then the licences know their centres, to
+        // which the buildings a rejoin's replay makes (BaseUnit.Start) snap before the game starts (J17).
+        OnlineTests.StepUntil(() => Application.loadedLevelName == LevelNames.MainGame.ToString() && PhotonNetwork.isMessageQueueRunning);
+        Assert.All(LicenseMap.Instance.licenses, l => Assert.Equal(l.centerGameObject.transform.position, Build.Get<Vector3>(l, "centerPosition")));
     }
 }
