@@ -66,8 +66,8 @@ public class CampaignTests
             "wait 1", "drag 640 160 800 160", "wait 0.5", "click buttonStart", "wait 1.3", "click buttonStart", "wait 0.5", "click buttonProceed", "wait 3");
     }
 
-    // From the start to a producing platform: the steps above, each job in turn.
-    private static void PlayToProduction()
+    // From the start to a production platform: the steps above, each job in turn.
+    private static void PlayToProductionPlatform()
     {
         StartMatch();
         BuyLicence();
@@ -75,6 +75,12 @@ public class CampaignTests
         BuyRig();
         Drill();
         BuyProduction();
+    }
+
+    // ... and on to a producing platform.
+    private static void PlayToProduction()
+    {
+        PlayToProductionPlatform();
         PlayProduction();
     }
 
@@ -208,24 +214,15 @@ public class CampaignTests
         Assert.True(DrillMiniGameController.get.DrillGameResult < straight - 0.1f, straight + " then " + DrillMiniGameController.get.DrillGameResult);
     }
 
-    [Fact]
-    public void ProductionPlatformReplacesTheRig()
-    {
-        StartMatch();
-        BuyLicence();
-        PlaySeismic();
-        BuyRig();
-        Drill();
-        BuyProduction();
-        Assert.Equal(License.State.Production, OwnLicence().state);
-        BaseUnit[] own = Object.FindObjectsOfType<BaseUnit>().Where(u => u.Owner == LocalPlayer.Instance).ToArray();
-        Assert.Contains(own, u => u.type == UnitType.ProductionRig);
-    }
-
+    // J38 then J39: the production platform replaces the rig; its minigame sets the production.
     [Fact]
     public void ProductionMinigameSetsTheProductionAndResumesTheGame()
     {
-        PlayToProduction();
+        PlayToProductionPlatform();
+        Assert.Equal(License.State.Production, OwnLicence().state);
+        BaseUnit[] own = Object.FindObjectsOfType<BaseUnit>().Where(u => u.Owner == LocalPlayer.Instance).ToArray();
+        Assert.Contains(own, u => u.type == UnitType.ProductionRig);
+        PlayProduction();
         Assert.Contains(OwnLicence().state, new[] { License.State.ProductionPlayed, License.State.Producing });
         // The result is reckoned with the dragged rate.
         Assert.InRange(Build.Get<double>(Object.FindObjectOfType<ProductionGameController>(), "currentSliderValue"), 0.85, 0.95);
