@@ -26,6 +26,8 @@ public abstract class AMobileVideoService : AVideoService, IMobileVideoService  
 			} else {
 				Debug.Log("Streaming video from online: " + video.mobileURL);
 			}
+		} else if (!videoHasJustPlayed && HasVideo(video.mobileURL)) {
+			Debug.Log("Playing video from local cache " + GetLocalVideoPath(video.mobileURL));
 		} else {
 			if(!videoHasJustPlayed) {
 				Debug.Log("No internet connection for playing video: " + video.desktopURL + "\n" + InternetReachabilityVerifier.Instance.status);
