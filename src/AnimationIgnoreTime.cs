@@ -20,7 +20,7 @@ public class AnimationIgnoreTime : MonoBehaviour
 
         // Only the clip assigned as anim.clip is advanced.
         AnimationState state = this.anim[this.anim.clip.name];
-        state.time += Time.unscaledDeltaTime;
+        state.time += Time.unscaledDeltaTime - Time.deltaTime;
         this.anim.Sample();
     }
 }
