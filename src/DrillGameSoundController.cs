@@ -116,6 +116,8 @@ public class DrillGameSoundController : MonoBehaviour {
 				instance.players[index].outOfBounds.Stop();
 				break;
 			case SoundState.StopDrill:
+				if ( instance.players[index].nextSound != null )
+					instance.players[index].nextSound.Stop();
 				instance.players[index].nextSound = instance.players[index].drillStop;
 				instance.players[index].nextSound.volume = 0f * SoundController.Instance.VolumeFx;
 				instance.players[index].nextSound.Play();
