@@ -14,6 +14,8 @@ public class DropDownPopup
     static int popupListHash = "PopupList".GetHashCode();
 
     static string[] text;
+    static bool windowDone;
+    static int windowSelection;
     static GUIStyle button;
     static GUIStyle box;
     static GUIStyle list;
@@ -81,7 +83,8 @@ public class DropDownPopup
         // Kept static so DoWindow can reach the callback and labels of the last ListWindow call.
         callBack = aCallBack;
         int maskListID = listEntry;
-       bool done = false;
+       bool done = windowDone;
+        windowDone = false;
 
         if (GUI.Button(position, buttonContent, button)) 
         {
@@ -106,7 +109,7 @@ public class DropDownPopup
                 if ( Event.current.GetTypeForControl(controlID) == EventType.MouseUp)
                 {
                     Debug.Log(" EventType.mouseUp");
-                    done = true;
+                    windowDone = true;
                     if (position.Contains(Event.current.mousePosition))
                         GUIUtility.hotControl = controlID;
                 }
@@ -117,6 +120,7 @@ public class DropDownPopup
                 }
 
                 maskListID = GUI.SelectionGrid(new Rect(4, 4, listRect.width - 8, listRect.height - 8), maskListID, text, 1, list);
+                windowSelection = maskListID;
 
             }, string.Empty, box);
             // Window id 1 is fixed and raised so the list draws over other windows.
@@ -126,6 +130,8 @@ public class DropDownPopup
 
 		if( done)
 		{
+            listEntry = windowSelection;
+            aCallBack(listEntry);
             showList = false;
         }
 
@@ -139,7 +145,7 @@ public class DropDownPopup
         for (int i = 0; i < text.Length; i++)
         {
             bool haveNotPushedButton = GUILayout.Button(text[i], list);
-            haveNotPushedButton |= GUILayoutUtility.GetLastRect().Contains(Input.mousePosition) && Input.GetMouseButtonDown(0);
+            haveNotPushedButton |= GUILayoutUtility.GetLastRect().Contains(Event.current.mousePosition) && Event.current.type == EventType.MouseDown && Event.current.button == 0;
             if (haveNotPushedButton)
             {
                 Debug.Log("  BAM " + i);

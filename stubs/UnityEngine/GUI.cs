@@ -7,6 +7,7 @@ namespace UnityEngine
 
     public enum EventType
     {
+        MouseDown = 0,
         MouseUp = 1,
         Layout = 8,
     }
@@ -23,6 +24,7 @@ namespace UnityEngine
         public EventType type = EventType.Layout;
         public EventType rawType = EventType.Layout;
         public Vector2 mousePosition;
+        public int button;
 
         public EventType GetTypeForControl(int controlID)
         {
