@@ -65,10 +65,10 @@ public class ExportSeismicMap : MonoBehaviour
         for (i = 0; i < seismicData.Length; i++)
         {
             // Entries skipped in the first pass are skipped here too through the null texture
-            // check.
+            // or level data check.
             yield return 0;
             Texture2D seismicTextures = seismicData[i];
-            if (seismicTextures == null) {
+            if (seismicTextures == null || levelData[i] == null) {
                 continue;
             }
 
