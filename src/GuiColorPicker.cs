@@ -50,10 +50,10 @@ public class GuiColorPicker : SingletonInstantiatingMonoBehaviour<GuiColorPicker
     {
         PlayerColorController.PlayerColor[] colors = PlayerColorController.Instance.availableColors;
         // Searches forward from the next colour, wrapping to 0. Example: with 6 colours and
-        // currentIndex 5, it tries 0 first. If every colour is taken, the loop never ends.
+        // currentIndex 5, it tries 0 first. If every colour is taken, it stops back at currentIndex.
         int index = (currentIndex + 1) % colors.Length;
 
-        while (ColorIsTaken(index))
+        while (ColorIsTaken(index) && index != currentIndex)
         {
             index = (index = (index + 1) % colors.Length);
         }
