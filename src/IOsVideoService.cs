@@ -8,8 +8,13 @@ public class IOsVideoService : AMobileVideoService, IIOsVideoService {
 			WWW www = new WWW(preloadingVideos[0]);
 			yield return www;
 
-			string filePath = GetLocalVideoPath(preloadingVideos[0]);
-			Debug.Log("Saved video " + filePath);
+			if (string.IsNullOrEmpty(www.error)) {
+				string filePath = GetLocalVideoPath(preloadingVideos[0]);
+				System.IO.File.WriteAllBytes(filePath, www.bytes);
+				Debug.Log("Saved video " + filePath);
+			} else {
+				Debug.LogError("Failed to download video " + preloadingVideos[0] + ": " + www.error);
+			}
 
 			preloadingVideos.RemoveAt(0);
 		}
