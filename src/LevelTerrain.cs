@@ -164,164 +164,196 @@ public class LevelTerrain : ScriptableObject
 	}
 
 	/// <summary>
-	/// Recursive four-way flood fill that also widens the bounding box; a large pocket means deep
-	/// recursion and can overflow the stack.
+	/// Four-way flood fill that also widens the bounding box. A stack of pixels, each with the
+	/// neighbour it tries next, takes the place of recursion, so a large pocket cannot overflow the
+	/// call stack and pixels are still taken in the order of a recursive fill.
 	/// </summary>
 	void ProcessPixel(Pixel pixel)
 	{
+		Stack<KeyValuePair<Pixel, int>> pending = new Stack<KeyValuePair<Pixel, int>>();
 		processedPixels[pixel.x, pixel.y] = true;
-		Pixel newPixel = new Pixel();
-
-		bool secondIsProcessed = false;
-		newPixel.x = pixel.x;
-		newPixel.y = pixel.y + 1;
-
-		if (pixelIsValid(newPixel))
+		pending.Push(new KeyValuePair<Pixel, int>(pixel, 0));
+		while (pending.Count > 0)
 		{
-			secondIsProcessed = processedPixels[newPixel.x, newPixel.y];
-		}
-		else
-		{
-			secondIsProcessed = true;
-		}
+			pixel = pending.Peek().Key;
+			int neighbour = pending.Pop().Value;
+			Pixel newPixel = new Pixel();
 
-		// Neighbours that are not pocket pixels are marked processed too, so they are not tested
-		// again.
-		if (newPixel.y < splatHeight && !secondIsProcessed)
-		{
-			if (pixels[newPixel.x, newPixel.y].a > 0f ||
-				(pixels[newPixel.x, newPixel.y].r < 0.1f && pixels[newPixel.x, newPixel.y].g < 0.1f && pixels[newPixel.x, newPixel.y].b < 0.1f))
+			bool secondIsProcessed = false;
+			if (neighbour <= 0)
 			{
-				if (newPixel.y > endY)
+				newPixel.x = pixel.x;
+				newPixel.y = pixel.y + 1;
+
+				if (pixelIsValid(newPixel))
 				{
-					endY = newPixel.y;
+					secondIsProcessed = processedPixels[newPixel.x, newPixel.y];
+				}
+				else
+				{
+					secondIsProcessed = true;
 				}
 
-				pocketPixels.Add(newPixel);
-				ProcessPixel(newPixel);
-			}
-
-			else if (!secondIsProcessed)
-			{
-				processedPixels[newPixel.x, newPixel.y] = true;
-			}
-		}
-		else if (!secondIsProcessed)
-		{
-			processedPixels[newPixel.x, newPixel.y] = true;
-		}
-
-		secondIsProcessed = false;
-		newPixel.x = pixel.x + 1;
-		newPixel.y = pixel.y;
-
-		if (pixelIsValid(newPixel))
-		{
-			secondIsProcessed = processedPixels[newPixel.x, newPixel.y];
-		}
-		else
-		{
-			secondIsProcessed = true;
-		}
-
-		if (newPixel.x < splatWidth && !secondIsProcessed)
-		{
-			if (pixels[newPixel.x, newPixel.y].a > 0f ||
-				(pixels[newPixel.x, newPixel.y].r < 0.1f && pixels[newPixel.x, newPixel.y].g < 0.1f && pixels[newPixel.x, newPixel.y].b < 0.1f))
-			{
-				if (newPixel.x > endX)
+				// Neighbours that are not pocket pixels are marked processed too, so they are not tested
+				// again.
+				if (newPixel.y < splatHeight && !secondIsProcessed)
 				{
-					endX = newPixel.x;
+					if (pixels[newPixel.x, newPixel.y].a > 0f ||
+						(pixels[newPixel.x, newPixel.y].r < 0.1f && pixels[newPixel.x, newPixel.y].g < 0.1f && pixels[newPixel.x, newPixel.y].b < 0.1f))
+					{
+						if (newPixel.y > endY)
+						{
+							endY = newPixel.y;
+						}
+
+						pocketPixels.Add(newPixel);
+						processedPixels[newPixel.x, newPixel.y] = true;
+						pending.Push(new KeyValuePair<Pixel, int>(pixel, 1));
+						pending.Push(new KeyValuePair<Pixel, int>(newPixel, 0));
+						continue;
+					}
+
+					else if (!secondIsProcessed)
+					{
+						processedPixels[newPixel.x, newPixel.y] = true;
+					}
+				}
+				else if (!secondIsProcessed)
+				{
+					processedPixels[newPixel.x, newPixel.y] = true;
+				}
+			}
+
+			secondIsProcessed = false;
+			if (neighbour <= 1)
+			{
+				newPixel.x = pixel.x + 1;
+				newPixel.y = pixel.y;
+
+				if (pixelIsValid(newPixel))
+				{
+					secondIsProcessed = processedPixels[newPixel.x, newPixel.y];
+				}
+				else
+				{
+					secondIsProcessed = true;
 				}
 
-				pocketPixels.Add(newPixel);
-				ProcessPixel(newPixel);
-			}
-
-			else if (!secondIsProcessed)
-			{
-				processedPixels[newPixel.x, newPixel.y] = true;
-			}
-		}
-		else if (!secondIsProcessed)
-		{
-			processedPixels[newPixel.x, newPixel.y] = true;
-		}
-
-		secondIsProcessed = false;
-		newPixel.x = pixel.x - 1;
-		newPixel.y = pixel.y;
-
-		if (pixelIsValid(newPixel))
-		{
-			secondIsProcessed = processedPixels[newPixel.x, newPixel.y];
-		}
-		else
-		{
-			secondIsProcessed = true;
-		}
-
-		// The x > 0 test means column 0 is never joined from its right-hand neighbour; the same
-		// holds for row 0 below.
-		if (newPixel.x > 0 && !secondIsProcessed)
-		{
-			if (pixels[newPixel.x, newPixel.y].a > 0f ||
-				(pixels[newPixel.x, newPixel.y].r < 0.1f && pixels[newPixel.x, newPixel.y].g < 0.1f && pixels[newPixel.x, newPixel.y].b < 0.1f))
-			{
-				if (newPixel.x < startX)
+				if (newPixel.x < splatWidth && !secondIsProcessed)
 				{
-					startX = newPixel.x;
+					if (pixels[newPixel.x, newPixel.y].a > 0f ||
+						(pixels[newPixel.x, newPixel.y].r < 0.1f && pixels[newPixel.x, newPixel.y].g < 0.1f && pixels[newPixel.x, newPixel.y].b < 0.1f))
+					{
+						if (newPixel.x > endX)
+						{
+							endX = newPixel.x;
+						}
+
+						pocketPixels.Add(newPixel);
+						processedPixels[newPixel.x, newPixel.y] = true;
+						pending.Push(new KeyValuePair<Pixel, int>(pixel, 2));
+						pending.Push(new KeyValuePair<Pixel, int>(newPixel, 0));
+						continue;
+					}
+
+					else if (!secondIsProcessed)
+					{
+						processedPixels[newPixel.x, newPixel.y] = true;
+					}
+				}
+				else if (!secondIsProcessed)
+				{
+					processedPixels[newPixel.x, newPixel.y] = true;
+				}
+			}
+
+			secondIsProcessed = false;
+			if (neighbour <= 2)
+			{
+				newPixel.x = pixel.x - 1;
+				newPixel.y = pixel.y;
+
+				if (pixelIsValid(newPixel))
+				{
+					secondIsProcessed = processedPixels[newPixel.x, newPixel.y];
+				}
+				else
+				{
+					secondIsProcessed = true;
 				}
 
-				pocketPixels.Add(newPixel);
-				ProcessPixel(newPixel);
-			}
-
-			else if (!secondIsProcessed)
-			{
-				processedPixels[newPixel.x, newPixel.y] = true;
-			}
-		}
-		else if (!secondIsProcessed)
-		{
-			processedPixels[newPixel.x, newPixel.y] = true;
-		}
-
-		secondIsProcessed = false;
-		newPixel.x = pixel.x;
-		newPixel.y = pixel.y - 1;
-
-		if (pixelIsValid(newPixel))
-		{
-			secondIsProcessed = processedPixels[newPixel.x, newPixel.y];
-		}
-		else
-		{
-			secondIsProcessed = true;
-		}
-
-		if (newPixel.y > 0 && !secondIsProcessed)
-		{
-			if (pixels[newPixel.x, newPixel.y].a > 0f ||
-				(pixels[newPixel.x, newPixel.y].r < 0.1f && pixels[newPixel.x, newPixel.y].g < 0.1f && pixels[newPixel.x, newPixel.y].b < 0.1f))
-			{
-				if (newPixel.y < startY)
+				// The x > 0 test means column 0 is never joined from its right-hand neighbour; the same
+				// holds for row 0 below.
+				if (newPixel.x > 0 && !secondIsProcessed)
 				{
-					startY = newPixel.y;
+					if (pixels[newPixel.x, newPixel.y].a > 0f ||
+						(pixels[newPixel.x, newPixel.y].r < 0.1f && pixels[newPixel.x, newPixel.y].g < 0.1f && pixels[newPixel.x, newPixel.y].b < 0.1f))
+					{
+						if (newPixel.x < startX)
+						{
+							startX = newPixel.x;
+						}
+
+						pocketPixels.Add(newPixel);
+						processedPixels[newPixel.x, newPixel.y] = true;
+						pending.Push(new KeyValuePair<Pixel, int>(pixel, 3));
+						pending.Push(new KeyValuePair<Pixel, int>(newPixel, 0));
+						continue;
+					}
+
+					else if (!secondIsProcessed)
+					{
+						processedPixels[newPixel.x, newPixel.y] = true;
+					}
+				}
+				else if (!secondIsProcessed)
+				{
+					processedPixels[newPixel.x, newPixel.y] = true;
+				}
+			}
+
+			secondIsProcessed = false;
+			if (neighbour <= 3)
+			{
+				newPixel.x = pixel.x;
+				newPixel.y = pixel.y - 1;
+
+				if (pixelIsValid(newPixel))
+				{
+					secondIsProcessed = processedPixels[newPixel.x, newPixel.y];
+				}
+				else
+				{
+					secondIsProcessed = true;
 				}
 
-				pocketPixels.Add(newPixel);
-				ProcessPixel(newPixel);
-			}
+				if (newPixel.y > 0 && !secondIsProcessed)
+				{
+					if (pixels[newPixel.x, newPixel.y].a > 0f ||
+						(pixels[newPixel.x, newPixel.y].r < 0.1f && pixels[newPixel.x, newPixel.y].g < 0.1f && pixels[newPixel.x, newPixel.y].b < 0.1f))
+					{
+						if (newPixel.y < startY)
+						{
+							startY = newPixel.y;
+						}
 
-			else if (!secondIsProcessed)
-			{
-				processedPixels[newPixel.x, newPixel.y] = true;
+						pocketPixels.Add(newPixel);
+						processedPixels[newPixel.x, newPixel.y] = true;
+						pending.Push(new KeyValuePair<Pixel, int>(pixel, 4));
+						pending.Push(new KeyValuePair<Pixel, int>(newPixel, 0));
+						continue;
+					}
+
+					else if (!secondIsProcessed)
+					{
+						processedPixels[newPixel.x, newPixel.y] = true;
+					}
+				}
+				else if (!secondIsProcessed)
+				{
+					processedPixels[newPixel.x, newPixel.y] = true;
+				}
 			}
-		}
-		else if (!secondIsProcessed)
-		{
-			processedPixels[newPixel.x, newPixel.y] = true;
 		}
 	}
 }
