@@ -97,7 +97,7 @@ public class LineOfSight : MonoBehaviour
     {
         if (pr != null)
         {
-            mr.sharedMaterial.SetTexture("_ShadowTex", tex);
+            pr.material.SetTexture("_ShadowTex", tex);
         }
         else
         {

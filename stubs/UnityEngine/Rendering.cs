@@ -323,6 +323,7 @@ namespace UnityEngine
 
     public sealed class Projector : Behaviour
     {
+        public Material material;
     }
 
     public struct LOD
