@@ -47,11 +47,16 @@ public struct LineSegment
 
     public bool IsPointOnLineSegment(Point point)
     {
-        // Compares the fraction of the way along x with the fraction along y; equal fractions mean
-        // the point is on the infinite line. A vertical or horizontal segment divides by zero
-        // here, giving infinity or NaN.
-        if (Mathf.Approximately((point.P.x - p0.P.x) / (p1.P.x - p0.P.x), (point.P.y - p0.P.y) / (p1.P.y - p0.P.y)))
+        // Compares the fraction of the way along x with the fraction along y, cross-multiplied;
+        // equal products mean the point is on the infinite line.
+        if (Mathf.Approximately((point.P.x - p0.P.x) * (p1.P.y - p0.P.y), (point.P.y - p0.P.y) * (p1.P.x - p0.P.x)))
         {
+            // A vertical segment has no x range, so its extent is checked along y.
+            if (Mathf.Approximately(p0.P.x, p1.P.x))
+            {
+                return Mathf.Approximately(point.P.x, p0.P.x) && (Mathf.Approximately(point.P.y, p0.P.y) || Mathf.Approximately(point.P.y, p1.P.y)
+                    || (Mathf.Min(p0.P.y, p1.P.y) < point.P.y && point.P.y < Mathf.Max(p0.P.y, p1.P.y)));
+            }
             // A point matching either end x counts as on the segment, so the end points are
             // included.
             if (Mathf.Approximately(point.P.x, p0.P.x) || Mathf.Approximately(point.P.x, p1.P.x))
