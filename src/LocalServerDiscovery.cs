@@ -72,7 +72,7 @@ public class LocalServerDiscovery : SingletonInstantiatingMonoBehaviourSimple<Lo
             LocalNetwork.GetMyAddressAndMask( out address, out subnetMask );
             if (address == IPAddress.None || subnetMask == IPAddress.None) {
                 discoveredAddress = null;
-                discovery = null;
+                Interlocked.CompareExchange( ref discovery, null, Thread.CurrentThread );
                 return;
             }
 
@@ -104,7 +104,7 @@ public class LocalServerDiscovery : SingletonInstantiatingMonoBehaviourSimple<Lo
                 client.Close();
             }
 
-            discovery = null;
+            Interlocked.CompareExchange( ref discovery, null, Thread.CurrentThread );
         }
     }
 
