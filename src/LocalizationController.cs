@@ -385,7 +385,9 @@ public class LocalizationController : MonoBehaviour
 			{
 				if (table.ContainsKey(assetName))
 				{
-					return LoadAsset<TextAsset>(language, table[assetName]);
+					TextAsset loaded = LoadAsset<TextAsset>(language, table[assetName]);
+					if (loaded != null)
+						return loaded;
 				}
 				else
 				{
@@ -439,7 +441,9 @@ public class LocalizationController : MonoBehaviour
 			{
 				if (texture.ContainsKey(name))
 				{
-					return LoadAsset<Texture2D>(language, texture[name]);
+					Texture2D loaded = LoadAsset<Texture2D>(language, texture[name]);
+					if (loaded != null)
+						return loaded;
 				}
 				else
 				{
@@ -500,7 +504,9 @@ public class LocalizationController : MonoBehaviour
 			{
 				if (audio.ContainsKey(audioName))
 				{
-					return LoadAsset<AudioClip>(language, audio[audioName]);
+					AudioClip loaded = LoadAsset<AudioClip>(language, audio[audioName]);
+					if (loaded != null)
+						return loaded;
 				}
 				else
 				{
