@@ -323,6 +323,11 @@ public class MainGame : Photon.MonoBehaviour
             Debug.Log("WWW:" + facebookConfigURL);
             WWW www = new WWW(facebookConfigURL);
             yield return www;
+            if (!string.IsNullOrEmpty(www.error) || www.bytes == null || www.bytes.Length == 0)
+            {
+                Debug.LogWarning("Could not load facebook config: " + www.error);
+                yield break;
+            }
             string jsonData = string.Empty;
             if (!Base64.TryParseBase64(Encoding.UTF8, Encoding.UTF8.GetString(www.bytes), out jsonData))
             {
@@ -836,7 +841,7 @@ public class MainGame : Photon.MonoBehaviour
         float timeInSeconds = Convert.ToSingle(TimeCalendar.Instance.currentGameUtcTime.Subtract(TimeCalendar.Instance.startUtcTime).TotalSeconds);
         int score = CalculatePlayerScore(LocalPlayer.Instance.Balance);
 
-        if (!LocalNetwork.IsLocalMode())
+        if (!LocalNetwork.IsLocalMode() && facebookConfig != null)
         {
             string mapName = GetLevelNameShortHand();
             linkToFbConnect = facebookConfig.facebookURL +
