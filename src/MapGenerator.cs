@@ -1328,7 +1328,10 @@ public partial class MapGenerator : MonoBehaviour
             }
             else if (deepWaterBounds.Length > 1)
             {
-
+                if (lastBucketUsed == -1)
+                {
+                    lastBucketUsed = bucketOn;
+                }
                 ++bucketOn;
                 bucketOn %= deepWaterBounds.Length;
             }
@@ -1484,7 +1487,7 @@ public partial class MapGenerator : MonoBehaviour
     public void AddIslandMesh2Terrain(Mesh mesh, int startIndexX, int startIndexZ, int heightmapLengthX, int heightmapLengthZ, float boundSizeX, float boundSizeZ)
     {
         // This builds a throwaway terrain object on the same TerrainData. Only its Flush is used,
-        // and the object itself is not destroyed here.
+        // and the object itself is destroyed afterwards.
         var terrainGO = Terrain.CreateTerrainGameObject(terrain.terrainData);
         var meshGO = new GameObject("IslandMesh");
         var meshFilter = meshGO.AddComponent<MeshFilter>();
@@ -1497,12 +1500,14 @@ public partial class MapGenerator : MonoBehaviour
                 GameObject.Destroy(meshFilter);
                 GameObject.Destroy(collider);
                 GameObject.Destroy(meshGO);
+                GameObject.Destroy(terrainGO);
             }
             else
             {
                 GameObject.DestroyImmediate(meshFilter);
                 GameObject.DestroyImmediate(collider);
                 GameObject.DestroyImmediate(meshGO);
+                GameObject.DestroyImmediate(terrainGO);
             }
         };
         Bounds newBounds = collider.bounds;
