@@ -102,7 +102,8 @@ public class MiniMap : MonoBehaviour
                 }
                 else
                 {
-					LocalPlayer.Instance.unitController.StopEffects();
+					if (LocalPlayer.Instance.unitController != null)
+						LocalPlayer.Instance.unitController.StopEffects();
                     tycoonViewController.SetTargetPosition(new Vector3(hit.point.x, 0, hit.point.z), isDragging);
                 }
             }
