@@ -7,7 +7,13 @@ public static class MonoBehaviourExtension
 {
     public static void Invoke(this MonoBehaviour mb, Action task, float delay)
     {
-        mb.Invoke(task.Method.Name, delay);
+        mb.StartCoroutine(InvokeRoutine(task, delay));
+    }
+
+    private static IEnumerator InvokeRoutine(Action task, float delay)
+    {
+        yield return new WaitForSeconds(delay);
+        task();
     }
 
 	public static T GetFirstTypeInMonoChildren<T>(this Component mb) where T : class
