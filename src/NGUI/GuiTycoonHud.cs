@@ -195,15 +195,15 @@ namespace NGUI
 					}
 				case InGameMenu.InGameMenuExitToMainMenu:
 					{
-						// The menu value is cleared only when exit is confirmed; on cancel it
-						// keeps the selection.
+						// The menu value is cleared when exit is confirmed and on cancel, so the
+						// entry can be chosen again.
 						ShowModal(Local.STR["ConfirmExitHeader"], Local.STR["ConfirmExitBody"], () =>
 						{
 							MainGame.Instance.GoToMainMenuViaExitButton();
 							buttonMenu.value = string.Empty;
 						}, () =>
 						{
-							// do nothing
+							buttonMenu.value = string.Empty;
 						});
 						break;
 					}
@@ -321,7 +321,7 @@ namespace NGUI
 		/// </summary>
 		public void InfoPanelTweenFinished()
 		{
-			if (infoPanelQueue.Count > 0)
+			if (!showingInfoPanel && infoPanelQueue.Count > 0)
 			{
 				labelInfo.text = infoPanelQueue[0];
 				infoPanelQueue.RemoveAt(0);
