@@ -137,6 +137,10 @@ public class NonMobileVideoService : AVideoService, IQFOService, INonMobileVideo
 			WWW www = new WWW(preloadingVideos[0]);
 			yield return www;
 			string filePath = GetLocalVideoPath(preloadingVideos[0]);
+			if (string.IsNullOrEmpty(www.error))
+			{
+				System.IO.File.WriteAllBytes(filePath, www.bytes);
+			}
 			UnityEngine.Debug.Log("Saved video " + filePath);
 			preloadingVideos.RemoveAt(0);
 		}
