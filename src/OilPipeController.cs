@@ -97,6 +97,9 @@ public class OilPipeController : SingletonMonoBehaviour<OilPipeController> {
         if (p == null || p.error) {
             Debug.LogWarning("OnGetCorrectedPath - error? " + ((p == null) ? "null" : p.errorLog));
             
+            if (!isPathToMainBase) {
+                currentBoughtPipeNum++;
+            }
             ProcessNextPath();
             return;
         }
