@@ -28,9 +28,10 @@ public class SeismicCamera : MonoBehaviour {
       lastFingerPos = gesture.StartPosition;
     }else{
         Vector2 tmpPos = gesture.Position - lastFingerPos;
-        // Drag is inverted so the map follows the finger; scaling by frame time and speed keeps
-        // pan rate steady across frame rates.
-        transform.position += new Vector3(-tmpPos.x,0,-tmpPos.y) * Time.smoothDeltaTime * speed;
+        // Drag is inverted so the map follows the finger; the finger's move is scaled by speed at
+        // the 60 frames a second it was tuned for, not by the frame time, so the pan for a given
+        // drag is the same at any frame rate.
+        transform.position += new Vector3(-tmpPos.x,0,-tmpPos.y) * speed * (1f / 60f);
         LimitPosition();
         // Position is tracked per event so each move applies only the change since the last one.
         lastFingerPos = gesture.Position;
