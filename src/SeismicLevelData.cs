@@ -485,6 +485,7 @@ public class SeismicLevelData : MonoBehaviour {
                 
                 switch (layer) {
                     case Layer.Black:
+                    case Layer.White:
                         allPixels[pixelIndex] = pixel;
 
                         // Uses the pattern map of the last valid pixel; at the very start this is
