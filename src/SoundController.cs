@@ -236,9 +236,10 @@ public class SoundController : SingletonInstantiatingMonoBehaviour<SoundControll
                 enemyAtHalfWay = false;
             } else {
                 musicClip = musicTycoon;
-                // This is scheduled from the clip currently on musicSource, before the new clip is
-                // set.
-                StartCoroutine(playIngameSound(musicSource.clip.length + musicPause));
+                // This is scheduled from the tycoon clip's length; a clip that has finished is
+                // cleared so that it plays again.
+                StartCoroutine(playIngameSound(musicClip.length + musicPause));
+                if (!musicSource.isPlaying) musicSource.clip = null;
             }
             PlayMusicClip(musicClip);
         }
@@ -247,6 +248,7 @@ public class SoundController : SingletonInstantiatingMonoBehaviour<SoundControll
     public float musicPause = 60f;
     public void PlayMusic(MusicSoundType musicType) {
         if (musicType == MusicSoundType.Tycoon) {
+            StopAllCoroutines();
             StartCoroutine(playIngameSound(0f));
             musicSource.volume = volumeMusic;
         } 
