@@ -76,14 +76,14 @@ public class TimeCalendar : MonoBehaviour
 		{
 			day++;
 			daysPlayed++;
-			// The day resets to 1 once it reaches the month's length, so the last day of each
-			// month is never produced (a 31-day month shows days 1 to 30).
-			if (day >= DaysInMonth(month))
+			// The day resets to 1 once it passes the month's length, so every day of each
+			// month is produced (a 31-day month shows days 1 to 31).
+			if (day > DaysInMonth(month))
 			{
 				day = 1;
 				month++;
-				// The month wraps to January and the year advances once month reaches 10.
-				if (month >= 10)
+				// The month wraps to January and the year advances once month passes 12.
+				if (month > 12)
 				{
 					month = 1;
 					year++;
@@ -141,14 +141,14 @@ public class TimeCalendar : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Waits until daysPlayed exceeds daysPlayed + days, so the callback runs on the day after the
-	/// target, checked every secondsToADay/24 seconds (1.25 s at 30).
+	/// Waits until daysPlayed reaches daysPlayed + days, so the callback runs on the target day,
+	/// checked every secondsToADay/24 seconds (1.25 s at 30).
 	/// </summary>
 	private IEnumerator CallbackInDaysCoroutine(int days, Action callback)
 	{
 		int finalDay = daysPlayed + days;
 
-		while (daysPlayed <= finalDay)
+		while (daysPlayed < finalDay)
 		{
 			yield return new WaitForSeconds(secondsToADay / 24);
 		}
