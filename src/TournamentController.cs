@@ -134,7 +134,12 @@ public class TournamentController : SingletonInstantiatingMonoBehaviour<Tourname
 		while (isLoggedIn) {
 			WWW scenarioWWW = new WWW( API_URL + "game/scenario" + "?_format=json", Encoding.UTF8.GetBytes("unity_derp"), headers );
 			yield return scenarioWWW;
-			TournamentGameScenario currentScenario = JsonReader.Deserialize<TournamentGameScenarioParent>(scenarioWWW.text).data;
+			TournamentGameScenarioParent scenarioParent = string.IsNullOrEmpty(scenarioWWW.error) ? JsonReader.Deserialize<TournamentGameScenarioParent>(scenarioWWW.text) : null;
+			if (scenarioParent == null || scenarioParent.data == null) {
+				yield return StartCoroutine(this.WaitInRealTime( 60 ) );
+				continue;
+			}
+			TournamentGameScenario currentScenario = scenarioParent.data;
 			Debug.Log (scenarioWWW.text);
 			if (currentScenario.currentScenario != null) {
 				if (currentScenario.currentScenario == "northSea") {
@@ -158,7 +163,11 @@ public class TournamentController : SingletonInstantiatingMonoBehaviour<Tourname
 			headers.Add( "X-Http-Method-Override", "GET" );
 			WWW rankWWW = new WWW( API_URL + "team/" + _teamId.ToString() + "/rank" + "?_format=json", Encoding.UTF8.GetBytes("unity_derp"), headers );
 			yield return rankWWW;
-			TeamRankParent teamRankParent = JsonReader.Deserialize<TeamRankParent>(rankWWW.text);
+			TeamRankParent teamRankParent = string.IsNullOrEmpty(rankWWW.error) ? JsonReader.Deserialize<TeamRankParent>(rankWWW.text) : null;
+			if (teamRankParent == null || teamRankParent.data == null) {
+				yield return StartCoroutine(this.WaitInRealTime( 30 ) );
+				continue;
+			}
 			TeamRank teamRank = teamRankParent.data;
 			if (teamRank.rank != null) {
 				DisplayTeamStats( teamRank.rank.rank + " / " + teamRank.rank.rankTotal, teamRank.rank.sumPoints, teamRank.rank.averageROI, teamRank.startedGames + " / " + teamRank.endedGames );
@@ -192,12 +201,14 @@ public class TournamentController : SingletonInstantiatingMonoBehaviour<Tourname
 			}
 
 			TournamentGameSessionParent tournamentGameSessionParent = JsonReader.Deserialize<TournamentGameSessionParent>(startWWW.text);
-			TournamentGameSession gameSession = tournamentGameSessionParent.data;
-			if(!tournamentGameSessionParent.success){
+			TournamentGameSession gameSession = tournamentGameSessionParent != null ? tournamentGameSessionParent.data : null;
+			if(tournamentGameSessionParent == null || !tournamentGameSessionParent.success || gameSession == null){
 				errorFound = true;
 				Debug.LogError( "www response = " + startWWW.text );
 			}
-			_gameSessionId = gameSession.id;
+			if (gameSession != null) {
+				_gameSessionId = gameSession.id;
+			}
 		} else {
 			_gameSessionId = 0;
 		}

@@ -63,6 +63,13 @@ public class TournamentTests : IDisposable
         Assert.True(controller.inTournament);
         Assert.Equal(12, controller.teamId);
         Assert.Equal(32, Host.Build.Get<TournamentToken>(controller, "_token").token.Length);
+
+        // With the API gone, a game's start fails, so the lobby gives its start button back.
+        server.Stop();
+        result = null;
+        controller.StartCoroutine(controller.StartGameSession("12", "northSea", id => result = "started", () => result = "failed"));
+        RunUntil(() => result != null);
+        Assert.Equal("failed", result);
         controller.inTournament = false;
         controller.Reset();
     }
