@@ -115,10 +115,14 @@ public class WeatherSelector : MonoBehaviour {
 	
 	#endregion
 		
+	private IEnumerator transitionRoutine;
+	
 	public void ChangeWeatherTo( int weatherType, Color fog, float waves, float waveSharp, Color sunSpec)
 	{
-		StopAllCoroutines();
-		StartCoroutine( SmoothTransition(fog, waves, waveSharp, sunSpec));
+		if (transitionRoutine != null)
+			StopCoroutine(transitionRoutine);
+		transitionRoutine = SmoothTransition(fog, waves, waveSharp, sunSpec);
+		StartCoroutine( transitionRoutine );
 	}
 	
 	private IEnumerator SmoothTransition( Color fog, float waves, float waveSharp, Color sunSpec)
