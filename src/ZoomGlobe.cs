@@ -4,7 +4,7 @@ using UnityEngine;
 /// Moves the camera along its forward axis by pinch, and eases it toward minDistance when a
 /// location is chosen.
 /// </summary>
-[RequireComponent(typeof(PinchGesture))]
+[RequireComponent(typeof(PinchRecognizer))]
 public class ZoomGlobe : MonoBehaviour {
 
 	public float minDistance = 100;
