@@ -1,8 +1,8 @@
 using UnityEngine;
 
-[RequireComponent(typeof(DragGesture))]
-[RequireComponent(typeof(LongPressGesture))]
-[RequireComponent(typeof(TapGesture))]
+[RequireComponent(typeof(DragRecognizer))]
+[RequireComponent(typeof(LongPressRecognizer))]
+[RequireComponent(typeof(TapRecognizer))]
 public class MiniMap : MonoBehaviour
 {
     public enum Type

@@ -4,7 +4,7 @@ using UnityEngine;
 /// Spins the globe around its Y axis: auto-spin, finger drag, or an animated turn to a chosen
 /// location.
 /// </summary>
-[RequireComponent(typeof(DragGesture))]
+[RequireComponent(typeof(DragRecognizer))]
 public class RotateGlobeHorizontal : MonoBehaviour
 {
     public Transform skybox;

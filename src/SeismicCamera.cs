@@ -1,6 +1,6 @@
 using UnityEngine;
 
-[RequireComponent (typeof(DragGesture))]
+[RequireComponent (typeof(DragRecognizer))]
 public class SeismicCamera : MonoBehaviour {
   DragRecognizer dragRecognizer;
   Vector2 lastFingerPos;

@@ -3,7 +3,7 @@ using DG.Tweening.Core;
 using System.Collections;
 using UnityEngine;
 
-[RequireComponent(typeof(TapGesture))]
+[RequireComponent(typeof(TapRecognizer))]
 public class SeismicMiniGameController : SingletonInstantiatingMonoBehaviour<SeismicMiniGameController>
 {
     public Camera cam;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
-[RequireComponent(typeof(PinchGesture))]
-[RequireComponent(typeof(DragGesture))]
+[RequireComponent(typeof(PinchRecognizer))]
+[RequireComponent(typeof(DragRecognizer))]
 public class TycoonMovementController : MonoBehaviour {
 	private static TycoonMovementController instance;
 
