@@ -42,6 +42,10 @@ public class LoadVideosOnline : MonoBehaviour {
 		Debug.Log("Loading videos from: " + videoConfigURL);
 		WWW www = new WWW(videoConfigURL);
 		yield return www;
+		if (!string.IsNullOrEmpty(www.error) || www.bytes == null || www.bytes.Length == 0) {
+			Debug.LogWarning("Could not load video config: " + www.error);
+			yield break;
+		}
 		string jsonData = string.Empty;
 		jsonData = Encoding.UTF8.GetString(www.bytes, 0, www.bytes.Length);
 

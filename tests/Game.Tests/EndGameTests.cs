@@ -46,6 +46,21 @@ public class EndGameTests
         }
     }
 
+    // A share config and a video list that can't be fetched leave the start's default config, which the
+    // debrief's share link reads, and throw nothing.
+    [Fact]
+    public void ShareConfigThatCantBeFetchedLeavesTheDefault()
+    {
+        ServeWebFiles(out int port).Stop();
+        Assert.Empty(ExceptionsDuring(() =>
+        {
+            StartGame(null, "--param", "domain=127.0.0.1:" + port);
+            Do("click buttonSinglePlayerMenu", "wait 0.5", "click buttonCustomGame", "wait 2", "click Player0/readyToggle", "wait 0.5",
+                "click Player1/button", "wait 0.5", "click buttonStartGame", "wait 5");
+        }));
+        Assert.NotNull(MainGame.Instance.facebookConfig);
+    }
+
     // J31: the research ship, selected by its HUD logo, is sent by a tap on the open sea of its start
     // corner (kept free of islands on every map) and sails there.
     [Fact]
