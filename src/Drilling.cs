@@ -124,8 +124,8 @@ public class Drilling : BaseAction
     {
         purchaseProductionRigDirty = SetupUpgrade(UpgradeUnitType.ProductionRigDirty, GuiPanelType.PurchaseProductionOld, prefabPrdouctionRigOld.buildPrice, GUIString.ProductionPlatformUsed, GUIString.PlatformOldDetails);
         purchaseProductionRigClean = SetupUpgrade(UpgradeUnitType.ProductionRigClean, GuiPanelType.PurchaseProductionNew, prefabPrdouctionRigNew.buildPrice, GUIString.ProductionPlatformNew, GUIString.PlatformNewDetails);
-        GuiPanelSidePair productionRigDirty = new GuiPanelSidePair(purchaseProductionRigDirty as IGuiPanel);
-        GuiPanelSidePair productionRigClean = new GuiPanelSidePair(purchaseProductionRigClean as IGuiPanel);
+        GuiPanelSidePair productionRigDirty = new GuiPanelSidePair(purchaseProductionRigDirty);
+        GuiPanelSidePair productionRigClean = new GuiPanelSidePair(purchaseProductionRigClean);
 
         return new GuiPanelSidePair[] { productionRigDirty, productionRigClean };
     }
@@ -429,7 +429,7 @@ public class Drilling : BaseAction
         bool ownedByCurrentPlayer = (selectedLicense.owner == baseUnit.Owner);
         bool canDrill = (selectedLicense.state == License.State.Drilling);
         bool isShip = baseUnit.type == UnitType.DeepDrillShip;
-        bool isSeimaserd = (selectedLicense.state == License.State.SeismicPlayed);
+        bool isSeismicPlayed = (selectedLicense.state == License.State.SeismicPlayed);
         List<GuiPanelSidePair> guiPages = new List<GuiPanelSidePair>();
         string headline = GUIString.DrillingHeadline;
         string text = GUIString.DrillingBlockText;
@@ -437,7 +437,7 @@ public class Drilling : BaseAction
         if (ownedByCurrentPlayer)
         {
             // Drill ships may also drill on blocks with seismic only, not just blocks in drilling.
-            if (canDrill || (isShip && isSeimaserd))
+            if (canDrill || (isShip && isSeismicPlayed))
             {
                 bool enableDrilling = CanRun();
                 IMessageButtonGui drillingGui = guiTycoon.CreateNewPanel<IMessageButtonGui>(GuiPanelType.DrillingMinigame);
@@ -445,7 +445,7 @@ public class Drilling : BaseAction
                 drillingGui.SetOnOkButtonClicked(Run);
                 string buyText = LannevoIntToStringConverter.IntToString(GetDrillPrice());
                 drillingGui.SetButtonState(enableDrilling, GUIString.DrillButtonTextAMOUNT.Replace("@AMOUNT@", buyText));
-                guiPages.Add(new GuiPanelSidePair(drillingGui as IGuiPanel));
+                guiPages.Add(new GuiPanelSidePair(drillingGui));
             }
             else if (selectedLicense.state == License.State.DrillingPlayed)
             {
@@ -480,6 +480,6 @@ public class Drilling : BaseAction
 
     public void ShowResultGui(IMessageButtonGui resultGui)
     {
-        guiTycoon.ShowPopup(GUIString.DrillingResult, transform, ColorHelper.TordatraGray, new GuiPanelSidePair(resultGui as IGuiPanel));
+        guiTycoon.ShowPopup(GUIString.DrillingResult, transform, ColorHelper.TordatraGray, new GuiPanelSidePair(resultGui));
     }
 }

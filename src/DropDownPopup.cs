@@ -144,9 +144,9 @@ public class DropDownPopup
         Debug.Log("  " + Event.current.rawType + " " + Input.GetMouseButtonDown(0));
         for (int i = 0; i < text.Length; i++)
         {
-            bool haveNotPushedButton = GUILayout.Button(text[i], list);
-            haveNotPushedButton |= GUILayoutUtility.GetLastRect().Contains(Event.current.mousePosition) && Event.current.type == EventType.MouseDown && Event.current.button == 0;
-            if (haveNotPushedButton)
+            bool buttonPushed = GUILayout.Button(text[i], list);
+            buttonPushed |= GUILayoutUtility.GetLastRect().Contains(Event.current.mousePosition) && Event.current.type == EventType.MouseDown && Event.current.button == 0;
+            if (buttonPushed)
             {
                 Debug.Log("  BAM " + i);
                 callBack(i);

@@ -76,7 +76,7 @@ public class ExportSeismicMap : MonoBehaviour
             SeismicLevelData sd = levelData[i];
 
             sd.PreLoad();
-            yield return StartCoroutine(sd.PrepareTheLongRubberGlove());        
+            yield return StartCoroutine(sd.BuildLayerTextures());        
             timeSpent = Time.realtimeSinceStartup - timeSpent;
             timeAverage += timeSpent;
             yield return StartCoroutine(SeismicMiniGameController.Instance.DelayedDisplayGame(sd, 0));

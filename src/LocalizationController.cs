@@ -239,26 +239,26 @@ public class LocalizationController : MonoBehaviour
 		
 		// Paths from all languages go into one shared list with duplicates removed. The arrays
 		// therefore hold every relative path that exists in any language.
-		List<string> temp = new List<string>();
+		List<string> foundTextPaths = new List<string>();
 		foreach (string language in languages)
 		{
-			FindPathsTo<TextAsset>(Application.dataPath + "/Resources/Localization/" + language, ref temp);
+			FindPathsTo<TextAsset>(Application.dataPath + "/Resources/Localization/" + language, ref foundTextPaths);
 		}
-		textPaths = temp.ToArray();
+		textPaths = foundTextPaths.ToArray();
 		
-		List<string> temp2 = new List<string>();
+		List<string> foundTexturePaths = new List<string>();
 		foreach (string language in languages)
 		{
-			FindPathsTo<Texture2D>(Application.dataPath + "/Resources/Localization/" + language, ref temp2);
+			FindPathsTo<Texture2D>(Application.dataPath + "/Resources/Localization/" + language, ref foundTexturePaths);
 		}
-		texturePaths = temp2.ToArray();
+		texturePaths = foundTexturePaths.ToArray();
 		
-		List<string> temp3 = new List<string>();
+		List<string> foundAudioPaths = new List<string>();
 		foreach (string language in languages)
 		{
-			FindPathsTo<AudioClip>(Application.dataPath + "/Resources/Localization/" + language, ref temp3);
+			FindPathsTo<AudioClip>(Application.dataPath + "/Resources/Localization/" + language, ref foundAudioPaths);
 		}
-		audioPaths = temp3.ToArray();
+		audioPaths = foundAudioPaths.ToArray();
 		
 		// The tables are rebuilt so they stay in step with the new path arrays.
 		BuildPathDictionary();

@@ -558,7 +558,7 @@ public class MainGame : Photon.MonoBehaviour
 
         winPlayers.Clear();
 
-        BasePlayer nearestBasePlayerWithoutProspects = players[0];
+        BasePlayer highestRoiPlayer = players[0];
         foreach (BasePlayer p in players)
         {
             if (p == null)
@@ -583,9 +583,9 @@ public class MainGame : Photon.MonoBehaviour
                 case MultiplayerGameMode.ROI:
                     if (gameHasStarted && _currentTime.TotalSeconds >= RoomSettingsComponent.Instance.timedModeDurationInSeconds)
                     {
-                        if (p.ROI >= nearestBasePlayerWithoutProspects.ROI)
+                        if (p.ROI >= highestRoiPlayer.ROI)
                         {
-                            nearestBasePlayerWithoutProspects = p;
+                            highestRoiPlayer = p;
                         }
                     }
                     break;
@@ -595,9 +595,9 @@ public class MainGame : Photon.MonoBehaviour
             }
         }
 
-        if (RoomSettingsComponent.Instance.gameMode == MultiplayerGameMode.ROI && gameHasStarted && _currentTime.TotalSeconds >= RoomSettingsComponent.Instance.timedModeDurationInSeconds && !winPlayers.ContainsKey(nearestBasePlayerWithoutProspects.Oil))
+        if (RoomSettingsComponent.Instance.gameMode == MultiplayerGameMode.ROI && gameHasStarted && _currentTime.TotalSeconds >= RoomSettingsComponent.Instance.timedModeDurationInSeconds && !winPlayers.ContainsKey(highestRoiPlayer.Oil))
         {
-            winPlayers.Add(nearestBasePlayerWithoutProspects.Oil, nearestBasePlayerWithoutProspects);
+            winPlayers.Add(highestRoiPlayer.Oil, highestRoiPlayer);
         }
 
 

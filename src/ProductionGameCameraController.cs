@@ -84,14 +84,14 @@ public class ProductionGameCameraController : MonoBehaviour
 
 	public void Update()
 	{
-		float extraShittyEffects = 1.0f;
+		float effectIntensity = 1.0f;
 		if (currentCameraPosition == ProductionGameCameraController.CameraPosition.SLIDER_IS_ACTIVE) {
 			// Only in the slider state does the effect strength jitter each frame, in the range
 			// 0.7 to 1.2.
-			extraShittyEffects = 0.7f + 0.5f * (float) random.NextDouble();
+			effectIntensity = 0.7f + 0.5f * (float) random.NextDouble();
 		}
-		vignetting.chromaticAberration = chromaticAberrationMin + chromaticAberrationChange * cameraPositionRelative * extraShittyEffects;
-		vignetting.blur = blurDistanceMin + blurDistanceChange * cameraPositionRelative * extraShittyEffects * 2f;
+		vignetting.chromaticAberration = chromaticAberrationMin + chromaticAberrationChange * cameraPositionRelative * effectIntensity;
+		vignetting.blur = blurDistanceMin + blurDistanceChange * cameraPositionRelative * effectIntensity * 2f;
 		vignetting.blurSpread = 1f;
 
 		// Runs over a copy, so a delegate that finishes is removed from the list while iterating.

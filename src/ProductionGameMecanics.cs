@@ -35,8 +35,8 @@ public class ProductionGameMecanics
 	{
         // Lerp clamps val to 0..1, and the result is never below 1. For example, total 3000 at val
         // 0.5 gives 1995.
-        float barrelagtion = Mathf.Lerp(leftBarrels, rightBarrels, (float)val);
-        return Math.Max(1, barrelagtion);
+        float barrels = Mathf.Lerp(leftBarrels, rightBarrels, (float)val);
+        return Math.Max(1, barrels);
     }
     
 	public float GetBarrelsPrMinute(double val) 

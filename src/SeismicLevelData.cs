@@ -326,7 +326,7 @@ public class SeismicLevelData : MonoBehaviour {
         // Cleared first so queries return placeholders while the coroutine rebuilds the data.
         isPrepared = false;
         PreLoad();
-        StartCoroutine(PrepareTheLongRubberGlove());
+        StartCoroutine(BuildLayerTextures());
     }
 
 
@@ -368,10 +368,10 @@ public class SeismicLevelData : MonoBehaviour {
         alphaLookup = new AlphaLayer[width * height];
     }
     /// <summary>
-    /// yes i recommend this name its foinny
+    /// Classifies the map's pixels, then builds its edge, layer and alpha textures, spread over frames.
     /// </summary>
     /// <returns></returns>
-    internal IEnumerator PrepareTheLongRubberGlove() {
+    internal IEnumerator BuildLayerTextures() {
         if (allPixels == null) {
             Debug.LogWarning("allPixels null");
         }

@@ -273,8 +273,8 @@ public class TycoonMovementController : MonoBehaviour {
 			previousCameraHeight = transform.position.y;
 		}
 
-		float nasty = heightDiff / -transform.forward.y;
-		targetPosition += transform.forward * nasty;
+		float distanceAlongView = heightDiff / -transform.forward.y;
+		targetPosition += transform.forward * distanceAlongView;
 
 		animationProgress = 0;
 		animationSpeed = 1f / (transform.position - targetPosition).magnitude * moveSpeed;
@@ -285,8 +285,8 @@ public class TycoonMovementController : MonoBehaviour {
 			return;
 		}
 		float heightDiff = transform.position.y - previousCameraHeight;
-		float nasty = heightDiff / transform.forward.y;
-		targetPosition = transform.position + -transform.forward * nasty;
+		float distanceAlongView = heightDiff / transform.forward.y;
+		targetPosition = transform.position + -transform.forward * distanceAlongView;
 		animationProgress = 0;
 		animationSpeed = 1f / (transform.position - targetPosition).magnitude * moveSpeed;
 	}
@@ -306,12 +306,12 @@ public class TycoonMovementController : MonoBehaviour {
 			pos = transform.position + ray.direction * gesture.Delta * scrollZoomSpeed;
 			if (gesture.Delta < 0 && pos.y >= maximumBound.y) {
 				float heightDiff = transform.position.y - maximumBound.y;
-				float nasty = heightDiff / ray.direction.y;
-				transform.position = transform.position + -ray.direction * nasty;
+				float distanceAlongView = heightDiff / ray.direction.y;
+				transform.position = transform.position + -ray.direction * distanceAlongView;
 			} else if (gesture.Delta > 0 && pos.y <= minimumBound.y) {
 				float heightDiff = transform.position.y - minimumBound.y;
-				float nasty = heightDiff / ray.direction.y;
-				transform.position = transform.position + -ray.direction * nasty;
+				float distanceAlongView = heightDiff / ray.direction.y;
+				transform.position = transform.position + -ray.direction * distanceAlongView;
 			} else {
 				transform.position = pos;
 				LimitCameraToBounds();
