@@ -138,10 +138,8 @@ public class GuiBaseUnitLogo : GuiWorldTransform, IGuiBaseUnitLogo
 		Debug.Log("GuiBaseUnitLogo.OnDestroy");
 		if (this.unit != null)
 		{
-			BaseUnit baseUnit = this.unit;
-			baseUnit.onGetNewLicenseZone = (BaseUnit.OnGetNewLicenseZoneDelegate)Delegate.Remove(baseUnit.onGetNewLicenseZone, new BaseUnit.OnGetNewLicenseZoneDelegate(this.UpdateGui));
-			BaseUnit baseUnit2 = this.unit;
-			baseUnit2.onSafetyMaintenanceChanged -= this.UpdateGui;
+			this.unit.onGetNewLicenseZone -= this.UpdateGui;
+			this.unit.onSafetyMaintenanceChanged -= this.UpdateGui;
 		}
 		// Checks Present first so that destroying during shutdown does not make the instantiating
 		// singleton create a new EventManager.
@@ -210,17 +208,13 @@ public class GuiBaseUnitLogo : GuiWorldTransform, IGuiBaseUnitLogo
 		this.rangeBarOil.gameObject.SetActive(false);
 		this.spriteIcon.spriteName = bu.GetUnitIconName();
 		this.spriteIcon.enabled = false;
-		BaseUnit baseUnit = bu;
-		baseUnit.onGetNewLicenseZone = (BaseUnit.OnGetNewLicenseZoneDelegate)Delegate.Combine(baseUnit.onGetNewLicenseZone, new BaseUnit.OnGetNewLicenseZoneDelegate(this.UpdateGui));
-		BaseUnit baseUnit2 = bu;
-		baseUnit2.onSafetyMaintenanceChanged += this.UpdateGui;
+		bu.onGetNewLicenseZone += this.UpdateGui;
+		bu.onSafetyMaintenanceChanged += this.UpdateGui;
 		SingletonInstantiatingMonoBehaviour<global::EventManager>.Instance.SubscribeTo(global::EventManager.Event.LicensePurchased, new global::EventManager.OnEventCallback(this.UpdateGui));
 		SingletonInstantiatingMonoBehaviour<global::EventManager>.Instance.SubscribeTo(global::EventManager.Event.SeismicPurchased, new global::EventManager.OnEventCallback(this.UpdateGui));
 		SingletonInstantiatingMonoBehaviour<global::EventManager>.Instance.SubscribeTo(global::EventManager.Event.SeismicPlayed, new global::EventManager.OnEventCallback(this.UpdateGui));
-		BaseUnit baseUnit3 = bu;
-		baseUnit3.onSelected = (BaseUnit.OnSelectedDelegate)Delegate.Combine(baseUnit3.onSelected, new BaseUnit.OnSelectedDelegate(this.ShowSelection));
-		BaseUnit baseUnit4 = bu;
-		baseUnit4.onDeSelected = (BaseUnit.OnDeSelectedDelegate)Delegate.Combine(baseUnit4.onDeSelected, new BaseUnit.OnDeSelectedDelegate(this.ShowDeselection));
+		bu.onSelected += this.ShowSelection;
+		bu.onDeSelected += this.ShowDeselection;
 		// Fills the labels from the current licence before the collapsed state is applied.
 		this.UpdateGui(this.unit.licenseZone);
 		this.SetExpand(false);

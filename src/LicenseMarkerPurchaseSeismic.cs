@@ -82,7 +82,7 @@ public class LicenseMarkerPurchaseSeismic : BaseAction
             baseUnit.Owner.onBalanceChanged += UpdateGui;
             UpdateGui();
             string header = GUIString.LicenseExploreHeadline.Replace("@AMOUNT1@", selectedLicense.name);
-            guiTycoon.ShowPopup(header, GUIString.LicenseExploreBlockText, baseUnit.transform, ColorHelper.TordatraGray, new GuiPanelSidePair(purchaseSeismic as IGuiPanel));
+            guiTycoon.ShowPopup(header, GUIString.LicenseExploreBlockText, baseUnit.transform, ColorHelper.TordatraGray, new GuiPanelSidePair(purchaseSeismic));
         }
     }
 

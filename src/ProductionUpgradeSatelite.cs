@@ -478,7 +478,7 @@ public class ProductionUpgradeSatelite : BaseAction {
             guiTycoon.ShowPopup(GUIString.ProductionHeadline,GUIString.ProductionBlockText,
                 baseUnit.transform,
 				ColorHelper.TordatraGray,
-                new GuiPanelSidePair(minigameStarterPanel as IGuiPanel, false)
+                new GuiPanelSidePair(minigameStarterPanel, false)
             );
 
         }
@@ -491,7 +491,7 @@ public class ProductionUpgradeSatelite : BaseAction {
                 upgradeTanker = SetupUpgrade(UpgradeUnitType.Tanker, GuiPanelType.PurchaseTanker, oiltankerPrefab.buildPrice,
                     GUIString.ProductionTankerHeadline, GUIString.ProductionTankerBlockText);
 
-                panels.Add(new GuiPanelSidePair(upgradeTanker as IGuiPanel, false));
+                panels.Add(new GuiPanelSidePair(upgradeTanker, false));
             }
 
             // PIPE UPGRADE
@@ -512,7 +512,7 @@ public class ProductionUpgradeSatelite : BaseAction {
                 upgradePipes = SetupUpgrade(UpgradeUnitType.Pipes, GuiPanelType.PurchasePipes, (int)pipePrice,
                     GUIString.ProductionPipesHeadline, blockText);
 
-                panels.Add(new GuiPanelSidePair(upgradePipes as IGuiPanel, false));
+                panels.Add(new GuiPanelSidePair(upgradePipes, false));
             }
 
 
@@ -539,7 +539,7 @@ public class ProductionUpgradeSatelite : BaseAction {
 
 				upgradeSatelite.SetButtonState(canPurchaseNow,hasPurchasedText);
 
-				panels.Add(new GuiPanelSidePair(upgradeSatelite as IGuiPanel, false));
+				panels.Add(new GuiPanelSidePair(upgradeSatelite, false));
 			}
 
 			price = GameBalance.Instance.productionTechPrice[numberOfUpgradeTech];
@@ -565,7 +565,7 @@ public class ProductionUpgradeSatelite : BaseAction {
 				
 				upgradeTech.SetButtonState(canPurchaseNow, hasPurchasedText);
 
-				panels.Add(new GuiPanelSidePair(upgradeTech as IGuiPanel, false));
+				panels.Add(new GuiPanelSidePair(upgradeTech, false));
 			}
             // SHOW THE PANEL
             guiTycoon.ShowPopup(GUIString.ProductionProducingHeadline,GUIString.ProductionProducingBlockText,

@@ -159,7 +159,7 @@ public class PurchaseLicense : BaseAction
 		GetPanelTextAndHeadline(out panelHeadline, out panelText);
 		
 		guiTycoon.ShowPopup(panelHeadline, panelText, baseUnit.transform, 
-		                    Color.white, new GuiPanelSidePair[] {new GuiPanelSidePair(licensePurchase as IGuiPanel, false)});
+		                    Color.white, new GuiPanelSidePair[] {new GuiPanelSidePair(licensePurchase, false)});
 	}
 	
 	protected override void HideSelection()

@@ -349,7 +349,7 @@ public class SafetyMaintenance : BaseAction
 			guiPanelButton = btn.GetComponent<UIButton>();
 		}
 
-		guiTycoon.AddToPopup(new GuiPanelSidePair[] {new GuiPanelSidePair(safetyMaintenance as IGuiPanel, true)});
+		guiTycoon.AddToPopup(new GuiPanelSidePair[] {new GuiPanelSidePair(safetyMaintenance, true)});
 		
 		UpdateGui();
 	}

@@ -84,7 +84,7 @@ public class UpgradeResearchShip : BaseAction
 		
 		purchaseHelicopter = guiTycoon.CreateNewPanel<IMessageButtonGui>(GuiPanelType.PurchaseHelicopter);
 		UpdateGui();
-		guiTycoon.AddToPopup(new GuiPanelSidePair(purchaseHelicopter as IGuiPanel, false));
+		guiTycoon.AddToPopup(new GuiPanelSidePair(purchaseHelicopter, false));
 	}
 
 	private void UpdateGui()
