@@ -184,7 +184,7 @@ namespace Host
 
         public static UIButton Button(GameObject parent, string name, ELocalizeKey caption)
         {
-            UIButton button = Button(parent, name, (string)null);
+            UIButton button = Button(parent, name, null);
             Label(button.gameObject, "Label", caption);
             return button;
         }

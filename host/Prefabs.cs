@@ -335,7 +335,7 @@ namespace Host
             Build.Set(submit, "startStudentText", Build.Input(Build.Add<UIInput>(Build.Child(go, "inputStudentName")), null));
             Build.Set(submit, "startStudentEmail", Build.Input(Build.Add<UIInput>(Build.Child(go, "inputStudentEmail")), null));
             Build.Set(submit, "startTeacherEmail", Build.Input(Build.Add<UIInput>(Build.Child(go, "inputTeacherEmail")), null));
-            UIButton send = Build.Button(go, "buttonSubmit", (string)null);
+            UIButton send = Build.Button(go, "buttonSubmit", null);
             Build.Set(submit, "submitAnswerText", Build.Label(send.gameObject, "Label", string.Empty));
             Build.Set(submit, "toggleCollider", send.GetComponent<BoxCollider>());
             return go;

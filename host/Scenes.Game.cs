@@ -416,7 +416,7 @@ namespace Host
                     // button (moved to the popup's grid) opens and closes the panel, the parent of
                     // the panel's background widget.
                     UIWidget background = Build.Add<UIWidget>(Build.Child(panelObject, "background"));
-                    UIButton tab = Build.Button(panelObject, "panelButton", (string)null);
+                    UIButton tab = Build.Button(panelObject, "panelButton", null);
                     GuiPanelButton panelButton = tab.gameObject.AddComponent<GuiPanelButton>();
                     Build.Set(panelButton, "panelWidget", background);
                     // Its icon (the sprite SetPanelType gives it) is what tells the tabs apart.

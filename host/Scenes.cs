@@ -660,7 +660,7 @@ namespace Host
         // A button whose caption is a label the code fills (a serialized UILabel of `owner`).
         private static UIButton LabelledButton(GameObject parent, string name, Component owner, string labelField)
         {
-            UIButton button = Build.Button(parent, name, (string)null);
+            UIButton button = Build.Button(parent, name, null);
             Build.Set(owner, labelField, Build.Label(button.gameObject, "Label", string.Empty));
             return button;
         }

@@ -30,7 +30,7 @@ public class UILabel : UIWidget
         float y = 0.5f * mHeight - lp.y;
         if (x < 0f || y < 0f || x > mWidth || y > mHeight) return FirstUrl();
 
-        float cellW = Mathf.Max(1f, mFontSize * 0.5f), cellH = Mathf.Max(1f, (float)mFontSize);
+        float cellW = Mathf.Max(1f, mFontSize * 0.5f), cellH = Mathf.Max(1f, mFontSize);
         int col = Mathf.FloorToInt(x / cellW), row = Mathf.FloorToInt(y / cellH);
         int perLine = Mathf.Max(1, Mathf.FloorToInt(mWidth / cellW));
         int r = 0, c = 0;

@@ -30,7 +30,7 @@ public static partial class PhotonNetwork
     private static readonly Queue<RpcCall> queuedRpcs = new Queue<RpcCall>();
     private static readonly Dictionary<string, MethodInfo[]> rpcMethodCache = new Dictionary<string, MethodInfo[]>();
 
-    private const int MaxViewIds = 1000;
+    internal const int MaxViewIds = 1000;
 
     private class RpcCall
     {

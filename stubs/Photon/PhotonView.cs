@@ -42,7 +42,7 @@ public class PhotonView : Photon.MonoBehaviour
 
     public int CreatorActorNr
     {
-        get { return viewIdField / 1000; }
+        get { return viewIdField / PhotonNetwork.MaxViewIds; }
     }
 
     public bool isSceneView

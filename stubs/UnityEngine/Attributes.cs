@@ -70,7 +70,7 @@ namespace UnityEngine
 
     // Legacy Flash-export markers (Unity 3.5 - 4.x).
     [AttributeUsage(AttributeTargets.All)]
-    public sealed class NotRenamed : Attribute
+    public sealed class NotRenamedAttribute : Attribute
     {
     }
 
