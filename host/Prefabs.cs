@@ -1,7 +1,7 @@
 // The prefabs and assets that the code loads by name: Resources.Load ("Instantiate/<Type>" for the
 // self-instantiating singletons, the localisation controller, the minigames, the ScriptableObject
 // settings) and PhotonNetwork.Instantiate ("Network/...", "Reservoir"). Each is built once, as an asset,
-// with the game's own classes and the values a job needs.
+// with the game's own classes and the values its features need.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The drill event game (J46-J48), a program of its own in the code: DrillGameController with its default
+// The drill event game, a program of its own in the code: DrillGameController with its default
 // version (EventGame) runs an attract screen replaying a recorded drill path, lets one or two joystick
 // players join, plays a 45 s round and takes their highscores. Started with --event instead of MainMenu;
 // the scene is the drill minigame's world and GUI (Prefabs.Game.cs) plus what the event version looks up.

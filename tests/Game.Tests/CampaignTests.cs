@@ -5,12 +5,12 @@ using Xunit;
 using static MainMenuTests;
 
 /// <summary>
-/// The single-player campaign on the tycoon map (J29 onwards), played with the host's commands as
-/// host/campaign-session.txt does; each test plays the path up to its job.
+/// The single-player campaign on the tycoon map, played with the host's commands as
+/// host/campaign-session.txt does; each test plays the path up to the step it checks.
 /// </summary>
 public class CampaignTests
 {
-    // J29: main menu -> campaign -> the globe's first level (North Sea) -> the match.
+    // Main menu -> campaign -> the globe's first level (North Sea) -> the match.
     private static void StartMatch(string location = "North Sea")
     {
         StartGame();
@@ -24,13 +24,13 @@ public class CampaignTests
         Do("click start", "wait 20");
     }
 
-    // J32: the research ship's licence panel, then Buy.
+    // The research ship's licence panel, then Buy.
     private static void BuyLicence()
     {
         Do("click buttonLogo", "wait 1", "click btn_license_marker", "wait 1", "click buttonOk", "wait 3");
     }
 
-    // J34/J35: the licence marker's seismic panel, then the minigame: load the data, tap the
+    // The licence marker's seismic panel, then the minigame: load the data, tap the
     // reservoir under the dome in the middle of the section, analyse, accept.
     private static void PlaySeismic()
     {
@@ -38,13 +38,13 @@ public class CampaignTests
             "click buttonAnalyze", "wait 1", "click buttonAccept", "wait 2");
     }
 
-    // J36: a minute of income, then the jack-up.
+    // A minute of income, then the jack-up.
     private static void BuyRig()
     {
         Do("wait 60", "click btn_jackup", "wait 1", "click buttonOk", "wait 15");
     }
 
-    // J37: select the rig again once the drilling price is earned, drill, and drill straight down to the oil.
+    // Select the rig again once the drilling price is earned, drill, and drill straight down to the oil.
     private static void Drill()
     {
         Do("wait 15", "click GuiUnitPanel/buttonClose", "wait 1", "click buttonCycleRigs", "wait 1", "click btn_drilling",
@@ -52,21 +52,21 @@ public class CampaignTests
             "axis Vertical1 1", "wait 15", "axis Vertical1 0", "wait 5");
     }
 
-    // J38: accept the drilling result, earn the used platform (3M) and build it; select it again.
+    // Accept the drilling result, earn the used platform (3M) and build it; select it again.
     private static void BuyProduction()
     {
         Do("click minigamePlayerGUI/miniGameEndGUI/acceptResultButton", "wait 60", "click btn_production_platform_used", "wait 1", "click buttonOk",
             "wait 15");
     }
 
-    // J39: the production minigame: start it, drag the pump rate up to 0.9, start the pump, stop it, proceed.
+    // The production minigame: start it, drag the pump rate up to 0.9, start the pump, stop it, proceed.
     private static void PlayProduction()
     {
         Do("click buttonCycleRigs", "wait 1", "click btn_water_injection", "wait 1", "click buttonOk", "wait 1", "click buttonStartGame",
             "wait 1", "drag 640 160 800 160", "wait 0.5", "click buttonStart", "wait 1.3", "click buttonStart", "wait 0.5", "click buttonProceed", "wait 3");
     }
 
-    // From the start to a production platform: the steps above, each job in turn.
+    // From the start to a production platform: the steps above, each in turn.
     private static void PlayToProductionPlatform()
     {
         StartMatch();
@@ -111,13 +111,13 @@ public class CampaignTests
         Assert.NotNull(LocalPlayer.Instance);
         Assert.True(Time.timeScale > 0f);
 
-        // J31: the X deselects the unit, which closes its popup.
+        // The X deselects the unit, which closes its popup.
         Do("click buttonLogo", "wait 1", "click GuiUnitPanel/buttonClose", "wait 1");
         Assert.Null(LocalPlayer.Instance.GetComponent<UnitController>().selectedUnit);
         Assert.False(Shown("btn_license_marker"));
     }
 
-    // J3: the location chosen on the globe is the match's.
+    // The location chosen on the globe is the match's.
     [Fact]
     public void LocationChosenOnTheGlobeIsPlayed()
     {
@@ -192,7 +192,7 @@ public class CampaignTests
         Assert.True(Time.timeScale > 0f);
     }
 
-    // J37: the drilling GUI's knowledge-base button opens the Drilling subject; after the oil is hit a paid
+    // The drilling GUI's knowledge-base button opens the Drilling subject; after the oil is hit a paid
     // retry drills again, and a path that meets the oil off its middle scores less than the straight one.
     [Fact]
     public void DrillingRetryScoresTheHitOfTheNewPath()
@@ -214,7 +214,7 @@ public class CampaignTests
         Assert.True(DrillMiniGameController.get.DrillGameResult < straight - 0.1f, straight + " then " + DrillMiniGameController.get.DrillGameResult);
     }
 
-    // J38 then J39: the production platform replaces the rig; its minigame sets the production.
+    // The production platform replaces the rig; its minigame sets the production.
     [Fact]
     public void ProductionMinigameSetsTheProductionAndResumesTheGame()
     {
@@ -230,7 +230,7 @@ public class CampaignTests
         Assert.True(Shown("leftGridPanelHolder/btn_oiltanker"));
     }
 
-    // J40/J41: the tanker is bought; loaded and on its way home, it is tapped where `show` puts it and sent
+    // The tanker is bought; loaded and on its way home, it is tapped where `show` puts it and sent
     // back to the platform by a tap on the platform.
     [Fact]
     public void TankerIsReRoutedByTappingThePlatform()
@@ -358,7 +358,7 @@ public class CampaignTests
         }
     }
 
-    // J30: a drag on the sea, a pinch and a tap on the minimap each move the tycoon camera.
+    // A drag on the sea, a pinch and a tap on the minimap each move the tycoon camera.
     [Fact]
     public void DragPinchAndMinimapTapMoveTheCamera()
     {

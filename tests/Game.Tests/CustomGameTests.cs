@@ -5,7 +5,7 @@ using Xunit;
 using static MainMenuTests;
 
 /// <summary>
-/// J5: the single-player custom game, set up from the main menu with the host's commands.
+/// The single-player custom game, set up from the main menu with the host's commands.
 /// </summary>
 public class CustomGameTests
 {
@@ -49,7 +49,7 @@ public class CustomGameTests
         Assert.Equal(PhotonNetwork.room.playerCount, PhotonNetwork.room.maxPlayers);
 
         // The match holds the network queue until its licence map is built; by then the licences know their centres, to
-        // which the buildings a rejoin's replay makes (BaseUnit.Start) snap before the game starts (J17).
+        // which the buildings a rejoin's replay makes (BaseUnit.Start) snap before the game starts.
         OnlineTests.StepUntil(() => Application.loadedLevelName == LevelNames.MainGame.ToString() && PhotonNetwork.isMessageQueueRunning);
         Assert.All(LicenseMap.Instance.licenses, l => Assert.Equal(l.centerGameObject.transform.position, Build.Get<Vector3>(l, "centerPosition")));
     }

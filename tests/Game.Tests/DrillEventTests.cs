@@ -5,7 +5,7 @@ using Xunit;
 using static MainMenuTests;
 
 /// <summary>
-/// J46-J47: the drill event game as `Host --event` starts it (host/Scenes.Event.cs): a top-15 score entered
+/// The drill event game as `Host --event` starts it (host/Scenes.Event.cs): a top-15 score entered
 /// by name is stored and comes back after a restart; when only player 2 of two qualifies, player 2's entry ends it.
 /// </summary>
 public class DrillEventTests

@@ -23,7 +23,7 @@ public class EduTests
         return Local.STR[buttonKey] + "    " + percent + Local.STR["EduCenterProgress"];
     }
 
-    // J21: the student's splash leads to today's programme; the header opens the themes and the glossary.
+    // The student's splash leads to today's programme; the header opens the themes and the glossary.
     [Fact]
     public void StudentReadsTodaysProgrammeAThemeAndTheGlossary()
     {
@@ -47,7 +47,7 @@ public class EduTests
         Assert.Equal("Licence", MainMenuTests.Text("Page/Table/DoubleColumnLabel(Clone)"));
     }
 
-    // J22/J23: questions answered through the rows show as progress on the task button, are mailed on
+    // Questions answered through the rows show as progress on the task button, are mailed on
     // the submit row (to the mail stand-in, started here) as typed and outlive a restart; reset forgets them.
     [Fact]
     public void AnsweredQuestionsShowAsProgressOnTheTaskButton()
@@ -98,7 +98,7 @@ public class EduTests
         Assert.Equal(Progress("EduTask1Button", 0), MainMenuTests.Text("buttonGameTasks/Label"));
     }
 
-    // J24: the teacher's splash left by its Back: Teacher then opens the guide, with no page read yet.
+    // The teacher's splash left by its Back: Teacher then opens the guide, with no page read yet.
     [Fact]
     public void TeacherSplashBackThenTeacherOpensTheGuide()
     {
@@ -109,7 +109,7 @@ public class EduTests
         Assert.False(MainMenuTests.Shown("Page/Table/HeaderLabel(Clone)"));
     }
 
-    // J24: the teacher's splash leads to the guide; the page last read comes back on the next visit.
+    // The teacher's splash leads to the guide; the page last read comes back on the next visit.
     [Fact]
     public void TeacherReadsTheGuideAndComesBackToTheLastPage()
     {

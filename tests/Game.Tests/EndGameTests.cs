@@ -6,7 +6,7 @@ using Xunit;
 using static MainMenuTests;
 
 /// <summary>
-/// J44: a custom single-player game (J5) in Timed mode played to its end, as host/endgame-session.txt does,
+/// A custom single-player game in Timed mode played to its end, as host/endgame-session.txt does,
 /// with the share config served by the web-files stand-in (stubs/Services) started in this process.
 /// </summary>
 public class EndGameTests
@@ -61,7 +61,7 @@ public class EndGameTests
         Assert.NotNull(MainGame.Instance.facebookConfig);
     }
 
-    // J31: the research ship, selected by its HUD logo, is sent by a tap on the open sea of its start
+    // The research ship, selected by its HUD logo, is sent by a tap on the open sea of its start
     // corner (kept free of islands on every map) and sails there.
     [Fact]
     public void SelectedShipSailsToTheTappedSea()

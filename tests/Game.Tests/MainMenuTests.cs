@@ -134,13 +134,13 @@ public class MainMenuTests
         Do("click buttonFullscreen");
         Assert.True(Screen.fullScreen);
 
-        // J28: Exit goes through the Exit scene, whose script ends the application.
+        // Exit goes through the Exit scene, whose script ends the application.
         Do("click buttonExit", "wait 3");
         Assert.Equal(LevelNames.Exit.ToString(), Application.loadedLevelName);
         Assert.True(EngineHost.QuitRequested);
     }
 
-    // J1: the typed name is the player's, and the local id follows it; a saved name is offered at start.
+    // The typed name is the player's, and the local id follows it; a saved name is offered at start.
     [Fact]
     public void TypedNameIsThePlayersAndASavedNameIsOfferedAtStart()
     {
@@ -159,7 +159,7 @@ public class MainMenuTests
         Assert.Equal(NetworkConnect.GetUid("Bob"), NetworkConnect.Instance.localUid);
     }
 
-    // J9: with local.txt the game is in LAN mode, and the Multiplayer button opens the menu whose discovery
+    // With local.txt the game is in LAN mode, and the Multiplayer button opens the menu whose discovery
     // finds the server (only that menu sets its address, so the button can't wait for a connection).
     [Fact]
     public void InLanModeTheMultiplayerButtonOpensTheMenuThatFindsTheServer()
@@ -182,7 +182,7 @@ public class MainMenuTests
         }
     }
 
-    // J2: the campaign start makes the offline room named after the local id, NetworkRoom's
+    // The campaign start makes the offline room named after the local id, NetworkRoom's
     // RequestPlayerIndex RPC gives the local player slot 0, and the globe follows the trailer.
     [Fact]
     public void CampaignStartJoinsTheOfflineRoomAsPlayerZeroAndOpensTheGlobe()
@@ -204,7 +204,7 @@ public class MainMenuTests
         Assert.True(Shown("buttonMainMenu"));
     }
 
-    // J4: the globe's Main menu button leads back to a main menu that starts the campaign again.
+    // The globe's Main menu button leads back to a main menu that starts the campaign again.
     [Fact]
     public void GlobesMainMenuButtonLeadsBackToAWorkingMenu()
     {
@@ -223,7 +223,7 @@ public class MainMenuTests
         Assert.Equal(LevelNames.LevelSelect.ToString(), Application.loadedLevelName);
     }
 
-    // J19: the first subject opens with the knowledge base; choosing one shows its text in the
+    // The first subject opens with the knowledge base; choosing one shows its text in the
     // layout its type names (Text or Video).
     [Fact]
     public void ChosenSubjectIsShownInTheLayoutOfItsType()
@@ -249,7 +249,7 @@ public class MainMenuTests
         Assert.False(Shown("templateContentText/labelText"));
     }
 
-    // J25, J26: the settings popups set the window mode and the music and effect volumes.
+    // The settings popups set the window mode and the music and effect volumes.
     [Fact]
     public void SettingsPopupsSetScreenModeAndVolumes()
     {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The match map's generation (J29) with the values MapGenerator and the MainGame scene use:
+/// The match map's generation with the values MapGenerator and the MainGame scene use:
 /// the island rectangles, the island from the room's seed, and the licence centres.
 /// </summary>
 public class MapTests

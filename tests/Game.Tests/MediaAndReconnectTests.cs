@@ -7,9 +7,9 @@ using Xunit;
 using static MainMenuTests;
 
 /// <summary>
-/// The videos (J19, J20) from the web-files stand-in (stubs/Services) started in this process on a free port,
+/// The videos from the web-files stand-in (stubs/Services) started in this process on a free port,
 /// with the request parameters' domain and the connection check pointed at it; and a lost connection in an
-/// online match (J45) through the Photon server stand-in started in this process.
+/// online match through the Photon server stand-in started in this process.
 /// </summary>
 public class MediaAndReconnectTests
 {
@@ -36,7 +36,7 @@ public class MediaAndReconnectTests
         return movie != null && movie.isPlaying ? movie : null;
     }
 
-    // J20: the single-player start plays the trailer (a 10 s placeholder); when it ends, the globe loads.
+    // The single-player start plays the trailer (a 10 s placeholder); when it ends, the globe loads.
     [Fact]
     public void TrailerPlaysAtTheSinglePlayerStartAndTheGlobeFollowsItsEnd()
     {
@@ -59,7 +59,7 @@ public class MediaAndReconnectTests
         }
     }
 
-    // J19, J20: the knowledge base's video subject plays its video; any key skips it.
+    // The knowledge base's video subject plays its video; any key skips it.
     [Fact]
     public void KnowledgeBaseSubjectPlaysItsVideoAndAKeySkipsIt()
     {
@@ -119,7 +119,7 @@ public class MediaAndReconnectTests
         server.Stop();
     }
 
-    // J45: in an online match against a computer player, Alice's connection drops: the game says so and its
+    // In an online match against a computer player, Alice's connection drops: the game says so and its
     // button leads back to the main menu.
     [Fact]
     public void LostConnectionAgainstTheComputerLeadsBackToTheMainMenu()

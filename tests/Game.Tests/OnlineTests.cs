@@ -16,7 +16,7 @@ using static MainMenuTests;
 /// </summary>
 public class OnlineTests
 {
-    // J6, J7: Multiplayer → Create game → name and password → Save makes the room on the server, listed
+    // Multiplayer → Create game → name and password → Save makes the room on the server, listed
     // in the lobby with the game's lobby properties.
     [Fact]
     public void RoomCreatedFromTheMenuIsListedByTheServer()
@@ -57,7 +57,7 @@ public class OnlineTests
         }
     }
 
-    // J17: a player back in a running match asks the master (ReconnectGame.TakeOwnership's RPC, sent here by a
+    // A player back in a running match asks the master (ReconnectGame.TakeOwnership's RPC, sent here by a
     // second client on the wire) for what it kept of his player: the master's BasePlayer.MasterReconnectPlayer
     // sends back that player's balance, cost and income.
     [Fact]
@@ -117,7 +117,7 @@ public class OnlineTests
         }
     }
 
-    // J17: the room's replay makes a rejoining player's units right after his player, before its first frame, and
+    // The room's replay makes a rejoining player's units right after his player, before its first frame, and
     // no creator adds them to his UnitController: it holds them as his again (the HUD's cycle buttons read it).
     [Fact]
     public void UnitsTheReplayMakesAreTheRejoinedPlayersAgain()
@@ -128,7 +128,7 @@ public class OnlineTests
         Assert.Same(marker, units.GetFirstBuilding(UnitType.LicenseMarker));
     }
 
-    // J17: the local id (NetworkConnect.GetUid) that seats a rejoining player is the same in another run of the
+    // The local id (NetworkConnect.GetUid) that seats a rejoining player is the same in another run of the
     // program: the start program, as another process, names the custom game's room after it.
     [Fact]
     public void TheLocalIdIsTheSameInAnotherProcess()

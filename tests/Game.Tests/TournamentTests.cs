@@ -74,7 +74,7 @@ public class TournamentTests : IDisposable
         controller.Reset();
     }
 
-    // J18, the main menu's tournament panel: a code refused after one not yet started brings back the panel's
+    // The main menu's tournament panel: a code refused after one not yet started brings back the panel's
     // own title; the lobby shows the team's points, sent as a game's end sends them, with their decimals.
     [Fact]
     public void PanelShowsItsTitleAfterARefusedCodeAndPointsWithDecimals()
