@@ -327,7 +327,7 @@ public class BasePlayer : Photon.MonoBehaviour
 
     private void CalculateROI()
     {
-        roi = (float)((float)income - (float)cost) / (float)cost;
+        roi = (float)((float)income - cost) / cost;
     }
 
     public static BasePlayer FindPlayerFromChild( Transform trans )

@@ -300,8 +300,8 @@ public class DrillController : MonoBehaviour {
 		Vector3 terrainSize = TerrainController.terrainUpperRightWorld - TerrainController.terrainLowerLeftWorld;
 		// The oil pocket midpoint is in splat texture pixels. Dividing by the texture size gives
 		// 0..1 fractions of the terrain extent, which are then mapped into the world's x/y plane.
-		float xPos = (float)TerrainController.CurrentLevel.oilPocket.midPointX / (float)TerrainController.splatTex.width;
-		float zPos = (float)TerrainController.CurrentLevel.oilPocket.midPointY / (float)TerrainController.splatTex.height;
+		float xPos = (float)TerrainController.CurrentLevel.oilPocket.midPointX / TerrainController.splatTex.width;
+		float zPos = (float)TerrainController.CurrentLevel.oilPocket.midPointY / TerrainController.splatTex.height;
 		
 		oilWorldPos = TerrainController.terrainLowerLeftWorld + new Vector3(terrainSize.x*xPos, terrainSize.y*zPos, 0);
 

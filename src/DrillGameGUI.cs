@@ -360,8 +360,8 @@ public class DrillGameGUI : MonoBehaviour {
 		
 		// get world position of the emplyaced oil
 		Vector3 diffWorld = TerrainController.terrainUpperRightWorld - TerrainController.terrainLowerLeftWorld;
-		float widthFactor = (float)TerrainController.oilPocket.midPointX / (float)TerrainController.splatTex.width;
-		float heightFactor = (float)TerrainController.oilPocket.midPointY / (float)TerrainController.splatTex.height;
+		float widthFactor = (float)TerrainController.oilPocket.midPointX / TerrainController.splatTex.width;
+		float heightFactor = (float)TerrainController.oilPocket.midPointY / TerrainController.splatTex.height;
 		Vector3 worldPos = TerrainController.terrainLowerLeftWorld + new Vector3(diffWorld.x * widthFactor, diffWorld.y * heightFactor, 0);
 		
 		GameObject newObp = NGUITools.AddChild(playerGUI.drillPanel.gameObject, oilPocketSprite);
@@ -402,8 +402,8 @@ public class DrillGameGUI : MonoBehaviour {
 		foreach (LevelTerrain.TerrainPocket terrainPocket in TerrainController.gasPockets) {
 			// get world position of the gasPockets
 			Vector3 diffWorld = TerrainController.terrainUpperRightWorld - TerrainController.terrainLowerLeftWorld;
-			float widthFactor = (float)terrainPocket.midPointX / (float)TerrainController.splatTex.width;
-			float heightFactor = (float)terrainPocket.midPointY / (float)TerrainController.splatTex.height;
+			float widthFactor = (float)terrainPocket.midPointX / TerrainController.splatTex.width;
+			float heightFactor = (float)terrainPocket.midPointY / TerrainController.splatTex.height;
 			Vector3 worldPos = TerrainController.terrainLowerLeftWorld + new Vector3(diffWorld.x * widthFactor, diffWorld.y * heightFactor, 0);
 			
 			GameObject newObj = NGUITools.AddChild(playerGUI.drillPanel.gameObject, gasPocketSprite);

@@ -228,7 +228,7 @@ public class GuiLobbyRoomsList : MonoBehaviour, ILobbyRoomsList {
 						locationDescriptionLabel.text = info.customProperties["LocationDescription"] as string;
 
 						var texturePath = info.customProperties["LocationTexturePath"] as string;
-						locationTexture.mainTexture = (Texture) Resources.Load<Texture2D>(texturePath);
+						locationTexture.mainTexture = Resources.Load<Texture2D>(texturePath);
 
 						gameModeLabel.text = ((MultiplayerGameMode)Enum.Parse(typeof(MultiplayerGameMode), (string)info.customProperties["GameMode"])).LocalizedToString();
 						targetOilLabel.text = ((TargetOil)Enum.Parse(typeof(TargetOil), (string)info.customProperties["TargetOil"])).LocalizedToString();

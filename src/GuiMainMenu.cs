@@ -111,7 +111,7 @@ public class GuiMainMenu : MonoBehaviour, IMainMenu
 
   void Awake()
   {
-    GuiLocator.Provide(this as IMainMenu);
+    GuiLocator.Provide(this);
     // Seed the target oil and timed duration lists from the multiplayer balance row so the lobby
     // opens on the balance defaults.
     Google2u.GameBalanceDataRow gameBalance = Google2u.GameBalanceData.Instance.GetRow(Google2u.GameBalanceData.rowIds.MultiplayerGame);

@@ -101,7 +101,7 @@ public class GuiPageImage : UIWidget {
 				// Wide or full-width images are scaled down to the page width with the same
 				// aspect: 440x360 in a 220 page becomes 220x180.
 				if (pageImage.FullWidth || (int)imageWidth > widget.width) {
-						collWidget.width = (int)widget.width;
+						collWidget.width = widget.width;
 						collWidget.height = (int)(widget.width * ratioY);
 				} else {
 						collWidget.width = (int)imageWidth;
@@ -120,7 +120,7 @@ public class GuiPageImage : UIWidget {
 				// The collider covers the whole page width, centred from a left-edge pivot, and
 				// keeps its own height.
 				boxCol.size = new Vector3(widget.width, boxCol.size.y, boxCol.size.z);
-				boxCol.center = new Vector3((float)widget.width * 0.5f, boxCol.center.y, boxCol.center.z);
+				boxCol.center = new Vector3(widget.width * 0.5f, boxCol.center.y, boxCol.center.z);
 	
 				width = widget.width;
 				height = (int)(boxCol.size.y);
@@ -146,7 +146,7 @@ public class GuiPageImage : UIWidget {
 				float ratioY = (float)imageHeight / imageWidth;
 				
 				if (pageImage.FullWidth || (int)imageWidth > widget.width) {
-						collWidget.width = (int)widget.width;
+						collWidget.width = widget.width;
 						collWidget.height = (int)(widget.width * ratioY);
 				} else {
 						collWidget.width = (int)imageWidth;
@@ -155,7 +155,7 @@ public class GuiPageImage : UIWidget {
 	
 				BoxCollider boxCol = GetComponent<BoxCollider>();
 				boxCol.size = new Vector3(widget.width, boxCol.size.y, boxCol.size.z);
-				boxCol.center = new Vector3((float)widget.width * 0.5f, boxCol.center.y, boxCol.center.z);
+				boxCol.center = new Vector3(widget.width * 0.5f, boxCol.center.y, boxCol.center.z);
 	
 				width = widget.width;
 				height = (int)(boxCol.size.y);

@@ -231,7 +231,7 @@ public class GuiShowPage : MonoBehaviour {
 			label.text = localizationString;
 			label.width = (int)widget.localSize.x;
 			label.fontSize = size;
-			contentGameobjects.Add((UIWidget)label);
+			contentGameobjects.Add(label);
 	}
 	
 	private void Setup2ColumnLabel(GameObject labelGameObject, string firstColumn, string secondColumn) {
@@ -243,7 +243,7 @@ public class GuiShowPage : MonoBehaviour {
 		UILabel label2 = label.transform.FindChild("2ndColumnLabel").GetComponent<UILabel>();
 		label2.text = secondColumn;
 		
-		contentGameobjects.Add((UIWidget)label);
+		contentGameobjects.Add(label);
 	}
 
 	private void SetupUIList(GameObject labelGameObject, string localizationNumber, string localizationString, string fontSize) {
@@ -256,7 +256,7 @@ public class GuiShowPage : MonoBehaviour {
 			UILabel number = label.transform.FindChild("NumberLabel").GetComponent<UILabel>();
 			number.text = localizationNumber;
 			number.fontSize = size;
-			contentGameobjects.Add((UIWidget)label);
+			contentGameobjects.Add(label);
 	}
 
 	private void SetupUIImage(Content image) {
@@ -270,9 +270,9 @@ public class GuiShowPage : MonoBehaviour {
 			imageFooter.width = preferredWidth;
 			imageTexture.footerLabel = imageFooter;
 			
-			contentGameobjects.Add((UIWidget)imageFooter);
+			contentGameobjects.Add(imageFooter);
 		}
-		contentGameobjects.Add((UIWidget)imageTexture);
+		contentGameobjects.Add(imageTexture);
 	}
 	
 	public void HidePage() {

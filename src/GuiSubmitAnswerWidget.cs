@@ -17,7 +17,7 @@ public class GuiSubmitAnswerWidget : MonoBehaviour {
 	
 		private void Start() {
 				// Fails if Start runs before SetupChoice, as widget is assigned only there.
-				toggleCollider.center = new Vector3((float)widget.width * 0.5f - toggleCollider.transform.localPosition.x, -toggleCollider.transform.localPosition.y, 0);
+				toggleCollider.center = new Vector3(widget.width * 0.5f - toggleCollider.transform.localPosition.x, -toggleCollider.transform.localPosition.y, 0);
 		}
 	
 		public void SetupChoice(int width) {
@@ -58,6 +58,6 @@ public class GuiSubmitAnswerWidget : MonoBehaviour {
 				widget.width = width;
 				// Collider height follows width at a fixed ratio, so a width of 1179 gives a
 				// height of 100.
-				toggleCollider.size = new Vector3((float)width, (float)width / (float)11.79, 0);
+				toggleCollider.size = new Vector3(width, width / 11.79f, 0);
 		}
 }

@@ -12,7 +12,7 @@ public class LannevoIntToStringConverter : MonoBehaviour
 	public static string IntToString(int number)
 	{
 		//Determin if number is negetive
-		float sign = Mathf.Sign((float)number);
+		float sign = Mathf.Sign(number);
 		// The sign is kept apart so the scaling below only ever works on the magnitude.
 		string addToText = (sign<0) ? "-" : string.Empty;
 		
@@ -37,7 +37,7 @@ public class LannevoIntToStringConverter : MonoBehaviour
 	{
 		// Scales to tenths of the unit, cutting off the rest: 1550 with resolution 1000 is
 		// 1550/100 = 15, and 999999 becomes 9999, shown as "999,9K".
-		number = (int)((float)number/(float)(resolution/10));
+		number = (int)((float)number/(resolution/10));
 		string numberString = number.ToString();
 		string fixes = numberString.Substring(numberString.Length - 1);
 		// A zero tenth is dropped, so 2000000 gives "2" and not "2,0".

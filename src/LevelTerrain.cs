@@ -118,8 +118,8 @@ public class LevelTerrain : ScriptableObject
 
 						// Midpoint of the bounding box, not of the pixels; for an odd shape it can
 						// fall outside the pocket itself.
-						int midPointX = startX + (int)(((float)endX - (float)startX) * 0.5f);
-						int midPointY = startY + (int)(((float)endY - (float)startY) * 0.5f);
+						int midPointX = startX + (int)(((float)endX - startX) * 0.5f);
+						int midPointY = startY + (int)(((float)endY - startY) * 0.5f);
 
 						if (pixels[midPointX, midPointY].r < 0.5f &&
 							pixels[midPointX, midPointY].g < 0.5f &&

@@ -174,8 +174,8 @@ public partial class MapGenerator : MonoBehaviour
         var terrainData = terrain.terrainData;
         heightData = terrainData.GetHeights(0, 0, terrainData.heightmapWidth, terrainData.heightmapHeight);
 
-        float averageGridWidth = (float)sizeX / (float)gridSize;
-        float averageGridHeight = (float)sizeZ / (float)gridSize;
+        float averageGridWidth = (float)sizeX / gridSize;
+        float averageGridHeight = (float)sizeZ / gridSize;
 
         // Cell sizes vary between these limits around the average. Floors of 350 and 300 stop
         // small maps from making thin cells. For example, sizeX 4000 with gridSize 10 gives an
@@ -1372,7 +1372,7 @@ public partial class MapGenerator : MonoBehaviour
             }
             if (progressCallback != null)
             {
-                float progress = Mathf.Lerp(0, 0.25f, (float)numIslandsCreated / (float)numberOfIslands);
+                float progress = Mathf.Lerp(0, 0.25f, (float)numIslandsCreated / numberOfIslands);
                 progressCallback(progress);
             }
         }
@@ -2016,7 +2016,7 @@ public partial class MapGenerator : MonoBehaviour
             }
             if (progressCallback != null)
             {
-                float progress = Mathf.Lerp(startProgress, endProgress, (float)(i + 1) / (float)meshGameObjects.Count);
+                float progress = Mathf.Lerp(startProgress, endProgress, (float)(i + 1) / meshGameObjects.Count);
                 progressCallback(progress);
             }
         }
@@ -2230,7 +2230,7 @@ public partial class MapGenerator : MonoBehaviour
             }
             if (progressCallback != null)
             {
-                float progress = Mathf.Lerp(startProgress, endProgress, (float)(ii + 1) / (float)chosenDeepWaterCenters.Count);
+                float progress = Mathf.Lerp(startProgress, endProgress, (float)(ii + 1) / chosenDeepWaterCenters.Count);
                 progressCallback(progress);
             }
         };
@@ -2307,7 +2307,7 @@ public partial class MapGenerator : MonoBehaviour
                 {
                     // Progress uses i, not i+1, so the last island reports just under endProgress.
                     // The final value of 1 comes from the caller.
-                    float progress = Mathf.Lerp(startProgress, endProgress, (float)i / (float)islandBounds.Count);
+                    float progress = Mathf.Lerp(startProgress, endProgress, (float)i / islandBounds.Count);
                     progressCallback(progress);
                 }
             }

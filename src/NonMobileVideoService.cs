@@ -32,7 +32,7 @@ public class NonMobileVideoService : AVideoService, IQFOService, INonMobileVideo
 			VideoPlayerGUI.Instance.movieTexture.mainTexture = currentVideo;
 			VideoPlayerGUI.Instance.movieTexture.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnWidth;
 			// Width over height keeps the clip's shape; a 1280x720 clip gives 1.78.
-			VideoPlayerGUI.Instance.movieTexture.aspectRatio = (float)currentVideo.width / (float)currentVideo.height;
+			VideoPlayerGUI.Instance.movieTexture.aspectRatio = (float)currentVideo.width / currentVideo.height;
 			currentVideo.Play();
 			base.Audio.clip = currentVideo.audioClip;
 			base.Audio.Play();

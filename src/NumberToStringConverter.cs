@@ -41,7 +41,7 @@ public static class NumberToStringConverter
     /// </summary>
     private static string removeResolution(int number, int resolution)
     {   
-        number = (int)(((float)number)/((float)(resolution/10)));
+        number = (int)(((float)number)/(resolution/10));
 
         string temp = number.ToString();
         

@@ -52,7 +52,7 @@ public class ProductionGameController : SingletonMonoBehaviour<ProductionGameCon
     {
         guiHud = GuiLocator.Instance.GuiTycoonHud;
         guiController = GuiLocator.Instance.GuiTycoon.ProductionGameGui as ProductionMiniGameGui;
-		guiController.SetTexture( cameraController.camera.targetTexture as RenderTexture);
+		guiController.SetTexture( cameraController.camera.targetTexture);
         guiController.SetButtonOnClose(OnForceClose);
     }
     

@@ -31,7 +31,7 @@ public class Reservoir : Photon.MonoBehaviour
     {
         // Networked instantiation places the reservoir at the licence centre and parents it to the
         // licence. Other clients do their own parenting in OnPhotonSerializeView.
-        var go = PhotonNetwork.Instantiate("Reservoir", license.centerPosition, Quaternion.identity, 0) as GameObject;
+        var go = PhotonNetwork.Instantiate("Reservoir", license.centerPosition, Quaternion.identity, 0);
         go.transform.parent = license.transform;
         var reservoir = go.GetComponent<Reservoir>();
         reservoir.SetupReservoir(size, alphaLayerHit, deepWater);

@@ -500,7 +500,7 @@ namespace Google2u {
 				// such as "0" and maps it to the member with that value. A null argument throws
 				// ArgumentNullException, which derives from ArgumentException, so it is also
 				// caught here, logged, and null is returned.
-				retVal = (IGoogle2uRow) Rows[(int) Enum.Parse(typeof(rowIds), (in_RowString))];
+				retVal = Rows[(int) Enum.Parse(typeof(rowIds), (in_RowString))];
 				} catch (ArgumentException) {
 				Debug.LogError(in_RowString + " is not a member of the rowIds enumeration.");
 			}
@@ -514,7 +514,7 @@ namespace Google2u {
 				// integer outside 0..Rows.Count-1 makes the indexer throw
 				// ArgumentOutOfRangeException. That exception is not a KeyNotFoundException, so it
 				// reaches the caller.
-				retVal = (IGoogle2uRow) Rows[(int) in_RowID];
+				retVal = Rows[(int) in_RowID];
 			} catch (KeyNotFoundException ex) {
 				Debug.LogError(in_RowID + " not found: " + ex.Message);
 			}

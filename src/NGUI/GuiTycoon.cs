@@ -77,7 +77,7 @@ namespace NGUI
 			this.MinigameStarterGui = this.GetFirstTypeInMonoChildren<IMinigameStarterGui>();
 			// Holds only the message-button panel; other types passed to CreateNewPanel return
 			// null.
-			this.templatePanels.Add(typeof(IMessageButtonGui), this.MessageButtonPanel as IGuiPanel);
+			this.templatePanels.Add(typeof(IMessageButtonGui), this.MessageButtonPanel);
 			Component component = this.UpgradeGui as Component;
 			// Clones the upgrade panel twice under the same parent to get the tech and misc
 			// upgrade panels.

@@ -399,7 +399,7 @@ namespace NGUI
 			{
 				if (oil > maxOil)
 				{
-					maxOil = (float)oil;
+					maxOil = oil;
 				}
 				playerOils[playerIndex] = oil;
 
