@@ -43,8 +43,7 @@ public class AiPlayer : BasePlayer {
 
 	public static AiPlayer CreatePlayer(int aiUid, int playerIndex){
 		GameObject gameObject = PhotonNetwork.Instantiate("Network/AiPlayer", Vector3.zero, Quaternion.identity, 0, new object[]{aiUid, playerIndex});
-		AiPlayer player = gameObject.GetComponent<AiPlayer>();
-		return player;
+		return gameObject.GetComponent<AiPlayer>();
 	}
 
 	protected override void Awake () {

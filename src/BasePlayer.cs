@@ -445,7 +445,6 @@ public class BasePlayer : Photon.MonoBehaviour
         string myname = this.GetType().ToString();
         int myindex = this.index;
         string myuname = this.name;
-        string s = string.Format(prefix+"{0}(name:{1}, index:{2}).\n"+prefix+" .", myname,myuname,myindex);
-        return s;
+        return string.Format(prefix+"{0}(name:{1}, index:{2}).\n"+prefix+" .", myname,myuname,myindex);
     }
 }

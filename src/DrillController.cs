@@ -185,8 +185,7 @@ public class DrillController : MonoBehaviour {
 			// uses.
 			if(oilTargetRotation.rotation.eulerAngles.y < 90) {
 				if(oilTargetRotation.rotation.eulerAngles.x > 90) {
-					float angle = 90 + (360 - oilTargetRotation.rotation.eulerAngles.x);
-					return angle;
+					return 90 + (360 - oilTargetRotation.rotation.eulerAngles.x);
 				}
 				else {
 					return 90 - oilTargetRotation.rotation.eulerAngles.x;

@@ -107,8 +107,7 @@ public class GlobalEventController : Photon.MonoBehaviour
 		{
 			if (UnityEngine.Input.GetKeyDown(KeyCode.Alpha1))
 			{
-				string name2 = ((Action<int>)this.TriggerNewEvent).Method.Name;
-				base.photonView.RPC(name2, PhotonTargets.All, new object[]
+				base.photonView.RPC(((Action<int>)this.TriggerNewEvent).Method.Name, PhotonTargets.All, new object[]
 				{
 					(int)EventManager.Event.StormStarted
 				});
@@ -116,8 +115,7 @@ public class GlobalEventController : Photon.MonoBehaviour
 			}
 			if (UnityEngine.Input.GetKeyDown(KeyCode.Alpha2))
 			{
-				string name3 = ((Action<int>)this.TriggerNewEvent).Method.Name;
-				base.photonView.RPC(name3, PhotonTargets.All, new object[]
+				base.photonView.RPC(((Action<int>)this.TriggerNewEvent).Method.Name, PhotonTargets.All, new object[]
 				{
 					(int)EventManager.Event.MalfunctioningEquipmentCheck
 				});
@@ -125,8 +123,7 @@ public class GlobalEventController : Photon.MonoBehaviour
 			}
 			if (UnityEngine.Input.GetKeyDown(KeyCode.Alpha3))
 			{
-				string name4 = ((Action<int>)this.TriggerNewEvent).Method.Name;
-				base.photonView.RPC(name4, PhotonTargets.All, new object[]
+				base.photonView.RPC(((Action<int>)this.TriggerNewEvent).Method.Name, PhotonTargets.All, new object[]
 				{
 					(int)EventManager.Event.SafetyInspection
 				});

@@ -42,7 +42,6 @@ public class LannevoIntToStringConverter : MonoBehaviour
 		string fixes = numberString.Substring(numberString.Length - 1);
 		// A zero tenth is dropped, so 2000000 gives "2" and not "2,0".
 		fixes = (fixes == "0") ? string.Empty : "," + fixes;
-		string returnThis = numberString.Substring(0,numberString.Length - 1) + fixes;
-		return returnThis;
+		return numberString.Substring(0,numberString.Length - 1) + fixes;
 	}
 }

@@ -45,8 +45,7 @@ public class LocalPlayer : BasePlayer
     public static LocalPlayer CreatePlayer( int ownerUid, int playerIndex, string hexColour )
     {
         GameObject go = PhotonNetwork.Instantiate("Network/Player", Vector3.zero, Quaternion.identity,0, new object[] { ownerUid, playerIndex, hexColour } );
-        LocalPlayer player = go.GetComponent<LocalPlayer>();
-        return player;
+        return go.GetComponent<LocalPlayer>();
     }
 
     protected override void Awake()

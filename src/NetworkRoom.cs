@@ -538,8 +538,7 @@ public class NetworkRoom : SingletonMonoBehaviour<NetworkRoom>
 		// Can have 'Room 1'
 		string nameString = roomName.Split(';').First();
 		// Or have 'Room 1 : 234'
-		string prettyName = nameString.Split(':').First();
-		return prettyName;
+		return nameString.Split(':').First();
 	}
 
 	[RPC]

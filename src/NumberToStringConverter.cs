@@ -49,7 +49,6 @@ public static class NumberToStringConverter
 
         removeString = (removeString == "0") ? string.Empty : "," + removeString;
                 
-        string returnString = temp.Substring(0,temp.Length-1) + removeString;
-        return returnString;
+        return temp.Substring(0,temp.Length-1) + removeString;
     }    
 }

@@ -41,8 +41,7 @@ public class ProductionGameMecanics
     
 	public float GetBarrelsPrMinute(double val) 
 	{
-        float barrelsPrMinute = Math.Max(1, Mathf.Lerp(leftBarrelsPrMinute, rightBarrelsPrMinute, (float) val));
-	    return barrelsPrMinute;
+        return Math.Max(1, Mathf.Lerp(leftBarrelsPrMinute, rightBarrelsPrMinute, (float) val));
 	}
 
     
@@ -58,8 +57,7 @@ public class ProductionGameMecanics
     
 	public float GetBarrelsPrMinuteFromScore(float score, double sliderVal)
     {
-	    float res = GetBarrelsPrMinute(sliderVal) * Math.Max(WORST_SCORE_POSSIBLE, score);
-	    return res;
+	    return GetBarrelsPrMinute(sliderVal) * Math.Max(WORST_SCORE_POSSIBLE, score);
     }
     
 }

@@ -99,8 +99,7 @@ public class RotateGlobeHorizontal : MonoBehaviour
 			{
 				// LerpAngle with Time.deltaTime closes a frame-rate-dependent share of the gap
 				// (about 1/60 at 60 fps), so it slows near the target.
-				float angle = Mathf.LerpAngle(currentRotation.y, targetYRotation, Time.deltaTime);
-				currentRotation.y = angle;
+				currentRotation.y = Mathf.LerpAngle(currentRotation.y, targetYRotation, Time.deltaTime);
 				transform.localEulerAngles = currentRotation;
 			}
 			else

@@ -81,8 +81,7 @@ public class RotateGlobeVertical : MonoBehaviour
 			float angleDiff = Mathf.Abs(Mathf.DeltaAngle(currentRotation.x, targetXRotation));
 			if (angleDiff > 1)
 			{
-				float angle = Mathf.LerpAngle(currentRotation.x, targetXRotation, Time.deltaTime);
-				currentRotation.x = angle;
+				currentRotation.x = Mathf.LerpAngle(currentRotation.x, targetXRotation, Time.deltaTime);
 				transform.localEulerAngles = currentRotation;
 			}
 			else

@@ -57,8 +57,7 @@ namespace NGUI
         /// <param name="pos"></param>
         public void SetPosition(Vector2 pos)
         {
-            Vector3 worldPos = uiCamera.camera.ViewportToWorldPoint(pos);
-            transform.position = worldPos;
+            transform.position = uiCamera.camera.ViewportToWorldPoint(pos);
 
             // Local position is rounded to whole units, which keeps the NGUI widget pixel-aligned.
             Vector2 localPlane = transform.localPosition;
