@@ -76,11 +76,10 @@ public class GameBalance : SingletonMonoBehaviour<GameBalance>
 		taxiOilLoadTime = row._taxiOilLoadTime;
 		pipeStartPrice = row._pipeStartPrice;
 		pipeMeterPrice = row._pipeMeterPrice;
-		productionSatelitePrice = row._productionSatelitePrice;
-		// A trailing 0 is appended to each price list; this changes the row's own list, so a
-		// second Awake would append another.
+		// A trailing 0 is appended to a copy of each price list, so the shared row keeps its own.
+		productionSatelitePrice = new List<int>(row._productionSatelitePrice);
 		productionSatelitePrice.Add(0);
-		productionTechPrice = row._productionTechPrice;
+		productionTechPrice = new List<int>(row._productionTechPrice);
 		productionTechPrice.Add(0);
 		satelitePumpRate = row._satelitePumpRate;
 		techReservoirExpansion = row._techReservoirExpansion;
