@@ -84,6 +84,10 @@ public class DrillGameEnterHighscoreGUI : MonoBehaviour, IDrillGameGUIFadeInOut
 	{
 		gameObject.SetActive(true);
 		readyForInput = false;
+		// Names and e-mails start blank each round, so a name left untyped is saved as "Player 1" or
+		// "Player 2" and not as the previous round's.
+		player1Name = player2Name = string.Empty;
+		player1Email = player2Email = string.Empty;
 		
 		
 		player1IsTop15 = highscoreController.IsScoreTop15(scorePlayer1);
@@ -114,20 +118,22 @@ public class DrillGameEnterHighscoreGUI : MonoBehaviour, IDrillGameGUIFadeInOut
 		
 		eventHighscoreController = highscoreController;
 		
+		// The players' rows go first, so the stable sort ranks them above equal scores, as
+		// IsScoreTop15 does.
 		if(isTwoPlayer)
 		{
 			// These placeholder names double as markers: DisplayHighscore colours rows by matching
 			// these exact strings.
 			var tempHighscore = new EventHighscores.Highscore(score1, "PLAYER LEFT NAME...", string.Empty);
-			scoreList.Add(tempHighscore);
+			scoreList.Insert(0, tempHighscore);
 			
 			var tempHighscore2 = new EventHighscores.Highscore(score2, "PLAYER RIGHT NAME...", string.Empty);
-			scoreList.Add(tempHighscore2);
+			scoreList.Insert(1, tempHighscore2);
 		}
 		else
 		{
 			var tempHighscore = new EventHighscores.Highscore(score1, "PLAYER NAME...", string.Empty);
-			scoreList.Add(tempHighscore);
+			scoreList.Insert(0, tempHighscore);
 		}
 		
 		if(isTwoPlayer)
@@ -183,8 +189,7 @@ public class DrillGameEnterHighscoreGUI : MonoBehaviour, IDrillGameGUIFadeInOut
 			}
 			else
 			{
-				// A non-qualifying score replaces the last row with its true rank;
-				// FindScoreRanking is zero-based, so a player in 16th place shows as 15.
+				// A non-qualifying score replaces the last row with its true rank.
 				var entry = new HighscoreDisplayer(FindScoreRanking(newScoreList, scorePlayer1), scorePlayer1, "PLAYER 1");
 				displayerList[14] = entry;
 				
@@ -197,6 +202,18 @@ public class DrillGameEnterHighscoreGUI : MonoBehaviour, IDrillGameGUIFadeInOut
 		{
 			if(player1IsTop15 && player2IsTop15)
 			{
+				// The merged board can push the lower of the two to 16th place: its row then takes the
+				// last one, and a player row there moves up one.
+				var pushedOut = newScoreList[15];
+				if(pushedOut.playerName == "PLAYER LEFT NAME..." || pushedOut.playerName == "PLAYER RIGHT NAME...")
+				{
+					if(displayerList[14].playerName == "PLAYER LEFT NAME..." || displayerList[14].playerName == "PLAYER RIGHT NAME...")
+					{
+						displayerList[13] = displayerList[14];
+					}
+					displayerList[14] = new HighscoreDisplayer(16, pushedOut.points, pushedOut.playerName);
+				}
+				
 				DisplayHighscore(displayerList);
 				
 				if(player1Won)
@@ -639,7 +656,8 @@ public class DrillGameEnterHighscoreGUI : MonoBehaviour, IDrillGameGUIFadeInOut
 	}
 	#region utility
 	/// <summary>
-	/// Returns the zero-based index of the first equal score, or the list count if none matches.
+	/// Returns the rank (index plus one) of the first equal score, or the list count plus one if none
+	/// matches.
 	/// </summary>
 	private int FindScoreRanking(List<EventHighscores.Highscore> highscores, int score)
 	{
@@ -653,7 +671,7 @@ public class DrillGameEnterHighscoreGUI : MonoBehaviour, IDrillGameGUIFadeInOut
 			index++;
 		}
 		
-		return index;
+		return index + 1;
 	}
 	
 	#endregion

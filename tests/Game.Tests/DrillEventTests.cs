@@ -47,9 +47,25 @@ public class DrillEventTests
 
         // Two players, only player 2 qualifies: player 2's SAVE ends the entry (back to the attract table),
         // player 1's 5 is stored without a name.
-        Object.FindObjectOfType<DrillGameGUI>().enterHighscoreGUI.ShowHighscores(highscores, 5, 600, true);
+        // Player 1's row, outside the 15, shows its true rank (18th of 18).
+        DrillGameEnterHighscoreGUI enter = Object.FindObjectOfType<DrillGameGUI>().enterHighscoreGUI;
+        enter.ShowHighscores(highscores, 5, 600, true);
+        Assert.Equal("18", Text("enterHighscoreGUI/playerScoreGrid/15_Score(Clone)/Rank"));
         Do("type playerNameInput Dave", "click saveButton", "wait 4");
         Assert.Equal("Dave", Text("highscoreGUI/playerScoreGrid/01_Score(Clone)/Name"));
         Assert.Contains(highscores.CurrentHighscores, h => h.points == 5 && h.playerName == "");
+
+        // The next round's player who types no name is stored as "Player 1", not under an earlier name.
+        enter.ShowHighscores(highscores, 700, 0, false);
+        Do("click saveButton", "wait 4");
+        Assert.Contains(highscores.CurrentHighscores, h => h.points == 700 && h.playerName == "Player 1");
+
+        // Both qualify (the 15th score is 41, and a tie ranks above it), but together the lower one is 16th:
+        // its row is shown and takes the name.
+        enter.ShowHighscores(highscores, 50, 41, true);
+        Do("wait 0.1");
+        Assert.Equal("16", Text("enterHighscoreGUI/playerScoreGrid/15_Score(Clone)/Rank"));
+        Assert.Empty(ExceptionsDuring(() => Do("type playerNameInput Erin", "click saveButton", "type playerNameInput Finn", "click saveButton", "wait 4")));
+        Assert.Contains(highscores.CurrentHighscores, h => h.points == 41 && h.playerName == "Finn");
     }
 }
