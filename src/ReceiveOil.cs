@@ -50,6 +50,14 @@ public class ReceiveOil : BaseAction
 		}
 	}
 	
+	public void RemoveFromQue(Unit u)
+	{
+		List<Unit> rest = new List<Unit>(queue);
+		rest.Remove(u);
+		queue.Clear();
+		rest.ForEach(queue.Enqueue);
+	}
+	
 	public bool CanLeaveQueue(Unit u)
 	{
 		// Peek throws on an empty queue, so callers must only ask while at least one tanker is

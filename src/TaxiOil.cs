@@ -179,6 +179,7 @@ public class TaxiOil : BaseAction
 		if (production != null && OilrigHasOil())
 		{
 			//we must be in the meeting of 2 rigs, all is well, just keep taking the oil man :)
+			SetProductionRig( production );
 			return;
 		}
 
@@ -237,6 +238,9 @@ public class TaxiOil : BaseAction
 		}
 		Debug.Log("OnRightClickUnit "+u);
         production = building.GetComponentInChildren<ProductionUpgradeSatelite>();
+		// A tanker heading home or queued leaves the base's queue.
+		unit.onEndOfPath -= OnQueReached;
+		receiveOil.RemoveFromQue(unit);
 		GoToOil();
 		state = State.GoingToOil;
 		FeedbackManager.OnRouteAssigned(baseUnit.Owner);
