@@ -345,7 +345,7 @@ public class MainMenu : SingletonInstantiatingMonoBehaviour<MainMenu>
         MiniMap.instance.visible = true;
         if (SeismicMiniGameController.Present)
         {
-            SeismicMiniGameController.Instance.HideGame();
+            SeismicMiniGameController.Instance.ShowGame();
         }
         DrillMiniGameController.get.ToogleHideGame();
         SingletonMonoBehaviour<ProductionGameController>.Instance.ToogleHideGame();
@@ -392,7 +392,10 @@ public class MainMenu : SingletonInstantiatingMonoBehaviour<MainMenu>
     public void OnLeftLobby()
     {
         Debug.Log("OnLeftLobby");
-        guiMainMenu.SetMultiplayerButtonState(false);
+        if (guiMainMenu != null)
+        {
+            guiMainMenu.SetMultiplayerButtonState(false);
+        }
     }
 
     public void OnJoinedLobby()

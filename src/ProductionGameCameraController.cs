@@ -136,9 +136,11 @@ public class ProductionGameCameraController : MonoBehaviour
 
 	public void OnSliderUp()
 	{
-		// This adds the dolly without a Contains check, so the same delegate can end up listed
-		// twice.
-		animationDelegates.Add(CameraDollyWithDynamicTarget);
+		// A move-in dolly still listed is taken over, so the delegate is listed once.
+		if (!animationDelegates.Contains(CameraDollyWithDynamicTarget))
+		{
+			animationDelegates.Add(CameraDollyWithDynamicTarget);
+		}
 		dollyFrom = this.camera.transform.localPosition;
 		dollyTo = IDLE_CAMERA;
 		dollyRotationFrom = SLIDER_IS_ACTIVE_LOOK_AT_ROTATION;
