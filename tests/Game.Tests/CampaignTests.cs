@@ -110,6 +110,8 @@ public class CampaignTests
         Assert.True(Shown("buttonCycleExplore"));
         Assert.NotNull(LocalPlayer.Instance);
         Assert.True(Time.timeScale > 0f);
+        // The match's price lists are its own: the shared table row keeps its three prices for the next match.
+        Assert.Equal(3, Google2u.GameBalanceData.Instance.GetRow(Google2u.GameBalanceData.rowIds.Game)._productionSatelitePrice.Count);
 
         // The X deselects the unit, which closes its popup.
         Do("click buttonLogo", "wait 1", "click GuiUnitPanel/buttonClose", "wait 1");
@@ -253,6 +255,8 @@ public class CampaignTests
         Do("drag 640 300 640 500", "wait 2");
         Do("tap " + ShownAt(UnitType.ProductionRig), "wait 0.5");
         Assert.Equal("GoingToOil", Build.Get<object>(tanker, "state").ToString());
+        // Sent away on its way home, it no longer waits to join the base's queue when its path ends.
+        Assert.Null(tanker.GetComponentInParent<Unit>().onEndOfPath);
         // The new load (what the platform's cache loses as loading starts) is added to the oil aboard,
         // and both reach the base.
         ProductionUpgradeSatelite platform = Build.Get<ProductionUpgradeSatelite>(tanker, "production");
