@@ -30,10 +30,21 @@ public class CampaignTests
         Do("click buttonLogo", "wait 1", "click btn_license_marker", "wait 1", "click buttonOk", "wait 3");
     }
 
+    // Passive income pays for the next purchase; the start's length and the match's random events vary
+    // what is left, so a step waits for the price when it is short.
+    private static void AwaitFunds(int price)
+    {
+        for (int i = 0; i < 120 && LocalPlayer.Instance.Balance < price; i++)
+        {
+            Do("wait 1");
+        }
+    }
+
     // The licence marker's seismic panel, then the minigame: load the data, tap the
     // reservoir under the dome in the middle of the section, analyse, accept.
     private static void PlaySeismic()
     {
+        AwaitFunds(800000);
         Do("click btn_seismic_analysis", "wait 1", "click buttonOk", "wait 6", "click buttonLoadData", "wait 6", "tap 640 372", "wait 0.5",
             "click buttonAnalyze", "wait 1", "click buttonAccept", "wait 2");
     }
@@ -41,13 +52,17 @@ public class CampaignTests
     // A minute of income, then the jack-up.
     private static void BuyRig()
     {
-        Do("wait 60", "click btn_jackup", "wait 1", "click buttonOk", "wait 15");
+        Do("wait 60");
+        AwaitFunds(3000000);
+        Do("click btn_jackup", "wait 1", "click buttonOk", "wait 15");
     }
 
     // Select the rig again once the drilling price is earned, drill, and drill straight down to the oil.
     private static void Drill()
     {
-        Do("wait 15", "click GuiUnitPanel/buttonClose", "wait 1", "click buttonCycleRigs", "wait 1", "click btn_drilling",
+        Do("wait 15");
+        AwaitFunds(1500000);
+        Do("click GuiUnitPanel/buttonClose", "wait 1", "click buttonCycleRigs", "wait 1", "click btn_drilling",
             "wait 1", "click buttonOk", "wait 5", "click readyDrillCrewButton", "wait 1", "click miniGameSkipButton", "wait 1",
             "axis Vertical1 1", "wait 15", "axis Vertical1 0", "wait 5");
     }
@@ -55,8 +70,9 @@ public class CampaignTests
     // Accept the drilling result, earn the used platform (3M) and build it; select it again.
     private static void BuyProduction()
     {
-        Do("click minigamePlayerGUI/miniGameEndGUI/acceptResultButton", "wait 60", "click btn_production_platform_used", "wait 1", "click buttonOk",
-            "wait 15");
+        Do("click minigamePlayerGUI/miniGameEndGUI/acceptResultButton", "wait 60");
+        AwaitFunds(3000000);
+        Do("click btn_production_platform_used", "wait 1", "click buttonOk", "wait 15");
     }
 
     // The production minigame: start it, drag the pump rate up to 0.9, start the pump, stop it, proceed.
